@@ -1,0 +1,5 @@
+using System.Runtime.CompilerServices;
+
+internal partial class CPPFilesManager : IFilesManager
+{
+}

@@ -1,0 +1,570 @@
+internal partial class Module1 {
+    internal static unsafe void ResetState(CPostProcessingItem* a) {
+        // The state goes back to 0 before dhc runs, so dhc sees an item that has already been
+        // reset.
+        dhw(a, (IPostProcessingQueue.CJob.eStates)0, (CPostProcessingItem.EStateChangeCause)0);
+        dhc(a);
+    }
+    internal static unsafe void SetStateDone(CPostProcessingItem* a) {
+        dhw(a, (IPostProcessingQueue.CJob.eStates)4, (CPostProcessingItem.EStateChangeCause)0);
+    }
+    internal static unsafe void SetStateFailed(CPostProcessingItem* a) {
+        dhw(a, (IPostProcessingQueue.CJob.eStates)5, (CPostProcessingItem.EStateChangeCause)0);
+    }
+    internal static unsafe void SetStateRunning(CPostProcessingItem* a) {
+        dhw(a, (IPostProcessingQueue.CJob.eStates)1, (CPostProcessingItem.EStateChangeCause)0);
+    }
+    [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
+    internal static unsafe bool IsDownloadItem(CPostProcessingItem* a) {
+        // An item matches when its source is 4 or 256.
+        return (IPostProcessingQueue.eItemSource)4 == dhg(a) || (IPostProcessingQueue.eItemSource)256 == dhg(a);
+    }
+    [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
+    internal static unsafe bool IsRipItem(CPostProcessingItem* a) {
+        // Value 128 is also accepted by IsRecordedItem, so one item can be both a rip and a
+        // recorded item.
+        return (IPostProcessingQueue.eItemSource)8 == dhg(a) || (IPostProcessingQueue.eItemSource)128 == dhg(a);
+    }
+    [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
+    internal static unsafe bool IsRecordedItem(CPostProcessingItem* a) {
+        return (IPostProcessingQueue.eItemSource)2 == dhg(a) || (IPostProcessingQueue.eItemSource)128 == dhg(a);
+    }
+    [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
+    internal static unsafe bool IsRadioItem(CPostProcessingItem* a) {
+        // Value 2 is shared with IsRecordedItem.
+        return (IPostProcessingQueue.eItemSource)2 == dhg(a) || (IPostProcessingQueue.eItemSource)1 == dhg(a);
+    }
+    [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
+    internal static unsafe bool IsRecordingItem(CPostProcessingItem* a) {
+        // Any source not listed here, including 1, 4 and 256, is not a recording.
+        switch (dhg(a)) {
+        case (IPostProcessingQueue.eItemSource)2:
+        case (IPostProcessingQueue.eItemSource)8:
+        case (IPostProcessingQueue.eItemSource)128:
+        case (IPostProcessingQueue.eItemSource)512:
+        case (IPostProcessingQueue.eItemSource)1024:
+        case (IPostProcessingQueue.eItemSource)8192:
+            return true;
+        default:
+            return false;
+        }
+    }
+    [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
+    internal static unsafe bool IsRunningOrDone(CPostProcessingItem* a) {
+        // The state is read at offset 36, the same place AddItem writes the job type. Values 1 and
+        // 4 are the ones SetStateRunning and SetStateDone write.
+        IPostProcessingQueue.CJob.eStates state = buk((CTormeraItemState*)((nint)a + 36));
+        return (IPostProcessingQueue.CJob.eStates)1 == state || (IPostProcessingQueue.CJob.eStates)4 == state;
+    }
+    internal static unsafe void UpdateJingleFlag(CPostProcessingItem* a) {
+        cgh((jh*)((nint)a + 8)).isJingle = false;
+        // The flag is cleared first, so an item that no longer qualifies loses a flag set earlier.
+        // Only source value 2 can be a jingle. A length of zero or less means unknown and never
+        // counts. Integer division truncates before the compare against MinSongLength, which is in
+        // seconds: 29999 ms gives 29, so it is a jingle when MinSongLength is 30.
+        if (dhg(a) == (IPostProcessingQueue.eItemSource)2 && cgh((jh*)((nint)a + 8)).songLengthInMilliseconds > 0 && cgh((jh*)((nint)a + 8)).songLengthInMilliseconds / 1000 < ManagedConfig.PostProcessingConfig.Instance.MinSongLength) {
+            cgh((jh*)((nint)a + 8)).isJingle = true;
+        }
+    }
+    internal static unsafe CUniqueTormeraId* GetUniqueId(CPostProcessingItem* a) {
+        // This returns a pointer into the item at offset 28, not a copy. It is valid only as long
+        // as the item lives.
+        CUniqueTormeraId* b = (CUniqueTormeraId*)((nint)a + 28);
+        return b;
+    }
+    internal static unsafe void AddDuplicateFileToDelete(CPostProcessingItem* a, int dbId) {
+        // The list is created on first use, so a null list means no duplicates were ever added.
+        if (null == cgh((jh*)((nint)a + 8)).duplicateFilesToBeDeleted) {
+            cgh((jh*)((nint)a + 8)).duplicateFilesToBeDeleted = new System.Collections.Generic.List<int>();
+        }
+        // This linear scan keeps each database id in the list at most once. Adding an id that is
+        // already there does nothing.
+        foreach (int id in cgh((jh*)((nint)a + 8)).duplicateFilesToBeDeleted) {
+            if (id == dbId) {
+                return;
+            }
+        }
+        cgh((jh*)((nint)a + 8)).duplicateFilesToBeDeleted.Add(dbId);
+    }
+    [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
+    internal static unsafe bool ShouldCheckDuplicates(CPostProcessingItem* a) {
+        // The byte at offset 386 must be non-zero. Sources 128 and 2 are excluded here even though
+        // IsRecordingItem accepts them.
+        return *(byte*)((nint)a + 386) != 0 && IsRecordingItem(a) && dhg(a) != (IPostProcessingQueue.eItemSource)128 && dhg(a) != (IPostProcessingQueue.eItemSource)2;
+    }
+    internal static unsafe int GetSongLengthInMilliseconds(CPostProcessingItem* a) {
+        int b;
+        // The length is fetched only while the cached value is zero or negative. Once it is
+        // positive it is returned without asking again.
+        if (cgh((jh*)((nint)a + 8)).songLengthInMilliseconds <= 0) {
+            b = eii(dhj(a));
+            // The fetched value is in seconds and is stored as milliseconds, so 215 becomes
+            // 215000. If it returns zero or less, nothing is stored and the old non-positive value
+            // is returned. A later call then tries again.
+            if (b > 0) {
+                cgh((jh*)((nint)a + 8)).songLengthInMilliseconds = b * 1000;
+            }
+        }
+        int p = cgh((jh*)((nint)a + 8)).songLengthInMilliseconds;
+        return p;
+    }
+    [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
+    internal static unsafe bool IsCompleteRecording(CPostProcessingItem* a) {
+        switch (dhg(a)) {
+        case (IPostProcessingQueue.eItemSource)2:
+        case (IPostProcessingQueue.eItemSource)128:
+            return true;
+        case (IPostProcessingQueue.eItemSource)8:
+            // A source-8 item counts as complete only when it is neither a continuous rip nor a
+            // ripped file from history. Sources 2 and 128 always count as complete.
+            return !cgh((jh*)((nint)a + 8)).rippedFileData.isContinuousRip && !cgh((jh*)((nint)a + 8)).isRippedFileFromHistory;
+        default:
+            return false;
+        }
+    }
+    internal static unsafe void DestroyContainer(std.sw* a) {
+        djw(a);
+    }
+    [System.Security.SecuritySafeCritical]
+    internal static unsafe PostProcessing.PPQJobProgressInfo GetProgressInfo(sx* a) {
+        PostProcessing.PPQJobProgressInfo b;
+        nint p = new System.IntPtr(*(int*)a);
+        System.Runtime.InteropServices.GCHandle r = (System.Runtime.InteropServices.GCHandle)p;
+        b = (PostProcessing.PPQJobProgressInfo)r.Target;
+        return b;
+    }
+    [System.Security.SecuritySafeCritical]
+    internal static unsafe PostProcessing.PPQJobProgressInfo ToProgressInfo(sx* a) {
+        PostProcessing.PPQJobProgressInfo b;
+        nint p = new System.IntPtr(*(int*)a);
+        System.Runtime.InteropServices.GCHandle r = (System.Runtime.InteropServices.GCHandle)p;
+        b = (PostProcessing.PPQJobProgressInfo)r.Target;
+        return b;
+    }
+    [System.Diagnostics.DebuggerStepThrough]
+    [System.Security.SecurityCritical]
+    internal static unsafe sx* AssignProgressInfo(sx* a, PostProcessing.PPQJobProgressInfo t) {
+        sx* b;
+        nint p = new System.IntPtr(*(int*)a);
+        System.Runtime.InteropServices.GCHandle r = (System.Runtime.InteropServices.GCHandle)p;
+        r.Target = (object)t;
+        b = a;
+        return b;
+    }
+    [System.Diagnostics.DebuggerStepThrough]
+    [System.Security.SecurityCritical]
+    internal static unsafe void FreeProgressInfo(sx* a) {
+        nint b = new System.IntPtr(*(int*)a);
+        System.Runtime.InteropServices.GCHandle p = (System.Runtime.InteropServices.GCHandle)b;
+        // The slot is zeroed after Free. It must go through Init again before any Get, To or
+        // Assign call reads it.
+        p.Free();
+        *(int*)a = 0;
+    }
+    [System.Security.SecuritySafeCritical]
+    [System.Diagnostics.DebuggerStepThrough]
+    internal static unsafe sx* InitProgressInfo(sx* a) {
+        // The handle is allocated with a null target, so the Assign helpers can later change
+        // Target without allocating again. The handle value is kept as a 32-bit int in the first
+        // four bytes of the slot.
+        System.IntPtr b = (nint)System.Runtime.InteropServices.GCHandle.Alloc((object)null);
+        *(int*)a = b.ToInt32();
+        return a;
+    }
+    [System.Security.SecuritySafeCritical]
+    internal static unsafe PostProcessing.PPQJob GetJob(sy* a) {
+        PostProcessing.PPQJob b;
+        nint p = new System.IntPtr(*(int*)a);
+        System.Runtime.InteropServices.GCHandle r = (System.Runtime.InteropServices.GCHandle)p;
+        b = (PostProcessing.PPQJob)r.Target;
+        return b;
+    }
+    [System.Security.SecuritySafeCritical]
+    internal static unsafe PostProcessing.PPQJob ToJob(sy* a) {
+        PostProcessing.PPQJob b;
+        nint p = new System.IntPtr(*(int*)a);
+        System.Runtime.InteropServices.GCHandle r = (System.Runtime.InteropServices.GCHandle)p;
+        b = (PostProcessing.PPQJob)r.Target;
+        return b;
+    }
+    [System.Diagnostics.DebuggerStepThrough]
+    [System.Security.SecurityCritical]
+    internal static unsafe sy* AssignJob(sy* a, PostProcessing.PPQJob t) {
+        sy* b;
+        nint p = new System.IntPtr(*(int*)a);
+        System.Runtime.InteropServices.GCHandle r = (System.Runtime.InteropServices.GCHandle)p;
+        r.Target = (object)t;
+        b = a;
+        return b;
+    }
+    [System.Diagnostics.DebuggerStepThrough]
+    [System.Security.SecurityCritical]
+    internal static unsafe void FreeJob(sy* a) {
+        nint b = new System.IntPtr(*(int*)a);
+        System.Runtime.InteropServices.GCHandle p = (System.Runtime.InteropServices.GCHandle)b;
+        p.Free();
+        *(int*)a = 0;
+    }
+    [System.Security.SecuritySafeCritical]
+    [System.Diagnostics.DebuggerStepThrough]
+    internal static unsafe sy* InitJob(sy* a) {
+        System.IntPtr b = (nint)System.Runtime.InteropServices.GCHandle.Alloc((object)null);
+        *(int*)a = b.ToInt32();
+        return a;
+    }
+    [System.Security.SecurityCritical]
+    [System.Diagnostics.DebuggerStepThrough]
+    internal static unsafe sz* AssignGuiItem(sz* a, TormeraComponents.PPQGuiItem t) {
+        sz* b;
+        nint p = new System.IntPtr(*(int*)a);
+        System.Runtime.InteropServices.GCHandle r = (System.Runtime.InteropServices.GCHandle)p;
+        r.Target = (object)t;
+        b = a;
+        return b;
+    }
+    [System.Security.SecurityCritical]
+    [System.Diagnostics.DebuggerStepThrough]
+    internal static unsafe void FreeGuiItem(sz* a) {
+        nint b = new System.IntPtr(*(int*)a);
+        System.Runtime.InteropServices.GCHandle p = (System.Runtime.InteropServices.GCHandle)b;
+        p.Free();
+        *(int*)a = 0;
+    }
+    [System.Diagnostics.DebuggerStepThrough]
+    [System.Security.SecuritySafeCritical]
+    internal static unsafe sz* InitGuiItem(sz* a) {
+        System.IntPtr b = (nint)System.Runtime.InteropServices.GCHandle.Alloc((object)null);
+        *(int*)a = b.ToInt32();
+        return a;
+    }
+    [System.Security.SecuritySafeCritical]
+    internal static unsafe TormeraItems.TormeraItemData GetItemData(jh* a) {
+        TormeraItems.TormeraItemData b;
+        nint p = new System.IntPtr(*(int*)a);
+        System.Runtime.InteropServices.GCHandle r = (System.Runtime.InteropServices.GCHandle)p;
+        b = (TormeraItems.TormeraItemData)r.Target;
+        return b;
+    }
+    [System.Diagnostics.DebuggerStepThrough]
+    [System.Security.SecurityCritical]
+    internal static unsafe void FreeItemData(jh* a) {
+        nint b = new System.IntPtr(*(int*)a);
+        System.Runtime.InteropServices.GCHandle p = (System.Runtime.InteropServices.GCHandle)b;
+        p.Free();
+        *(int*)a = 0;
+    }
+    [System.Runtime.CompilerServices.SpecialName]
+    internal static unsafe at* CopyHandle(at* a, at* r) {
+        nint b = new System.IntPtr(*(int*)r);
+        System.IntPtr p;
+        System.Runtime.InteropServices.GCHandle t = (System.Runtime.InteropServices.GCHandle)b;
+        p = (nint)System.Runtime.InteropServices.GCHandle.Alloc(t.Target);
+        *(int*)a = p.ToInt32();
+        return a;
+    }
+    [System.Runtime.CompilerServices.SpecialName]
+    internal static unsafe au* CopyHandle(au* a, au* r) {
+        nint b = new System.IntPtr(*(int*)r);
+        System.IntPtr p;
+        System.Runtime.InteropServices.GCHandle t = (System.Runtime.InteropServices.GCHandle)b;
+        p = (nint)System.Runtime.InteropServices.GCHandle.Alloc(t.Target);
+        *(int*)a = p.ToInt32();
+        return a;
+    }
+    internal static unsafe void ClearNodes(std.tb* a) {
+        // The int at offset 4 is the element count. When it is zero, the node chain is left
+        // untouched.
+        if (*(int*)((nint)a + 4) != 0) {
+            std.ax* node = *(std.ax**)((nint)a + 12);
+            *(std.ax**)((nint)node + 4) = null;
+            **(std.ax***)((nint)a + 8) = null;
+            while (node != null) {
+                std.ax* current = node;
+                // The next pointer is read before the current node is handed to dgg, because the
+                // node cannot be read after that call.
+                node = *(std.ax**)current;
+                dgg(*(int*)a, current);
+            }
+        }
+    }
+    internal static unsafe void ReleaseSharedCount(boost.tf* a) {
+        boost.detail.shared_count* b = (boost.detail.shared_count*)((nint)a + 4);
+        // ckt is called only when the shared count pointer is non-zero, so an empty slot is
+        // skipped.
+        if (*(int*)b != 0) {
+            ckt(*(int*)b);
+        }
+    }
+    [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
+    internal static unsafe bool ShutDown(CPostProcessingQueue* a) {
+        bool b;
+        CProcessingItemsManager p = null;
+        if (dku(a)) {
+            // This runs only when dku returns true. It returns true even if no items manager was
+            // set.
+            if (ToItemsManager((tk*)((nint)a + 28)) != null) {
+                GetItemsManager((tk*)((nint)a + 28)).DestroyProcessingItemsManager();
+                nint r;
+                tk* t;
+                // The slot at offset 32 gets a null target. That null is then read back and
+                // written into the slot at offset 28. Both slots end up holding null, and their
+                // handles stay allocated, so the matching Free calls are still needed.
+                tk* x = AssignItemsManager((tk*)((nint)a + 32), null);
+                t = (tk*)((nint)a + 28);
+                p = ToItemsManager(x);
+                r = new System.IntPtr(*(int*)t);
+                System.Runtime.InteropServices.GCHandle ar = (System.Runtime.InteropServices.GCHandle)r;
+                ar.Target = (object)p;
+            }
+            b = true;
+        } else {
+            b = false;
+        }
+        return b;
+    }
+    internal static unsafe void AddGuiItem(CPostProcessingQueue* a, TormeraComponents.PPQGuiItem item, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool addFirstInList) {
+        // The lock is taken on the list object itself. ClearGuiItems locks the same object, so any
+        // other code that touches this list should lock it too.
+        System.Threading.Monitor.Enter((object)ToGuiItems((tl*)((nint)a + 24)));
+        if (addFirstInList) {
+            // Inserting at index 0 shifts every existing item, so front insertion costs time in
+            // proportion to the list length.
+            GetGuiItems((tl*)((nint)a + 24)).Insert(0, item);
+        } else {
+            GetGuiItems((tl*)((nint)a + 24)).Add(item);
+        }
+        System.Threading.Monitor.Exit((object)ToGuiItems((tl*)((nint)a + 24)));
+    }
+    internal static unsafe void ClearGuiItems(CPostProcessingQueue* a) {
+        System.Threading.Monitor.Enter((object)ToGuiItems((tl*)((nint)a + 24)));
+        GetGuiItems((tl*)((nint)a + 24)).Clear();
+        System.Threading.Monitor.Exit((object)ToGuiItems((tl*)((nint)a + 24)));
+    }
+    internal static unsafe void AddItem(CPostProcessingQueue* a, CPostProcessingItem* pPPItem) {
+        // The job type is reset to 0 before the item is handed to the items manager. The manager
+        // therefore never sees a type left over from an earlier run.
+        buj((CTormeraItemState*)((nint)pPPItem + 36), (TormeraItems.PpqJobType)0);
+        GetItemsManager((tk*)((nint)a + 28)).AddPPItem(pPPItem);
+    }
+    [System.Security.SecuritySafeCritical]
+    internal static unsafe TormeraComponents.PPQGuiItem GetGuiItem(sz* a) {
+        TormeraComponents.PPQGuiItem b;
+        nint p = new System.IntPtr(*(int*)a);
+        System.Runtime.InteropServices.GCHandle r = (System.Runtime.InteropServices.GCHandle)p;
+        b = (TormeraComponents.PPQGuiItem)r.Target;
+        return b;
+    }
+    [System.Security.SecuritySafeCritical]
+    internal static unsafe CDiskOperationsHandlerImpl GetDiskOperationsHandler(th* a) {
+        CDiskOperationsHandlerImpl b;
+        nint p = new System.IntPtr(*(int*)a);
+        System.Runtime.InteropServices.GCHandle r = (System.Runtime.InteropServices.GCHandle)p;
+        b = (CDiskOperationsHandlerImpl)r.Target;
+        return b;
+    }
+    [System.Security.SecuritySafeCritical]
+    internal static unsafe CDiskOperationsHandlerImpl ToDiskOperationsHandler(th* a) {
+        CDiskOperationsHandlerImpl b;
+        nint p = new System.IntPtr(*(int*)a);
+        System.Runtime.InteropServices.GCHandle r = (System.Runtime.InteropServices.GCHandle)p;
+        b = (CDiskOperationsHandlerImpl)r.Target;
+        return b;
+    }
+    [System.Diagnostics.DebuggerStepThrough]
+    [System.Security.SecurityCritical]
+    internal static unsafe th* AssignDiskOperationsHandler(th* a, CDiskOperationsHandlerImpl t) {
+        th* b;
+        nint p = new System.IntPtr(*(int*)a);
+        System.Runtime.InteropServices.GCHandle r = (System.Runtime.InteropServices.GCHandle)p;
+        r.Target = (object)t;
+        b = a;
+        return b;
+    }
+    [System.Security.SecurityCritical]
+    [System.Diagnostics.DebuggerStepThrough]
+    internal static unsafe void FreeDiskOperationsHandler(th* a) {
+        nint b = new System.IntPtr(*(int*)a);
+        System.Runtime.InteropServices.GCHandle p = (System.Runtime.InteropServices.GCHandle)b;
+        p.Free();
+        *(int*)a = 0;
+    }
+    [System.Security.SecuritySafeCritical]
+    [System.Diagnostics.DebuggerStepThrough]
+    internal static unsafe th* InitDiskOperationsHandler(th* a) {
+        System.IntPtr b = (nint)System.Runtime.InteropServices.GCHandle.Alloc((object)null);
+        *(int*)a = b.ToInt32();
+        return a;
+    }
+    [System.Security.SecurityCritical]
+    [System.Diagnostics.DebuggerStepThrough]
+    internal static unsafe ti* AssignMoInterface(ti* a, ManagedInterfaces.IMoInterfaceForPPQ t) {
+        ti* b;
+        nint p = new System.IntPtr(*(int*)a);
+        System.Runtime.InteropServices.GCHandle r = (System.Runtime.InteropServices.GCHandle)p;
+        r.Target = (object)t;
+        b = a;
+        return b;
+    }
+    [System.Diagnostics.DebuggerStepThrough]
+    [System.Security.SecurityCritical]
+    internal static unsafe void FreeMoInterface(ti* a) {
+        nint b = new System.IntPtr(*(int*)a);
+        System.Runtime.InteropServices.GCHandle p = (System.Runtime.InteropServices.GCHandle)b;
+        p.Free();
+        *(int*)a = 0;
+    }
+    [System.Security.SecuritySafeCritical]
+    [System.Diagnostics.DebuggerStepThrough]
+    internal static unsafe ti* InitMoInterface(ti* a) {
+        System.IntPtr b = (nint)System.Runtime.InteropServices.GCHandle.Alloc((object)null);
+        *(int*)a = b.ToInt32();
+        return a;
+    }
+    [System.Security.SecuritySafeCritical]
+    internal static unsafe ManagedInterfaces.ITormeraInterfaces GetTormeraInterfaces(tj* a) {
+        ManagedInterfaces.ITormeraInterfaces b;
+        nint p = new System.IntPtr(*(int*)a);
+        System.Runtime.InteropServices.GCHandle r = (System.Runtime.InteropServices.GCHandle)p;
+        b = (ManagedInterfaces.ITormeraInterfaces)r.Target;
+        return b;
+    }
+    [System.Diagnostics.DebuggerStepThrough]
+    [System.Security.SecurityCritical]
+    internal static unsafe tj* AssignTormeraInterfaces(tj* a, ManagedInterfaces.ITormeraInterfaces t) {
+        tj* b;
+        nint p = new System.IntPtr(*(int*)a);
+        System.Runtime.InteropServices.GCHandle r = (System.Runtime.InteropServices.GCHandle)p;
+        r.Target = (object)t;
+        b = a;
+        return b;
+    }
+    [System.Security.SecurityCritical]
+    [System.Diagnostics.DebuggerStepThrough]
+    internal static unsafe void FreeTormeraInterfaces(tj* a) {
+        nint b = new System.IntPtr(*(int*)a);
+        System.Runtime.InteropServices.GCHandle p = (System.Runtime.InteropServices.GCHandle)b;
+        p.Free();
+        *(int*)a = 0;
+    }
+    [System.Diagnostics.DebuggerStepThrough]
+    [System.Security.SecuritySafeCritical]
+    internal static unsafe tj* InitTormeraInterfaces(tj* a) {
+        System.IntPtr b = (nint)System.Runtime.InteropServices.GCHandle.Alloc((object)null);
+        *(int*)a = b.ToInt32();
+        return a;
+    }
+    [System.Security.SecuritySafeCritical]
+    internal static unsafe CProcessingItemsManager GetItemsManager(tk* a) {
+        CProcessingItemsManager b;
+        nint p = new System.IntPtr(*(int*)a);
+        System.Runtime.InteropServices.GCHandle r = (System.Runtime.InteropServices.GCHandle)p;
+        b = (CProcessingItemsManager)r.Target;
+        return b;
+    }
+    [System.Security.SecuritySafeCritical]
+    internal static unsafe CProcessingItemsManager ToItemsManager(tk* a) {
+        CProcessingItemsManager b;
+        nint p = new System.IntPtr(*(int*)a);
+        System.Runtime.InteropServices.GCHandle r = (System.Runtime.InteropServices.GCHandle)p;
+        b = (CProcessingItemsManager)r.Target;
+        return b;
+    }
+    [System.Diagnostics.DebuggerStepThrough]
+    [System.Security.SecurityCritical]
+    internal static unsafe tk* AssignItemsManager(tk* a, CProcessingItemsManager t) {
+        tk* b;
+        nint p = new System.IntPtr(*(int*)a);
+        System.Runtime.InteropServices.GCHandle r = (System.Runtime.InteropServices.GCHandle)p;
+        r.Target = (object)t;
+        b = a;
+        return b;
+    }
+    [System.Diagnostics.DebuggerStepThrough]
+    [System.Security.SecurityCritical]
+    internal static unsafe void FreeItemsManager(tk* a) {
+        nint b = new System.IntPtr(*(int*)a);
+        System.Runtime.InteropServices.GCHandle p = (System.Runtime.InteropServices.GCHandle)b;
+        p.Free();
+        *(int*)a = 0;
+    }
+    [System.Security.SecuritySafeCritical]
+    [System.Diagnostics.DebuggerStepThrough]
+    internal static unsafe tk* InitItemsManager(tk* a) {
+        System.IntPtr b = (nint)System.Runtime.InteropServices.GCHandle.Alloc((object)null);
+        *(int*)a = b.ToInt32();
+        return a;
+    }
+    [System.Security.SecuritySafeCritical]
+    internal static unsafe System.Collections.Generic.List<TormeraComponents.PPQGuiItem> GetGuiItems(tl* a) {
+        System.Collections.Generic.List<TormeraComponents.PPQGuiItem> b;
+        nint p = new System.IntPtr(*(int*)a);
+        System.Runtime.InteropServices.GCHandle r = (System.Runtime.InteropServices.GCHandle)p;
+        b = (System.Collections.Generic.List<TormeraComponents.PPQGuiItem>)r.Target;
+        return b;
+    }
+    [System.Security.SecuritySafeCritical]
+    internal static unsafe System.Collections.Generic.List<TormeraComponents.PPQGuiItem> ToGuiItems(tl* a) {
+        System.Collections.Generic.List<TormeraComponents.PPQGuiItem> b;
+        nint p = new System.IntPtr(*(int*)a);
+        System.Runtime.InteropServices.GCHandle r = (System.Runtime.InteropServices.GCHandle)p;
+        b = (System.Collections.Generic.List<TormeraComponents.PPQGuiItem>)r.Target;
+        return b;
+    }
+    [System.Security.SecurityCritical]
+    [System.Diagnostics.DebuggerStepThrough]
+    internal static unsafe tl* AssignGuiItems(tl* a, System.Collections.Generic.List<TormeraComponents.PPQGuiItem> t) {
+        tl* b;
+        nint p = new System.IntPtr(*(int*)a);
+        System.Runtime.InteropServices.GCHandle r = (System.Runtime.InteropServices.GCHandle)p;
+        r.Target = (object)t;
+        b = a;
+        return b;
+    }
+    [System.Diagnostics.DebuggerStepThrough]
+    [System.Security.SecurityCritical]
+    internal static unsafe void FreeGuiItems(tl* a) {
+        nint b = new System.IntPtr(*(int*)a);
+        System.Runtime.InteropServices.GCHandle p = (System.Runtime.InteropServices.GCHandle)b;
+        p.Free();
+        *(int*)a = 0;
+    }
+    [System.Diagnostics.DebuggerStepThrough]
+    [System.Security.SecuritySafeCritical]
+    internal static unsafe tl* InitGuiItems(tl* a) {
+        System.IntPtr b = (nint)System.Runtime.InteropServices.GCHandle.Alloc((object)null);
+        *(int*)a = b.ToInt32();
+        return a;
+    }
+    internal static unsafe void* GetUntypedDeleter(boost.detail.to* a) {
+        // These deleter lookups always return null, so no deleter can be found through them.
+        return null;
+    }
+    internal static unsafe void* GetDeleter(boost.detail.to* a, type_info* A_0) {
+        return null;
+    }
+    internal static unsafe void* GetLocalDeleter(boost.detail.to* a, type_info* A_0) {
+        return null;
+    }
+    internal static unsafe void Dispose(boost.detail.to* a) {
+        // The worker pointer is stored at offset 12 of the control block.
+        DeleteAutoMovieTagWorker(*(CPPAutoMovieTagWorker**)((nint)a + 12));
+    }
+    internal static unsafe void DeleteAutoMovieTagWorker(CPPAutoMovieTagWorker* worker) {
+        // A null worker is ignored. Otherwise eim runs before the 48 bytes are freed, so the
+        // worker is torn down before its memory goes away.
+        if (worker != null) {
+            eim(worker);
+            delete((void*)worker, 48u);
+        }
+    }
+    internal static unsafe void ReleaseNodes(std.ty* a) {
+        std.ue* b = (std.ue*)a;
+        // The same pointer is passed as both arguments, cast to two types. The two ReleaseNodes
+        // overloads do the same thing.
+        dnu(b, (std.uf*)a);
+    }
+    internal static unsafe void ReleaseNodes(std.ua* a) {
+        std.ue* b = (std.ue*)a;
+        dnu(b, (std.uf*)a);
+    }
+}

@@ -1,0 +1,874 @@
+using System;
+
+internal partial class @Module1
+{
+    [System.Security.SecuritySafeCritical()]
+    internal unsafe static TormeraItems.ManagedTormeraItemState btw(am* root) {
+        // The first 4 bytes of the native object hold a GCHandle stored as a 32-bit integer. The
+        // cast back only works while that handle has not been freed.
+        var StateAsIntPtr = new System.IntPtr(*(int*)root);
+        System.Runtime.InteropServices.GCHandle RetrievedState = ((System.Runtime.InteropServices.GCHandle)StateAsIntPtr);
+        return (TormeraItems.ManagedTormeraItemState)RetrievedState.Target;
+    }
+
+    internal unsafe static void delete(void* pointer, void* place, f.__clr_placement_new_t tag) {
+    }
+
+    internal unsafe static void bue(CUniqueTormeraId* id) {
+        ebx((ATL.ak*)id);
+    }
+
+    internal unsafe static void bui(CTormeraItemState* state, int iFlags) {
+        // The managed state root sits 4 bytes into the native item state, and the flags are
+        // written straight into the managed object.
+        but((am*)((((nint)state) + 4))).@currentJobFlags = iFlags;
+    }
+
+    internal unsafe static void buq(CFormatString* formatString) {
+        ebx((ATL.ak*)formatString);
+    }
+
+    internal unsafe static void bus(CTormeraItemState* state) {
+        // The status and tooltip strings sit at offsets 60 and 64. Each is copied into a new
+        // managed string, so later native changes do not show through.
+        but((am*)((((nint)state) + 4))).@ProcessingStatus = new string(ecg((ATL.av*)((((nint)state) + 60))));
+        but((am*)((((nint)state) + 4))).@StatusTooltip = new string(ecg((ATL.av*)((((nint)state) + 64))));
+    }
+
+    [System.Security.SecuritySafeCritical()]
+    internal unsafe static TormeraItems.ManagedTormeraItemState but(am* root) {
+        var StateAsIntPtr = new System.IntPtr(*(int*)root);
+        System.Runtime.InteropServices.GCHandle RetrievedState = ((System.Runtime.InteropServices.GCHandle)StateAsIntPtr);
+        return (TormeraItems.ManagedTormeraItemState)RetrievedState.Target;
+    }
+
+    [System.Diagnostics.DebuggerStepThrough()]
+    [System.Security.SecurityCritical()]
+    internal unsafe static am* buu(am* root, TormeraItems.ManagedTormeraItemState @t) {
+        var StateAsIntPtr = new System.IntPtr(*(int*)root);
+        System.Runtime.InteropServices.GCHandle @RetrievedState = ((System.Runtime.InteropServices.GCHandle)StateAsIntPtr);
+        // Only the target is replaced. The handle value stored in native memory stays the same, so
+        // other copies of the root remain valid.
+        @RetrievedState.Target = @t;
+        return root;
+    }
+
+    [System.Diagnostics.DebuggerStepThrough()]
+    [System.Security.SecurityCritical()]
+    internal unsafe static void buv(am* root) {
+        var StateAsIntPtr = new System.IntPtr(*(int*)root);
+        System.Runtime.InteropServices.GCHandle @RetrievedState = ((System.Runtime.InteropServices.GCHandle)StateAsIntPtr);
+        // The handle is freed and the slot is then zeroed, so that a later read fails on a zero
+        // handle instead of reusing a freed one.
+        RetrievedState.Free();
+        *((int*)(root)) = 0;
+    }
+
+    [System.Diagnostics.DebuggerStepThrough()]
+    [System.Security.SecuritySafeCritical()]
+    internal unsafe static am* buw(am* root) {
+        // A handle to null is allocated first, and the target is set later through the matching
+        // setter. The native slot is therefore never left holding a stale or random value.
+        var NewHandle = System.Runtime.InteropServices.GCHandle.Alloc(null);
+        *((int*)(root)) = ((System.IntPtr)NewHandle).ToInt32();
+        return root;
+    }
+
+    internal unsafe static void buy(CSingleLock* singleLock) {
+        ecb(singleLock);
+    }
+
+    internal unsafe static void bva(void* p) {
+        delete(p);
+    }
+
+    internal unsafe static int bvc(CCriticalSection* section) {
+        uint @hr;
+        // The critical section sits 8 bytes into the object. A zero spin count means waiters block
+        // at once instead of spinning.
+        if ((InitializeCriticalSectionAndSpinCount((_RTL_CRITICAL_SECTION*)((((nint)section) + 8)), 0u) == 0)) {
+            @hr = GetLastError();
+            // Non-positive codes pass through unchanged. Positive Win32 codes keep their low 16
+            // bits and gain facility 7 and the failure bit. For example, error 5 becomes
+            // 0x80070005.
+            return (int)((((int)@hr) <= 0) ?
+                @hr :
+                (((@hr & 65535u) | 458752u) | 2147483648u));
+        } else {
+            return 0;
+        }
+    }
+
+    internal static void bve(int hr) {
+        // This one code raises the memory exception, and every other code raises an OLE exception
+        // carrying the same value.
+        if ((hr == -2147024882)) {
+            AfxThrowMemoryException();
+        } else {
+            AfxThrowOleException(hr);
+        }
+    }
+
+    [System.Security.SecuritySafeCritical()]
+    internal unsafe static MediaManager.Tagging.TagsCollection bvg(aq* root) {
+        var StateAsIntPtr = new System.IntPtr(*(int*)root);
+        System.Runtime.InteropServices.GCHandle RetrievedState = ((System.Runtime.InteropServices.GCHandle)StateAsIntPtr);
+        return (MediaManager.Tagging.TagsCollection)RetrievedState.Target;
+    }
+
+    [System.Security.SecuritySafeCritical()]
+    internal unsafe static MediaManager.Tagging.TagsCollection bvh(aq* root) {
+        var StateAsIntPtr = new System.IntPtr(*(int*)root);
+        System.Runtime.InteropServices.GCHandle RetrievedState = ((System.Runtime.InteropServices.GCHandle)StateAsIntPtr);
+        return (MediaManager.Tagging.TagsCollection)RetrievedState.Target;
+    }
+
+    [System.Security.SecuritySafeCritical()]
+    internal unsafe static string bvi(at* root) {
+        var StateAsIntPtr = new System.IntPtr(*(int*)root);
+        System.Runtime.InteropServices.GCHandle RetrievedState = ((System.Runtime.InteropServices.GCHandle)StateAsIntPtr);
+        return (string)RetrievedState.Target;
+    }
+
+    internal unsafe static void bvj(IPostProcessingQueue.CJob* job, ATL.ak* @statusText, ATL.ak* @tooltipText, int* @iProgressPercent) {
+        ech((ATL.av*)@statusText);
+        ech((ATL.av*)@tooltipText);
+        (*@iProgressPercent) = (-1);
+    }
+
+    internal unsafe static void bvp(std.thread* thread) {
+        // A nonzero thread id at offset 4 means the thread is still joinable. Destroying it in
+        // that state ends the process, which matches std::thread rules.
+        bool IsJoinable = (*(int*)((((nint)thread) + 4)) != 0);
+        if (IsJoinable) {
+            terminate();
+        }
+    }
+
+    internal unsafe static void bvu(IMovieSubtitlesSyncProgress* p) {
+    }
+
+    internal unsafe static void bvx(std.em* container) {
+        std.fq* @_Myt = (std.fq*)container;
+        bzk(@_Myt, (std.fr*)container);
+    }
+
+    internal unsafe static void bwl(std.en* container) {
+        std.fs* @_Myt = (std.fs*)container;
+        bzm(@_Myt, (std.ft*)container);
+    }
+
+    internal unsafe static void bwp(std.eq* container) {
+        std.fx* @_Myt = (std.fx*)container;
+        bzq(@_Myt, (std.fy*)container);
+    }
+
+    internal unsafe static void bws(std.es* container) {
+        std.fu* @_Myt = (std.fu*)container;
+        bzo(@_Myt, (std.fv*)container);
+    }
+
+    internal unsafe static void bwu(std.et* container) {
+        std.fn* @_Myt = (std.fn*)container;
+        bzf(@_Myt, (std.fo*)container);
+    }
+
+    internal unsafe static std.er* bwy(std.ep* vector, std.er* value) {
+        std.gq* @_Myt = (std.gq*)vector;
+        std.er** @_Myptr = (std.er**)((((nint)@_Myt) + 4));
+        // When the last pointer differs from the end of capacity there is still room, so the
+        // element is built in place. Otherwise the call goes to the path that reallocates.
+        if ((*(int*)@_Myptr != *(int*)((((nint)@_Myt) + 8)))) {
+            return bwz(vector, value);
+        } else {
+            std.er* @_Right = value;
+            return bzd(vector, *(int*)@_Myptr, @_Right);
+        }
+    }
+
+    internal unsafe static void bxa(PPQSubtitleJob.n.__l3.eu* p) {
+        ebx((ATL.ak*)p);
+    }
+
+    internal unsafe static void bxd(std.ey* container) {
+        bxy(container);
+    }
+
+    internal unsafe static void bxe(std.ez* container) {
+        bya(container);
+    }
+
+    internal unsafe static ATL.ak* bxg(std.fb* vector, ATL.ak* value) {
+        std.ho* @_Myt = (std.ho*)vector;
+        ATL.ak** @_Myptr = (ATL.ak**)((((nint)@_Myt) + 4));
+        if ((*(int*)@_Myptr != *(int*)((((nint)@_Myt) + 8)))) {
+            return bxh(vector, value);
+        } else {
+            ATL.ak* @_Right = value;
+            return bzi(vector, *(int*)@_Myptr, @_Right);
+        }
+    }
+
+    internal unsafe static ATL.ak* bxh(std.fb* vector, ATL.ak* value) {
+        ATL.ak** @_Myptr = (ATL.ak**)((((nint)((std.ho*)(vector))) + 4));
+        ATL.ak* @_Right = value;
+        int @_Where = *(int*)@_Myptr;
+        ebw(@_Where, @_Right);
+        ATL.ak* @_Ptr = *@_Myptr;
+        *((int*)(@_Myptr)) = *(((int*)(@_Myptr))) + 4;
+        return @_Ptr;
+    }
+
+    internal unsafe static void bxi(std.fb* vector) {
+        bye(vector);
+    }
+
+    [System.Security.SecuritySafeCritical()]
+    internal unsafe static System.Collections.Generic.List<PPQSubtitleJob.SubtitleFile> bxk(fd* root) {
+        var StateAsIntPtr = new System.IntPtr(*(int*)root);
+        System.Runtime.InteropServices.GCHandle RetrievedState = ((System.Runtime.InteropServices.GCHandle)StateAsIntPtr);
+        return (System.Collections.Generic.List<PPQSubtitleJob.SubtitleFile>)RetrievedState.Target;
+    }
+
+    [System.Security.SecuritySafeCritical()]
+    internal unsafe static System.Collections.Generic.List<PPQSubtitleJob.SubtitleFile> bxl(fd* root) {
+        var StateAsIntPtr = new System.IntPtr(*(int*)root);
+        System.Runtime.InteropServices.GCHandle RetrievedState = ((System.Runtime.InteropServices.GCHandle)StateAsIntPtr);
+        return (System.Collections.Generic.List<PPQSubtitleJob.SubtitleFile>)RetrievedState.Target;
+    }
+
+    [System.Diagnostics.DebuggerStepThrough()]
+    [System.Security.SecurityCritical()]
+    internal unsafe static fd* bxm(fd* root, System.Collections.Generic.List<PPQSubtitleJob.SubtitleFile> @t) {
+        var StateAsIntPtr = new System.IntPtr(*(int*)root);
+        System.Runtime.InteropServices.GCHandle @RetrievedState = ((System.Runtime.InteropServices.GCHandle)StateAsIntPtr);
+        @RetrievedState.Target = @t;
+        return root;
+    }
+
+    [System.Diagnostics.DebuggerStepThrough()]
+    [System.Security.SecurityCritical()]
+    internal unsafe static void bxn(fd* root) {
+        var StateAsIntPtr = new System.IntPtr(*(int*)root);
+        System.Runtime.InteropServices.GCHandle @RetrievedState = ((System.Runtime.InteropServices.GCHandle)StateAsIntPtr);
+        // Same pattern as the state root: free the handle, then zero the slot so it cannot be
+        // freed twice.
+        RetrievedState.Free();
+        *((int*)(root)) = 0;
+    }
+
+    [System.Diagnostics.DebuggerStepThrough()]
+    [System.Security.SecuritySafeCritical()]
+    internal unsafe static fd* bxo(fd* root) {
+        // Allocates an empty handle for the subtitle list. The list itself is attached afterwards
+        // by replacing the target.
+        var NewHandle = System.Runtime.InteropServices.GCHandle.Alloc(null);
+        *((int*)(root)) = ((System.IntPtr)NewHandle).ToInt32();
+        return root;
+    }
+
+    internal unsafe static void bxs(std.ep* vector) {
+        std.gq* @_Myt = (std.gq*)vector;
+        std.er** @_First = (std.er**)@_Myt;
+        std.er** @_Mylast = (std.er**)((((nint)@_Myt) + 4));
+        std.er* @_Last = *@_Mylast;
+        std.er* @_Ptr = *@_First;
+        // Each 8-byte element is destroyed, and then last is set back to first. Capacity is kept,
+        // so a cleared vector can be refilled without reallocating.
+        while ((@_Ptr != @_Last)) {
+            std.hl* @_Al = (std.hl*)@_Ptr;
+            cdq(@_Al, (std.hn*)@_Ptr);
+            @_Ptr = (std.er*)((((nint)@_Ptr) + 8));
+        }
+
+        (*@_Mylast) = (*@_First);
+    }
+
+    internal unsafe static void bxt(std.ep* vector) {
+        byk(vector);
+    }
+
+    internal unsafe static std.ep* bxu(std.ep* vector) {
+        (*((int*)(vector))) = 0;
+        (*((int*)((((nint)vector) + 4)))) = 0;
+        (*((int*)((((nint)vector) + 8)))) = 0;
+        return vector;
+    }
+
+    internal unsafe static void bxv(std.an* registration) {
+        // The registration is released only when a nonzero id is stored at offset 4.
+        if ((*((int*)((((nint)registration) + 4))) != 0)) {
+            cgg(*((int*)((((nint)registration) + 4))));
+        }
+    }
+
+    internal unsafe static void bxw(std.ao* registration) {
+        if ((*((int*)((((nint)registration) + 4))) != 0)) {
+            cgg(*((int*)((((nint)registration) + 4))));
+        }
+    }
+
+    internal unsafe static void bxx(std.fj* guard) {
+        // The guard cleans up only while it still holds a pointer. When it has been zeroed, the
+        // owner has taken over the storage.
+        if ((*((int*)(guard)) != 0)) {
+            byk(*((std.ep**)(guard)));
+        }
+    }
+
+    internal unsafe static std.du* byc(std.du* iterator, std.er* @_Parg, std._Container_base0* @_Pvector) {
+        (*((std.er**)(iterator))) = @_Parg;
+        return iterator;
+    }
+
+    internal unsafe static std.fr* byf(std.dz* container) {
+        std.fr* @_Pal = (std.fr*)container;
+        return @_Pal;
+    }
+
+    internal unsafe static std.ft* byh(std.ea* container) {
+        std.ft* @_Pal = (std.ft*)container;
+        return @_Pal;
+    }
+
+    internal unsafe static void byl(std.ep* vector, uint _Newcapacity) {
+        std.er* @_Newvec = bys((std.fh*)vector, _Newcapacity);
+        std.gq* @_Myt = (std.gq*)vector;
+        std.er** @_Myfirst = (std.er**)@_Myt;
+        std.er** @_Mylast = (std.er**)((((nint)@_Myt) + 4));
+        (*@_Myfirst) = @_Newvec;
+        (*@_Mylast) = @_Newvec;
+        std.er** @_Myend = (std.er**)((((nint)@_Myt) + 8));
+        (*@_Myend) = (std.er*)((((nint)@_Newvec) + ((int)_Newcapacity * 8)));
+    }
+
+    internal unsafe static void bym(std.ep* vector, std.er* @_First, std.er* @_Last) {
+        std.er* @_Ptr = @_First;
+        while ((@_Ptr != @_Last)) {
+            std.hl* @_Al = (std.hl*)@_Ptr;
+            cdq(@_Al, (std.hn*)@_Ptr);
+            @_Ptr = (std.er*)((((nint)@_Ptr) + 8));
+        }
+    }
+
+    internal unsafe static std.dx* byo(std.dx* iterator, std.ga* @_Pnode, std.gb* @_Plist) {
+        (*((std.ga**)(iterator))) = @_Pnode;
+        return iterator;
+    }
+
+    internal unsafe static void byq(std.fa* left, std.fa* @_Right) {
+        std.fn* @_Left = (std.fn*)left;
+        std.fn* @_Left_hold = (std.fn*)@_Right;
+        std.gs* @_Temp = *((std.gs**)(@_Left));
+        *((std.gs**)(@_Left)) = *((std.gs**)(@_Left_hold));
+        *((std.gs**)(@_Left_hold)) = @_Temp;
+        uint* @_Right_size = (uint*)((((nint)@_Left_hold) + 4));
+        uint* @_Left_size = (uint*)((((nint)@_Left) + 4));
+        uint @_Temp_size = (*@_Left_size);
+        (*@_Left_size) = (*@_Right_size);
+        (*@_Right_size) = @_Temp_size;
+    }
+
+    internal unsafe static void byr(std.fb* vector, ATL.ak* @_First, ATL.ak* @_Last) {
+        ATL.ak* @_Ptr = @_First;
+        while ((@_Ptr != @_Last)) {
+            ebx(@_Ptr);
+            // ATL strings are 4 bytes each, and each one in the half-open range is released.
+            @_Ptr = (ATL.ak*)((((nint)@_Ptr) + 4));
+        }
+    }
+
+    internal unsafe static std.er* bys(std.fh* allocator, uint _Count) {
+        uint @_Max_possible_count = 536870911;
+        // The limit keeps count times 8 within 32 bits. Above it, cgd is called before any
+        // multiply can overflow.
+        if ((_Count > @_Max_possible_count)) {
+            cgd();
+        }
+
+        uint @_Bytes = (_Count * 8);
+        void* @_Ptr;
+        // Blocks of 4096 bytes or more go through cge and smaller ones through plain new. A count
+        // of zero allocates nothing and returns null, so callers must not treat null as failure.
+        if (@_Bytes >= 4096) {
+            @_Ptr = cge(@_Bytes);
+        } else if (@_Bytes != 0) {
+            @_Ptr = @new(@_Bytes);
+        } else {
+            @_Ptr = null;
+        }
+        return (std.er*)(@_Ptr);
+    }
+
+    internal unsafe static std.dx* byv(std.gc* allocator, uint _Count) {
+        uint @_Max_possible_count = 1073741823;
+        if ((_Count > @_Max_possible_count)) {
+            cgd();
+        }
+
+        uint @_Bytes = (_Count * 4);
+        void* @_Ptr;
+        if (@_Bytes >= 4096) {
+            @_Ptr = cge(@_Bytes);
+        } else if (@_Bytes != 0) {
+            @_Ptr = @new(@_Bytes);
+        } else {
+            @_Ptr = null;
+        }
+        return (std.dx*)(@_Ptr);
+    }
+
+    internal unsafe static void byx(std.dz* tree) {
+        std.fq* @_Myt = (std.fq*)tree;
+        std.gf* @_Head = *((std.gf**)(@_Myt));
+        std.gf* @_Pnode = *((std.gf**)((((nint)@_Head) + 4)));
+        std.fr* @_Al = (std.fr*)tree;
+        // Byte 13 of a node marks the head sentinel. The loop walks right children and frees each
+        // left subtree first, then resets the head to point at itself with a size of zero.
+        while ((*((sbyte*)((((nint)@_Pnode) + 13))) == 0)) {
+            bzz(@_Myt, @_Al, *((std.gf**)((((nint)@_Pnode) + 8))));
+            std.gf* @_Pnext = *((std.gf**)(@_Pnode));
+            cdl(@_Al, @_Pnode);
+            @_Pnode = @_Pnext;
+        }
+
+        (*((std.gf**)((((nint)@_Head) + 4)))) = @_Head;
+        (*((std.gf**)(@_Head))) = @_Head;
+        (*((std.gf**)((((nint)@_Head) + 8)))) = @_Head;
+        (*((int*)((((nint)@_Myt) + 4)))) = 0;
+    }
+
+    internal unsafe static void byy(std.ea* tree) {
+        std.fs* @_Myt = (std.fs*)tree;
+        std.gg* @_Head = *((std.gg**)(@_Myt));
+        std.gg* @_Pnode = *((std.gg**)((((nint)@_Head) + 4)));
+        std.ft* @_Al = (std.ft*)tree;
+        while ((*((sbyte*)((((nint)@_Pnode) + 13))) == 0)) {
+            caa(@_Myt, @_Al, *((std.gg**)((((nint)@_Pnode) + 8))));
+            std.gg* @_Pnext = *((std.gg**)(@_Pnode));
+            cdm(@_Al, @_Pnode);
+            @_Pnode = @_Pnext;
+        }
+
+        (*((std.gg**)((((nint)@_Head) + 4)))) = @_Head;
+        (*((std.gg**)(@_Head))) = @_Head;
+        (*((std.gg**)((((nint)@_Head) + 8)))) = @_Head;
+        (*((int*)((((nint)@_Myt) + 4)))) = 0;
+    }
+
+    internal unsafe static std.ga* byz(std.gd* allocator, uint _Count) {
+        // A 32-byte element gives a limit of 134217727. For example, 4 elements take 128 bytes and
+        // use plain new.
+        uint @_Max_possible_count = 134217727;
+        if ((_Count > @_Max_possible_count)) {
+            cgd();
+        }
+
+        uint @_Bytes = (_Count * 32);
+        void* @_Ptr;
+        if (@_Bytes >= 4096) {
+            @_Ptr = cge(@_Bytes);
+        } else if (@_Bytes != 0) {
+            @_Ptr = @new(@_Bytes);
+        } else {
+            @_Ptr = null;
+        }
+        return (std.ga*)(@_Ptr);
+    }
+
+    internal unsafe static std.chrono.ff* bzb(std.chrono.ff* duration, std.chrono.eo* @_Dur) {
+        (*((long*)(duration))) = (*((long*)(@_Dur)) * 1000L);
+        return duration;
+    }
+
+    internal unsafe static std.gs* bzs(std.fo* @_Al) {
+        std.gs* @_Hnode = can(@_Al, 1u);
+        (*((std.gs**)(@_Hnode))) = @_Hnode;
+        (*((std.gs**)((((nint)@_Hnode) + 4)))) = @_Hnode;
+        (*((std.gs**)((((nint)@_Hnode) + 8)))) = @_Hnode;
+        (*((sbyte*)((((nint)@_Hnode) + 12)))) = 1;
+        (*((sbyte*)((((nint)@_Hnode) + 13)))) = 1;
+        return @_Hnode;
+    }
+
+    internal unsafe static std.gf* bzt(std.fr* @_Al) {
+        std.gf* @_Hnode = cau(@_Al, 1u);
+        (*((std.gf**)(@_Hnode))) = @_Hnode;
+        (*((std.gf**)((((nint)@_Hnode) + 4)))) = @_Hnode;
+        (*((std.gf**)((((nint)@_Hnode) + 8)))) = @_Hnode;
+        (*((sbyte*)((((nint)@_Hnode) + 12)))) = 1;
+        (*((sbyte*)((((nint)@_Hnode) + 13)))) = 1;
+        return @_Hnode;
+    }
+
+    internal unsafe static std.gg* bzv(std.ft* @_Al) {
+        std.gg* @_Hnode = caw(@_Al, 1u);
+        (*((std.gg**)(@_Hnode))) = @_Hnode;
+        (*((std.gg**)((((nint)@_Hnode) + 4)))) = @_Hnode;
+        (*((std.gg**)((((nint)@_Hnode) + 8)))) = @_Hnode;
+        (*((sbyte*)((((nint)@_Hnode) + 12)))) = 1;
+        (*((sbyte*)((((nint)@_Hnode) + 13)))) = 1;
+        return @_Hnode;
+    }
+
+    internal unsafe static std.gt* bzx(std.fv* @_Al) {
+        std.gt* @_Hnode = cay(@_Al, 1u);
+        (*((std.gt**)(@_Hnode))) = @_Hnode;
+        (*((std.gt**)((((nint)@_Hnode) + 4)))) = @_Hnode;
+        (*((std.gt**)((((nint)@_Hnode) + 8)))) = @_Hnode;
+        (*((sbyte*)((((nint)@_Hnode) + 12)))) = 1;
+        (*((sbyte*)((((nint)@_Hnode) + 13)))) = 1;
+        return @_Hnode;
+    }
+
+    internal unsafe static std.gu* bzy(std.fy* @_Al) {
+        std.gu* @_Hnode = cbd(@_Al, 1u);
+        (*((std.gu**)(@_Hnode))) = @_Hnode;
+        (*((std.gu**)((((nint)@_Hnode) + 4)))) = @_Hnode;
+        (*((std.gu**)((((nint)@_Hnode) + 8)))) = @_Hnode;
+        (*((sbyte*)((((nint)@_Hnode) + 12)))) = 1;
+        (*((sbyte*)((((nint)@_Hnode) + 13)))) = 1;
+        return @_Hnode;
+    }
+
+    internal unsafe static void bzz(std.fq* tree, std.fr* @_Al, std.gf* @_Rootnode) {
+        // Recursion goes down one side of each node and the loop moves along the other, so the
+        // stack depth grows only along one direction of the tree.
+        while ((*((sbyte*)((((nint)@_Rootnode) + 13))) == 0)) {
+            bzz(tree, @_Al, *((std.gf**)((((nint)@_Rootnode) + 8))));
+            std.gf* @_Pnext = *((std.gf**)(@_Rootnode));
+            cdl(@_Al, @_Rootnode);
+            @_Rootnode = @_Pnext;
+        }
+    }
+
+    internal unsafe static void caa(std.fs* tree, std.ft* @_Al, std.gg* @_Rootnode) {
+        while ((*((sbyte*)((((nint)@_Rootnode) + 13))) == 0)) {
+            caa(tree, @_Al, *((std.gg**)((((nint)@_Rootnode) + 8))));
+            std.gg* @_Pnext = *((std.gg**)(@_Rootnode));
+            cdm(@_Al, @_Rootnode);
+            @_Rootnode = @_Pnext;
+        }
+    }
+
+    internal unsafe static void cab(std.gv* value) {
+    }
+
+    [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
+    internal unsafe static bool caj(std.ew* table) {
+        uint @_Oldsize = *((uint*)((((nint)table) + 8)));
+        uint @_Newsize = @_Oldsize + 1;
+        float @_Max_load_factor = *((float*)(table));
+        uint @_Bucket_count = *((uint*)((((nint)table) + 28)));
+        // Returns true when inserting one more element would push the load factor past the
+        // maximum, so the caller must rehash first. For example, with a max load factor of 1.0, 8
+        // buckets and 8 elements, 9 / 8 = 1.125 exceeds 1.0. Zero buckets gives infinity, which
+        // also reports true.
+        return @_Max_load_factor < (double)(float)@_Newsize / (double)(float)@_Bucket_count;
+    }
+
+    internal unsafe static std.ga* cal(std.ew* table, uint @_Hashval, std.ga* @_Insert_before, std.ga* @_Newnode) {
+        // The node is linked into the doubly linked list and the count is raised before the bucket
+        // bounds are touched, because the bucket checks compare against the neighbours found here.
+        std.ga* @_Insert_after = *((std.ga**)((((nint)@_Insert_before) + 4)));
+        (*((int*)((((nint)table) + 8)))) = (*((int*)((((nint)table) + 8))) + 1);
+        (*((std.ga**)(@_Newnode))) = @_Insert_before;
+        (*((std.ga**)((((nint)@_Newnode) + 4)))) = @_Insert_after;
+        (*((std.ga**)(@_Insert_after))) = @_Newnode;
+        (*((std.ga**)((((nint)@_Insert_before) + 4)))) = @_Newnode;
+        std.ga* @_Head = *((std.ga**)((((nint)table) + 4)));
+        std.dx* @_Vec = *((std.dx**)((((nint)table) + 12)));
+        // The hash is masked, not taken modulo, so the mask at offset 24 must be one less than a
+        // power-of-two bucket count for every bucket to be reachable.
+        uint @_Bucket = @_Hashval & *((uint*)((((nint)table) + 24)));
+        // Each bucket takes two adjacent slots in the bucket vector, a low and a high node
+        // pointer. Bucket 3 uses slots 6 and 7, at byte offsets 24 and 28.
+        std.ga** @_Bucket_lo = (std.ga**)((((nint)@_Vec) + (int)((@_Bucket << 1) * 4u)));
+        std.ga** @_Bucket_hi = (std.ga**)((((nint)@_Vec) + (int)(((@_Bucket << 1) + 1u) * 4u)));
+        // An empty bucket still points at the list head, so the new node becomes both of its ends.
+        // Otherwise an end is moved only when the node was linked in directly beside it.
+        if ((*@_Bucket_lo == @_Head)) {
+            (*@_Bucket_lo) = @_Newnode;
+            (*@_Bucket_hi) = @_Newnode;
+        } else if ((*@_Bucket_lo == @_Insert_before)) {
+            (*@_Bucket_lo) = @_Newnode;
+        } else if ((*@_Bucket_hi == @_Insert_after)) {
+            (*@_Bucket_hi) = @_Newnode;
+        }
+
+        return @_Newnode;
+    }
+
+    internal unsafe static std.gs* can(std.fo* allocator, uint _Count) {
+        // A 24-byte node gives a limit of 178956970. At 171 nodes the request reaches 4104 bytes
+        // and switches to cge.
+        uint @_Max_possible_count = 178956970;
+        if ((_Count > @_Max_possible_count)) {
+            cgd();
+        }
+
+        uint @_Bytes = (_Count * 24);
+        void* @_Ptr;
+        if (@_Bytes >= 4096) {
+            @_Ptr = cge(@_Bytes);
+        } else if (@_Bytes != 0) {
+            @_Ptr = @new(@_Bytes);
+        } else {
+            @_Ptr = null;
+        }
+        return (std.gs*)(@_Ptr);
+    }
+
+    internal unsafe static std.hn* cap(std.ei* container) {
+        std.hn* @_Pal = (std.hn*)container;
+        return @_Pal;
+    }
+
+    internal unsafe static std.gf* cau(std.fr* allocator, uint _Count) {
+        uint @_Max_possible_count = 178956970;
+        if ((_Count > @_Max_possible_count)) {
+            cgd();
+        }
+
+        uint @_Bytes = (_Count * 24);
+        void* @_Ptr;
+        if (@_Bytes >= 4096) {
+            @_Ptr = cge(@_Bytes);
+        } else if (@_Bytes != 0) {
+            @_Ptr = @new(@_Bytes);
+        } else {
+            @_Ptr = null;
+        }
+        return (std.gf*)(@_Ptr);
+    }
+
+    internal unsafe static std.gg* caw(std.ft* allocator, uint _Count) {
+        uint @_Max_possible_count = 178956970;
+        if ((_Count > @_Max_possible_count)) {
+            cgd();
+        }
+
+        uint @_Bytes = (_Count * 24);
+        void* @_Ptr;
+        if (@_Bytes >= 4096) {
+            @_Ptr = cge(@_Bytes);
+        } else if (@_Bytes != 0) {
+            @_Ptr = @new(@_Bytes);
+        } else {
+            @_Ptr = null;
+        }
+        return (std.gg*)(@_Ptr);
+    }
+
+    internal unsafe static std.gt* cay(std.fv* allocator, uint _Count) {
+        uint @_Max_possible_count = 178956970;
+        if ((_Count > @_Max_possible_count)) {
+            cgd();
+        }
+
+        uint @_Bytes = (_Count * 24);
+        void* @_Ptr;
+        if (@_Bytes >= 4096) {
+            @_Ptr = cge(@_Bytes);
+        } else if (@_Bytes != 0) {
+            @_Ptr = @new(@_Bytes);
+        } else {
+            @_Ptr = null;
+        }
+        return (std.gt*)(@_Ptr);
+    }
+
+    internal unsafe static std.gu* cbd(std.fy* allocator, uint _Count) {
+        uint @_Max_possible_count = 178956970;
+        if ((_Count > @_Max_possible_count)) {
+            cgd();
+        }
+
+        uint @_Bytes = (_Count * 24);
+        void* @_Ptr;
+        if (@_Bytes >= 4096) {
+            @_Ptr = cge(@_Bytes);
+        } else if (@_Bytes != 0) {
+            @_Ptr = @new(@_Bytes);
+        } else {
+            @_Ptr = null;
+        }
+        return (std.gu*)(@_Ptr);
+    }
+
+    internal unsafe static ATL.ak* cbe(std.fp* allocator, uint _Count) {
+        uint @_Max_possible_count = 1073741823;
+        if ((_Count > @_Max_possible_count)) {
+            cgd();
+        }
+
+        uint @_Bytes = (_Count * 4);
+        void* @_Ptr;
+        if (@_Bytes >= 4096) {
+            @_Ptr = cge(@_Bytes);
+        } else if (@_Bytes != 0) {
+            @_Ptr = @new(@_Bytes);
+        } else {
+            @_Ptr = null;
+        }
+        return (ATL.ak*)(@_Ptr);
+    }
+
+    internal unsafe static void cbf(std.hp* p) {
+        cbl((std.gx*)p);
+    }
+
+    internal unsafe static void cbg(std.hq* p) {
+        cbm((std.gz*)p);
+    }
+
+    internal unsafe static void cbh(std.hs* p) {
+        cbn((std.hb*)p);
+    }
+
+    internal unsafe static void cbi(std.ht* p) {
+        cbo((std.hd*)p);
+    }
+
+    internal unsafe static void cbj(std.hu* p) {
+        cbp((std.hf*)p);
+    }
+
+    internal unsafe static void cbk(std.hv* p) {
+        cbq((std.hh*)p);
+    }
+
+    internal unsafe static std.er* cce(std.ep* vector, std.er* value) {
+        std.gq* @_Myt = (std.gq*)vector;
+        std.er** @_Myptr = (std.er**)((((nint)@_Myt) + 4));
+        if ((*(int*)@_Myptr != *(int*)((((nint)@_Myt) + 8)))) {
+            return ccf(vector, value);
+        } else {
+            std.er* @_Right = value;
+            return cds(vector, *(int*)@_Myptr, @_Right);
+        }
+    }
+
+    internal unsafe static void cci(std.ew._Clear_guard* guard) {
+        // The guard clears the table only when it is still armed with a nonzero value.
+        if ((*((int*)(guard)) != 0)) {
+            ccj(*((int*)(guard)));
+        }
+    }
+
+    internal unsafe static std.chrono.ff* ccp(std.chrono.ff* duration, std.chrono.el* @_Dur) {
+        (*((long*)(duration))) = (*((int*)(@_Dur)) * 60000L);
+        return duration;
+    }
+
+    internal unsafe static void ccv(std.fn* tree, std.fo* @_Al, std.gs* @_Rootnode) {
+        while ((*((sbyte*)((((nint)@_Rootnode) + 13))) == 0)) {
+            ccv(tree, @_Al, *((std.gs**)((((nint)@_Rootnode) + 8))));
+            std.gs* @_Pnext = *((std.gs**)(@_Rootnode));
+            ceg(@_Al, @_Rootnode);
+            @_Rootnode = @_Pnext;
+        }
+    }
+
+    internal unsafe static void cdd(std.fu* tree, std.fv* @_Al, std.gt* @_Rootnode) {
+        while ((*((sbyte*)((((nint)@_Rootnode) + 13))) == 0)) {
+            cdd(tree, @_Al, *((std.gt**)((((nint)@_Rootnode) + 8))));
+            std.gt* @_Pnext = *((std.gt**)(@_Rootnode));
+            cel(@_Al, @_Rootnode);
+            @_Rootnode = @_Pnext;
+        }
+    }
+
+    internal unsafe static void cdh(std.fx* tree, std.fy* @_Al, std.gu* @_Rootnode) {
+        while ((*((sbyte*)((((nint)@_Rootnode) + 13))) == 0)) {
+            cdh(tree, @_Al, *((std.gu**)((((nint)@_Rootnode) + 8))));
+            std.gu* @_Pnext = *((std.gu**)(@_Rootnode));
+            ceo(@_Al, @_Rootnode);
+            @_Rootnode = @_Pnext;
+        }
+    }
+
+    internal unsafe static void cdt(std.er* element) {
+        std.hl* @_Destroyer = (std.hl*)element;
+        cdq(@_Destroyer, (std.hn*)element);
+    }
+
+    internal unsafe static void cdu(std.ir* range) {
+        ATL.ak* @_First = *((ATL.ak**)(range));
+        ATL.ak* @_Last = *((ATL.ak**)((((nint)range) + 4)));
+        ATL.ak* @_Ptr = @_First;
+        while ((@_Ptr != @_Last)) {
+            ebx(@_Ptr);
+            @_Ptr = (ATL.ak*)((((nint)@_Ptr) + 4));
+        }
+    }
+
+    internal unsafe static void cdv(std.it* holder) {
+        // The allocator at offset 4 is used only when it is set, and then destroys the held
+        // element.
+        if ((*((int*)((((nint)holder) + 4))) != 0)) {
+            cdq(*((std.hl**)((((nint)holder) + 4))), *((std.hn**)(holder)));
+        }
+    }
+
+    internal unsafe static void cdw(std.iu* range) {
+        std.er* @_First = *((std.er**)(range));
+        std.er* @_Last = *((std.er**)((((nint)range) + 4)));
+        std.er* @_Ptr = @_First;
+        while ((@_Ptr != @_Last)) {
+            std.hl* @_Destroyer = (std.hl*)@_Ptr;
+            cdq(@_Destroyer, (std.hn*)@_Ptr);
+            @_Ptr = (std.er*)((((nint)@_Ptr) + 8));
+        }
+    }
+
+    internal unsafe static void cdx(std.iv* holder) {
+        if ((*((int*)(holder)) != 0)) {
+            // The held 16-byte block is deleted only when the pointer is nonzero.
+            delete(*((void**)(holder)), 16u);
+        }
+    }
+
+    internal unsafe static uint cdy(std.ix* hasher, std.ex* @_Keyval) {
+        uint @_Size = *((uint*)((((nint)@_Keyval) + 16)));
+        char* @_Keyptr = (char*)@_Keyval;
+        // A capacity of 8 or more means the characters live on the heap through the stored
+        // pointer. Below that they are stored inline in the object, so either way the hash reads
+        // the current buffer with its length from offset 16.
+        if ((8u <= *((uint*)((((nint)@_Keyval) + 20))))) {
+            @_Keyptr = *((char**)(@_Keyval));
+        }
+
+        return cfw(@_Keyptr, @_Size);
+    }
+
+    internal unsafe static std.gl* cdz(std.hn* allocator, uint _Count) {
+        uint @_Max_possible_count = 178956970;
+        if ((_Count > @_Max_possible_count)) {
+            cgd();
+        }
+
+        uint @_Bytes = (_Count * 24);
+        void* @_Ptr;
+        if (@_Bytes >= 4096) {
+            @_Ptr = cge(@_Bytes);
+        } else if (@_Bytes != 0) {
+            @_Ptr = @new(@_Bytes);
+        } else {
+            @_Ptr = null;
+        }
+        return (std.gl*)(@_Ptr);
+    }
+
+    internal unsafe static void cep(std.fq* tree, std.fr* @_Al, std.gf* @_Rootnode) {
+        // The same erase pattern is used here: free one side recursively, then continue along the
+        // next link until the sentinel is reached.
+        std.gf* @_Todo = @_Rootnode;
+        while ((*((sbyte*)((((nint)@_Todo) + 13))) == 0)) {
+            cep(tree, @_Al, *((std.gf**)((((nint)@_Todo) + 8))));
+            std.gf* @_Pnext = *((std.gf**)(@_Todo));
+            cdl(@_Al, @_Todo);
+            @_Todo = @_Pnext;
+        }
+    }
+}
