@@ -1,5 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
+using ATL;
 
 internal partial class Module1 {
 	internal static unsafe void PostRefreshMessage(CEditNegativeFilterDlg* dialog, FixedSizeHandle* strNewValue, CPromptFilterCtl* pSender) {

@@ -1,10 +1,4 @@
 internal partial class Module1 {
-    internal static unsafe void ResetState(CPostProcessingItem* a) {
-        // The state goes back to 0 before dhc runs, so dhc sees an item that has already been
-        // reset.
-        dhw(a, (IPostProcessingQueue.CJob.eStates)0, (CPostProcessingItem.EStateChangeCause)0);
-        dhc(a);
-    }
     internal static unsafe void SetStateDone(CPostProcessingItem* a) {
         dhw(a, (IPostProcessingQueue.CJob.eStates)4, (CPostProcessingItem.EStateChangeCause)0);
     }

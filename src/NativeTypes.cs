@@ -1,0 +1,475 @@
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
+
+// Opaque native layouts of the component and its host: sizes follow the offsets the code uses.
+[NativeCppClass]
+[StructLayout(LayoutKind.Sequential, Size = 4)]
+internal struct AFX_MSGMAP
+{}
+[NativeCppClass]
+[StructLayout(LayoutKind.Sequential, Size = 4)]
+internal struct CArchive
+{}
+[NativeCppClass]
+[StructLayout(LayoutKind.Sequential, Size = 4)]
+internal struct CCriticalSection
+{}
+[NativeCppClass]
+[StructLayout(LayoutKind.Sequential, Size = 4)]
+internal struct CDataExchange
+{}
+[NativeCppClass]
+[StructLayout(LayoutKind.Sequential, Size = 4)]
+internal struct CDialog
+{}
+[NativeCppClass]
+[StructLayout(LayoutKind.Sequential, Size = 4)]
+internal struct CDialogWithExceptionHandler
+{}
+[NativeCppClass]
+[StructLayout(LayoutKind.Sequential, Size = 4)]
+internal struct CEditNegativeFilterDlg
+{}
+[NativeCppClass]
+[StructLayout(LayoutKind.Sequential, Size = 4)]
+internal struct CException
+{}
+[NativeCppClass]
+[StructLayout(LayoutKind.Sequential, Size = 8)]
+internal struct CFingerprintUploaderWrapper
+{}
+[NativeCppClass]
+[StructLayout(LayoutKind.Sequential, Size = 4)]
+internal struct CFormatString
+{}
+[NativeCppClass]
+[StructLayout(LayoutKind.Sequential, Size = 4)]
+internal struct CListCtrl
+{}
+[NativeCppClass]
+[StructLayout(LayoutKind.Sequential, Size = 4)]
+internal struct CNegativeFilter
+{}
+[NativeCppClass]
+[StructLayout(LayoutKind.Sequential, Size = 4)]
+internal struct CNegativeFilterDlg
+{}
+[NativeCppClass]
+[StructLayout(LayoutKind.Sequential, Size = 4)]
+internal struct CNegativeFolderItem
+{}
+[NativeCppClass]
+[StructLayout(LayoutKind.Sequential, Size = 4)]
+internal struct CNormalizerJob
+{}
+[NativeCppClass]
+[StructLayout(LayoutKind.Sequential, Size = 4)]
+internal struct CObject
+{}
+[NativeCppClass]
+[StructLayout(LayoutKind.Sequential, Size = 4)]
+internal struct CPPAutoMovieTagWorker
+{}
+[NativeCppClass]
+[StructLayout(LayoutKind.Sequential, Size = 52)]
+internal struct CPostProcessingQueue
+{}
+[NativeCppClass]
+[StructLayout(LayoutKind.Sequential, Size = 4)]
+internal struct CPromptFilterCtl
+{}
+[NativeCppClass]
+[StructLayout(LayoutKind.Sequential, Size = 4)]
+internal struct CResizableDialog
+{}
+[NativeCppClass]
+[StructLayout(LayoutKind.Sequential, Size = 4)]
+internal struct CResizableDialogWithExceptionHandler
+{}
+[NativeCppClass]
+[StructLayout(LayoutKind.Sequential, Size = 4)]
+internal struct CRuntimeClass
+{}
+[NativeCppClass]
+[StructLayout(LayoutKind.Sequential, Size = 4)]
+internal struct CSingleLock
+{}
+[NativeCppClass]
+[StructLayout(LayoutKind.Sequential, Size = 68)]
+internal struct CTormeraItemState
+{}
+[NativeCppClass]
+[StructLayout(LayoutKind.Sequential, Size = 4)]
+internal struct CWnd
+{}
+[NativeCppClass]
+[StructLayout(LayoutKind.Sequential, Size = 24)]
+internal struct CXMLExpImpProperties
+{}
+[NativeCppClass]
+[StructLayout(LayoutKind.Sequential, Size = 16)]
+internal struct DiskOperationData
+{}
+[NativeCppClass]
+[StructLayout(LayoutKind.Sequential, Size = 4)]
+internal struct DiskOperationHandlerThread
+{}
+[NativeCppClass]
+[StructLayout(LayoutKind.Sequential, Size = 4)]
+internal struct FilesManagerHandle
+{}
+[NativeCppClass]
+[StructLayout(LayoutKind.Sequential, Size = 4)]
+internal struct FingerprintUploaderHandle
+{}
+[NativeCppClass]
+[StructLayout(LayoutKind.Sequential, Size = 4)]
+internal struct FolderSortState
+{}
+[NativeCppClass]
+[StructLayout(LayoutKind.Sequential, Size = 4)]
+internal struct IEncoderFactory
+{}
+[NativeCppClass]
+[StructLayout(LayoutKind.Sequential, Size = 4)]
+internal struct IFingerprintManager
+{}
+[NativeCppClass]
+[StructLayout(LayoutKind.Sequential, Size = 4)]
+internal struct IJobSectionManager
+{}
+[NativeCppClass]
+[StructLayout(LayoutKind.Sequential, Size = 4)]
+internal struct IMovieSubtitlesSyncProgress
+{}
+[NativeCppClass]
+[StructLayout(LayoutKind.Sequential, Size = 4)]
+internal struct IReportCollector
+{}
+[NativeCppClass]
+[StructLayout(LayoutKind.Sequential, Size = 4)]
+internal struct ITormeraAutotagger
+{}
+[NativeCppClass]
+[StructLayout(LayoutKind.Sequential, Size = 4)]
+internal struct IUDESignalSender
+{}
+[NativeCppClass]
+[StructLayout(LayoutKind.Sequential, Size = 4)]
+internal struct IAudioCore
+{}
+[NativeCppClass]
+[StructLayout(LayoutKind.Sequential, Size = 4)]
+internal struct ItemBuffer
+{}
+[NativeCppClass]
+[StructLayout(LayoutKind.Sequential, Size = 4)]
+internal struct ItemDataHandle
+{}
+[NativeCppClass]
+[StructLayout(LayoutKind.Sequential, Size = 4)]
+internal struct ItemSlot
+{}
+[NativeCppClass]
+[StructLayout(LayoutKind.Sequential, Size = 4)]
+internal struct ItemSortState
+{}
+[NativeCppClass]
+[StructLayout(LayoutKind.Sequential, Size = 4)]
+internal struct ListSortState
+{}
+[NativeCppClass]
+[StructLayout(LayoutKind.Sequential, Size = 4)]
+internal struct LyricsAutotaggerHandle
+{}
+[NativeCppClass]
+[StructLayout(LayoutKind.Sequential, Size = 4)]
+internal struct ObjectHandle
+{}
+[NativeCppClass]
+[StructLayout(LayoutKind.Sequential, Size = 4)]
+internal struct PpqAutotaggerHandle
+{}
+[NativeCppClass]
+[StructLayout(LayoutKind.Sequential, Size = 4)]
+internal struct StringHandle
+{}
+[NativeCppClass]
+[StructLayout(LayoutKind.Sequential, Size = 4)]
+internal struct TagsHandle
+{}
+[NativeCppClass]
+[StructLayout(LayoutKind.Sequential, Size = 4)]
+internal struct XmlEncodingContext
+{}
+[NativeCppClass]
+[StructLayout(LayoutKind.Sequential, Size = 4)]
+internal struct __POSITION
+{}
+[NativeCppClass]
+[StructLayout(LayoutKind.Sequential, Size = 4)]
+internal struct am
+{}
+[NativeCppClass]
+[StructLayout(LayoutKind.Sequential, Size = 4)]
+internal struct aq
+{}
+[NativeCppClass]
+[StructLayout(LayoutKind.Sequential, Size = 4)]
+internal struct at
+{}
+[NativeCppClass]
+[StructLayout(LayoutKind.Sequential, Size = 4)]
+internal struct au
+{}
+[NativeCppClass]
+[StructLayout(LayoutKind.Sequential, Size = 4)]
+internal struct fd
+{}
+[NativeCppClass]
+[StructLayout(LayoutKind.Sequential, Size = 4)]
+internal struct gcroot_ItemData
+{}
+[NativeCppClass]
+[StructLayout(LayoutKind.Sequential, Size = 4)]
+internal struct gcroot_Job
+{}
+[NativeCppClass]
+[StructLayout(LayoutKind.Sequential, Size = 4)]
+internal struct gcroot_MetaFile
+{}
+[NativeCppClass]
+[StructLayout(LayoutKind.Sequential, Size = 4)]
+internal struct gcroot_Object
+{}
+[NativeCppClass]
+[StructLayout(LayoutKind.Sequential, Size = 4)]
+internal struct gcroot_PlayerFilter
+{}
+[NativeCppClass]
+[StructLayout(LayoutKind.Sequential, Size = 4)]
+internal struct gcroot_String
+{}
+[NativeCppClass]
+[StructLayout(LayoutKind.Sequential, Size = 4)]
+internal struct jh
+{}
+[NativeCppClass]
+[StructLayout(LayoutKind.Sequential, Size = 4)]
+internal struct sx
+{}
+[NativeCppClass]
+[StructLayout(LayoutKind.Sequential, Size = 4)]
+internal struct sy
+{}
+[NativeCppClass]
+[StructLayout(LayoutKind.Sequential, Size = 4)]
+internal struct sz
+{}
+[NativeCppClass]
+[StructLayout(LayoutKind.Sequential, Size = 4)]
+internal struct tagMSG
+{}
+[NativeCppClass]
+[StructLayout(LayoutKind.Sequential, Size = 4)]
+internal struct tagNMHDR
+{}
+[NativeCppClass]
+[StructLayout(LayoutKind.Sequential, Size = 4)]
+internal struct th
+{}
+[NativeCppClass]
+[StructLayout(LayoutKind.Sequential, Size = 4)]
+internal struct ti
+{}
+[NativeCppClass]
+[StructLayout(LayoutKind.Sequential, Size = 4)]
+internal struct tj
+{}
+[NativeCppClass]
+[StructLayout(LayoutKind.Sequential, Size = 4)]
+internal struct tk
+{}
+[NativeCppClass]
+[StructLayout(LayoutKind.Sequential, Size = 4)]
+internal struct tl
+{}
+[NativeCppClass]
+[StructLayout(LayoutKind.Sequential, Size = 4)]
+internal struct type_info
+{}
+[NativeCppClass]
+[StructLayout(LayoutKind.Sequential, Size = 4)]
+internal struct HWND__
+{}
+[NativeCppClass]
+[StructLayout(LayoutKind.Sequential, Size = 4)]
+internal struct _RTL_CRITICAL_SECTION
+{}
+[NativeCppClass]
+[StructLayout(LayoutKind.Sequential, Size = 4)]
+internal struct _EXCEPTION_POINTERS
+{}
+[NativeCppClass]
+[StructLayout(LayoutKind.Sequential, Size = 392)]
+internal struct CPostProcessingItem
+{
+    internal enum EStateChangeCause
+    {
+        None = 0
+    }
+}
+[NativeCppClass]
+[StructLayout(LayoutKind.Sequential, Size = 4)]
+internal struct IPostProcessingQueue
+{
+    [NativeCppClass]
+    [StructLayout(LayoutKind.Sequential, Size = 4)]
+    internal struct CJob
+    {
+        internal enum eStates
+        {
+            Waiting = 0,
+            Queued = 1,
+            Paused = 2,
+            Stopped = 3,
+            Running = 4,
+            Finished = 5,
+            Failed = 6
+        }
+    }
+    [NativeCppClass]
+    [StructLayout(LayoutKind.Sequential, Size = 4)]
+    internal struct PPInputFile
+    {}
+    internal enum eItemSource
+    {
+        Radio = 1,
+        StreamRecording = 2,
+        Download = 4,
+        Rip = 8,
+        RecordedRip = 128,
+        Wishlist = 256,
+        Autoripper = 512,
+        Capture = 1024,
+        VideoRecording = 8192
+    }
+}
+[NativeCppClass]
+[StructLayout(LayoutKind.Sequential, Size = 4)]
+internal struct CNegativeFilterItem
+{
+    internal enum eManualFilterType
+    {
+        mftDefault = 0
+    }
+    internal enum eNegatifeFilterType
+    {
+        nftAutomatic = 0,
+        nftManual = 1
+    }
+}
+[NativeCppClass]
+[StructLayout(LayoutKind.Sequential, Size = 4)]
+internal struct CMovieNameQuality
+{
+    internal enum EType
+    {
+        Unknown = 0
+    }
+}
+[NativeCppClass]
+[StructLayout(LayoutKind.Sequential, Size = 4)]
+internal struct NodeList
+{
+    [NativeCppClass]
+    [StructLayout(LayoutKind.Sequential, Size = 4)]
+    internal struct CNode
+    {}
+}
+[NativeCppClass]
+[StructLayout(LayoutKind.Sequential, Size = 4)]
+internal struct IEncoder
+{
+    [NativeCppClass]
+    [StructLayout(LayoutKind.Sequential, Size = 4)]
+    internal struct CEncoderOutput
+    {}
+    [NativeCppClass]
+    [StructLayout(LayoutKind.Sequential, Size = 48)]
+    internal struct CEncoderParams
+    {}
+}
+
+namespace MediaOrganizer
+{
+    [NativeCppClass]
+    [StructLayout(LayoutKind.Sequential, Size = 24)]
+    internal struct MoAutomaticFileQualityInfo
+    {}
+}
+
+namespace ConverterDefs
+{
+    [NativeCppClass]
+    [StructLayout(LayoutKind.Sequential, Size = 56)]
+    internal struct ConverterFileProperties
+    {}
+}
+
+namespace Files
+{
+    [NativeCppClass]
+    [StructLayout(LayoutKind.Sequential, Size = 4)]
+    internal struct SDeletableFile
+    {}
+}
+
+namespace PPQSubtitleJob
+{
+    namespace n
+    {
+        namespace __l3
+        {
+            [NativeCppClass]
+            [StructLayout(LayoutKind.Sequential, Size = 4)]
+            internal struct eu
+            {}
+        }
+    }
+
+    namespace Interop
+    {
+        [NativeCppClass]
+        [StructLayout(LayoutKind.Sequential, Size = 4)]
+        internal struct SubtitleSortPredicate
+        {}
+    }
+}
+[NativeCppClass]
+[StructLayout(LayoutKind.Sequential, Size = 4)]
+internal struct f
+{
+    [NativeCppClass]
+    [StructLayout(LayoutKind.Sequential, Size = 4)]
+    internal struct __clr_placement_new_t
+    {}
+}
+[NativeCppClass]
+[StructLayout(LayoutKind.Sequential, Size = 4)]
+internal struct PlacementNewScope
+{
+    [NativeCppClass]
+    [StructLayout(LayoutKind.Sequential, Size = 4)]
+    internal struct __clr_placement_new_t
+    {}
+}
+[NativeCppClass]
+[StructLayout(LayoutKind.Sequential, Size = 4)]
+internal struct PlacementDeleteScope
+{
+    [NativeCppClass]
+    [StructLayout(LayoutKind.Sequential, Size = 4)]
+    internal struct __clr_placement_new_t
+    {}
+}

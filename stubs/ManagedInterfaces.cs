@@ -1,0 +1,102 @@
+// Stand-in for the host application's ManagedInterfaces assembly: the interfaces the host
+// and the post-processing component hand each other.
+using System;
+using System.Collections.Generic;
+
+namespace ManagedInterfaces
+{
+    /// <summary>
+    /// The media organizer's side of the queue.
+    /// </summary>
+    public interface IMoInterfaceForPPQ
+    {
+        void deleteTormeraFiles(List<int> dbIds);
+    }
+
+    public interface ITormeraInterfaces
+    {
+    }
+
+    public interface IMedialoadItem
+    {
+        MediaManager.Tagging.TagsCollection getMedialoadItemTags();
+    }
+
+    /// <summary>
+    /// What the host calls on a post-processing component it has loaded.
+    /// </summary>
+    public abstract class IPostProcessing
+    {
+        public abstract void setAudioCore(IntPtr audioCore);
+
+        public abstract void getInterfaces(Utils.InterfacesCollector collector);
+    }
+}
+
+namespace Utils
+{
+    /// <summary>
+    /// Collects the interfaces the loaded components register with the host.
+    /// </summary>
+    public class InterfacesCollector
+    {
+        public ManagedInterfaces.IPostProcessing PostProcessing { get; private set; }
+
+        public void setPostProcessing(ManagedInterfaces.IPostProcessing postProcessing)
+        {
+            PostProcessing = postProcessing;
+        }
+    }
+}
+
+namespace CaptureCore
+{
+    /// <summary>
+    /// The state of an item that the host's capture core recorded.
+    /// </summary>
+    public class CaptureCoreTormeraItemBase : TormeraItems.ManagedTormeraItemState
+    {
+        public bool NeedsAdaptiveStreamingJoin;
+        public List<string> StreamParts = new List<string>();
+    }
+}
+
+namespace BelsaTra.Utils
+{
+    public static class GenUtils
+    {
+        public static string FileExtensionWithoutDot(string filePath)
+        {
+            string extension = System.IO.Path.GetExtension(filePath ?? "");
+            return extension.StartsWith(".") ? extension.Substring(1) : extension;
+        }
+    }
+}
+
+namespace ManagedConfig
+{
+    /// <summary>
+    /// The host's post-processing settings.
+    /// </summary>
+    public class PostProcessingConfig
+    {
+        public static PostProcessingConfig Instance { get; } = new PostProcessingConfig();
+
+        public int MaxDownloadLimit = 2;
+        public int MaxParallelEncodings = 1;
+        public int MinSongLength = 30;
+        public bool FilterTheNewCopiesOfReviewed;
+        public bool KeepOneBestVersion;
+    }
+}
+
+namespace CaptureCore
+{
+    /// <summary>
+    /// The host's muxer that joins the parts of an adaptive stream into one file.
+    /// </summary>
+    public interface IAdaptiveStreamingJoiner
+    {
+        bool JoinParts(CaptureCoreTormeraItemBase item);
+    }
+}
