@@ -34,7 +34,7 @@ internal partial class CDiskOperationsHandlerImpl : IDiskOperationsHandler, IDis
             boost.detail.shared_count* value = (boost.detail.shared_count*)((nint)ptr + 4);
             if (0 != *(int*)value)
             {
-                Module1.ReleaseSharedCount(*(int*)value);
+                Module1.ReleaseCountedBase(*(int*)value);
             }
             Module1.delete(ptr, 8u);
         }

@@ -33,7 +33,7 @@ internal partial class CDownloadingItemsManager : CProcessingItemsManager
         if (IPostProcessingQueue.CJob.eStates.Finished == eStates)
         {
             // After a finished download, the file's extension is recorded as the original format.
-            string originalFileFormat = GenUtils.FileExtensionWithoutDot(new string(Module1.GetStringBuffer((ATL.NameBuffer*)Module1.GetItemFilePath(item))));
+            string originalFileFormat = GenUtils.FileExtensionWithoutDot(new string(Module1.GetStringBuffer((ATL.NameBuffer*)Module1.getOutputFilePath(item))));
             Module1.GetItemData((ItemDataHandle*)((nint)item + 8)).originalFileData.originalFileFormat = originalFileFormat;
             if (IPostProcessingQueue.eItemSource.Wishlist == Module1.GetItemSource(item))
             {

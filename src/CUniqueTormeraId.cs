@@ -11,6 +11,6 @@ internal struct CUniqueTormeraId
     [SpecialName]
     public static unsafe void ReleaseUniqueId(CUniqueTormeraId* id)
     {
-        Module1.FreeStringBuffer((ATL.FixedSizeHandle*)id);
+        Module1.FreeStringBuffer((ATL.WideStringBuffer*)id);
     }
 }

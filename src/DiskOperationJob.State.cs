@@ -1,14 +1,34 @@
 using System;
 
-internal partial class DiskOperationJob
+/// <summary>
+/// Abstract: each kind of disk job names its own action type.
+/// </summary>
+internal abstract partial class DiskOperationJob
 {
-    public override PostProcessing.JobStateType getJobState()
+    /// <summary>
+    /// Takes the item's file path (+112), unique id (+28) and tags (+320).
+    /// </summary>
+    protected unsafe DiskOperationJob(IDiskOperationsHandler handler, CPostProcessingItem* item)
     {
-        throw new NotImplementedException();
+        diskOpsHandler = handler;
+        filePath = new string(Module1.GetStringBuffer((ATL.NameBuffer*)((nint)item + 112)));
+        tormeraId = new string(Module1.GetStringBuffer((ATL.NameBuffer*)Module1.GetUniqueId(item)));
+        m_Tags = Module1.GetTags((TagsHandle*)((nint)item + 320));
+        jobState = PostProcessing.JobStateType.Inactive;
+        opId = 0u;
     }
 
-    public override TormeraItems.PpqJobType getActionType()
+    /// <summary>
+    /// Once started, the job is in the state of its operation.
+    /// </summary>
+    public override PostProcessing.JobStateType getJobState()
     {
-        throw new NotImplementedException();
+        PostProcessing.JobStateType result = jobState;
+        if (PostProcessing.JobStateType.StartPerformed == jobState && 0u != opId)
+        {
+            result = diskOpsHandler.GetOperationState(opId);
+        }
+        GC.KeepAlive(this);
+        return result;
     }
 }

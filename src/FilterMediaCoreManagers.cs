@@ -21,7 +21,7 @@ internal partial class ReviewedDuplicatesFilterManager: CProcessingItemsManager
         // Tags from the media-load item are copied even when no duplicate check follows.
         if (Module1.IsFilterApplicable(item))
         {
-            IMedialoadItem medialoadItem = Module1.GetManagedItem((ItemSlot*)((nint)item + 12)).getMedialoadItem();
+            IMedialoadItem medialoadItem = Module1.GetManagedItemState((ItemSlot*)((nint)item + 12)).getMedialoadItem();
             if (null != medialoadItem)
             {
                 Module1.SetItemTags(item, medialoadItem.getMedialoadItemTags());
@@ -29,7 +29,7 @@ internal partial class ReviewedDuplicatesFilterManager: CProcessingItemsManager
             if (PostProcessingConfig.Instance.FilterTheNewCopiesOfReviewed)
             {
                 TormeraComponents.MM.IDataProvider dataProvider = TormeraComponents.MM.MMHolder.DataProvider;
-                string title = new string(Module1.GetStringBuffer((ATL.NameBuffer*)Module1.GetItemTitle(item)));
+                string title = new string(Module1.GetStringBuffer((ATL.NameBuffer*)Module1.getPureTitle(item)));
                 string artist = new string(Module1.GetStringBuffer((ATL.NameBuffer*)Module1.GetItemArtist(item)));
                 // Reviewed files with the same artist and title are candidates. Files that are not
                 // reviewed are skipped.
@@ -42,8 +42,8 @@ internal partial class ReviewedDuplicatesFilterManager: CProcessingItemsManager
                     }
                     // The media type must match: video against VIDEO, everything else against
                     // AUDIO. Other media types never match.
-                    if ((Module1.IsVideoItem(item) && MediaTypes.VIDEO == current.MediaType)
-                        || ((!Module1.IsVideoItem(item) && MediaTypes.AUDIO == current.MediaType))
+                    if ((Module1.hasVideo(item) && MediaTypes.VIDEO == current.MediaType)
+                        || ((!Module1.hasVideo(item) && MediaTypes.AUDIO == current.MediaType))
                         )
                     {
                         // true means this stage took the item as a filtered duplicate.

@@ -484,7 +484,7 @@ internal partial class Module1 {
 					AfxThrowInvalidArgException();
 				}
 				if (CompareWideString((FixedSizeHandle*)(*(byte**)((byte*)folders + 4) + index * 4), lpszFolder) == 0) {
-					InsertIntoStringArray(folders, index, 1);
+					RemoveStringArrayItems(folders, index, 1);
 					removed = true;
 					break;
 				}

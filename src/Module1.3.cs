@@ -31,7 +31,7 @@ internal partial class Module1
     /// </summary>
     internal static unsafe ATL.CStringW** UninitializedCopyStrings(ATL.CStringW** _First, ATL.CStringW** _Last, ATL.CStringW** _Dest, std.allocator_CStringW* _Al)
     {
-        CopyStrings(_First, _Last, _Dest);
+        CopyStringRange((ATL.FixedSizeHandle**)_First, (ATL.FixedSizeHandle**)_Last, (ATL.FixedSizeHandle**)_Dest);
         return _Dest + (_Last - _First);
     }
 
@@ -147,8 +147,8 @@ internal partial class Module1
         // counts as unchecked.
         int isChecked = (SendMessageW(checkBox, 240u, 0u, 0) == 1) ? 1 : 0;
         FilterList_SetAutomatic(*(int*)((byte*)this_ + 2584), current, isChecked);
-        CListCtrl_SetItemState((CListCtrl*)((byte*)this_ + 2080), FilterList_GetAutomaticIndex(*(int*)((byte*)this_ + 2584), current), 3u);
-        CListCtrl_SetItemState((CListCtrl*)((byte*)this_ + 544), FilterList_GetResultIndex(*(int*)((byte*)this_ + 2584), current), 3u);
+        CListCtrl_SetItemState((CListCtrl*)((byte*)this_ + 2080), FilterList_GetAutomaticIndex(*(int*)((byte*)this_ + 2584), current), 3u, 3u);
+        CListCtrl_SetItemState((CListCtrl*)((byte*)this_ + 544), FilterList_GetResultIndex(*(int*)((byte*)this_ + 2584), current), 3u, 3u);
         // The current filter is stored again because setting the item states can raise change
         // notifications that move it.
         FilterList_SetCurrent(*(int*)((byte*)this_ + 2584), current);
@@ -172,8 +172,8 @@ internal partial class Module1
         HWND__* checkBox = (HWND__*)(*(int*)((byte*)this_ + 2336 + 32));
         int isChecked = (SendMessageW(checkBox, 240u, 0u, 0) == 1) ? 1 : 0;
         FilterList_SetManual(filterList, current, isChecked);
-        CListCtrl_SetItemState((CListCtrl*)((byte*)this_ + 1440), FilterList_GetManualIndex(*(int*)((byte*)this_ + 2584), current), 3u);
-        CListCtrl_SetItemState((CListCtrl*)((byte*)this_ + 544), FilterList_GetResultIndex(*(int*)((byte*)this_ + 2584), current), 3u);
+        CListCtrl_SetItemState((CListCtrl*)((byte*)this_ + 1440), FilterList_GetManualIndex(*(int*)((byte*)this_ + 2584), current), 3u, 3u);
+        CListCtrl_SetItemState((CListCtrl*)((byte*)this_ + 544), FilterList_GetResultIndex(*(int*)((byte*)this_ + 2584), current), 3u, 3u);
         FilterList_SetCurrent(*(int*)((byte*)this_ + 2584), current);
         CNegativeFilterDlg_UpdateManualControls(this_);
         CNegativeFilterDlg_RedrawList(this_, (CListCtrl*)((byte*)this_ + 1440));
@@ -352,17 +352,17 @@ internal partial class Module1
         int current = FilterList_GetCurrent(*(int*)((byte*)this_ + 2584));
         if (bAutomatic != 0)
         {
-            CListCtrl_SetItemState((CListCtrl*)((byte*)this_ + 2080), FilterList_GetAutomaticIndex(*(int*)((byte*)this_ + 2584), current), 3u);
+            CListCtrl_SetItemState((CListCtrl*)((byte*)this_ + 2080), FilterList_GetAutomaticIndex(*(int*)((byte*)this_ + 2584), current), 3u, 3u);
             CNegativeFilterDlg_RedrawList(this_, (CListCtrl*)((byte*)this_ + 2080));
         }
 
         if (bManual != 0)
         {
-            CListCtrl_SetItemState((CListCtrl*)((byte*)this_ + 1440), FilterList_GetManualIndex(*(int*)((byte*)this_ + 2584), current), 3u);
+            CListCtrl_SetItemState((CListCtrl*)((byte*)this_ + 1440), FilterList_GetManualIndex(*(int*)((byte*)this_ + 2584), current), 3u, 3u);
             CNegativeFilterDlg_RedrawList(this_, (CListCtrl*)((byte*)this_ + 1440));
         }
 
-        CListCtrl_SetItemState((CListCtrl*)((byte*)this_ + 544), FilterList_GetResultIndex(*(int*)((byte*)this_ + 2584), current), 3u);
+        CListCtrl_SetItemState((CListCtrl*)((byte*)this_ + 544), FilterList_GetResultIndex(*(int*)((byte*)this_ + 2584), current), 3u, 3u);
         CNegativeFilterDlg_RedrawList(this_, (CListCtrl*)((byte*)this_ + 544));
         FilterList_SetCurrent(*(int*)((byte*)this_ + 2584), current);
     }
@@ -433,7 +433,7 @@ internal partial class Module1
         boost.detail.shared_count* count = (boost.detail.shared_count*)((byte*)this_ + 4);
         if (*(int*)count != 0)
         {
-            SharedCount_Release(*(int*)count);
+            ReleaseCountedBase(*(int*)count);
         }
     }
 
@@ -492,18 +492,18 @@ internal partial class Module1
     /// </summary>
     internal static unsafe bool IsBetterQuality(MediaOrganizer.MoAutomaticFileQualityInfo* item1, MediaOrganizer.MoAutomaticFileQualityInfo* item2)
     {
-        // When item1 is autoload it beats item2 only if item2 is also autoload and item1 has the
+        // An autoload item1 beats any non-autoload item2, and another autoload item2 only with the
         // strictly higher rating, so equal ratings give false and keep the comparison a strict
         // ordering.
         if (*((byte*)item1 + 16) != 0)
         {
-            return *((byte*)item2 + 16) != 0 && *(double*)((byte*)item1 + 8) > *(double*)((byte*)item2 + 8);
+            return *((byte*)item2 + 16) == 0 || *(double*)((byte*)item1 + 8) > *(double*)((byte*)item2 + 8);
         }
 
         // A non-autoload item1 loses to any autoload item2, and among two non-autoload items the
         // larger score wins. For example, scores 7 and 5 return true, and scores 5 and 5 return
         // false.
-        return *((byte*)item2 + 16) != 0 || *(long*)item1 > *(long*)item2;
+        return *((byte*)item2 + 16) == 0 && *(long*)item1 > *(long*)item2;
     }
 
     /// <summary>
@@ -549,7 +549,7 @@ internal partial class Module1
         gcroot_MetaFile* metaFile = (gcroot_MetaFile*)(item + 320);
         // Refreshes the managed item data from the native item. Metadata values overwrite existing
         // tags only when they are non-empty or positive, so earlier tags are kept otherwise.
-        TormeraItems.TormeraItemData itemData = GetItemData((gcroot_ItemData*)(item + 8));
+        TormeraItems.TormeraItemData itemData = GetItemData((ItemDataHandle*)(item + 8));
 
         itemData.currentFilePath = new string(CSimpleString_GetString((ATL.CSimpleStringW*)(item + 112)));
         Set_ConvertData_From_ConverterFileProperties(itemData.converterData, (ConverterDefs.ConverterFileProperties*)(item + 184));
@@ -679,10 +679,10 @@ internal partial class Module1
     internal static unsafe bool HasNoExtension(CPostProcessingItem* this_)
     {
         // True only when there is no job and the value at offset 24 is zero.
-        return (object)GetJob((gcroot_Job*)((byte*)this_ + 20)) == null && *(int*)((byte*)this_ + 24) == 0;
+        return (object)GetJob((sy*)((byte*)this_ + 20)) == null && *(int*)((byte*)this_ + 24) == 0;
     }
 
-    internal static unsafe IPostProcessingQueue.eItemSource getItemSource(CPostProcessingItem* this_)
+    internal static unsafe IPostProcessingQueue.eItemSource GetItemSource(CPostProcessingItem* this_)
     {
         return (IPostProcessingQueue.eItemSource)(*(int*)((byte*)this_ + 32));
     }
@@ -709,7 +709,7 @@ internal partial class Module1
 
     internal static unsafe bool isFilteredOut(CPostProcessingItem* this_)
     {
-        return GetPlayerFilter((gcroot_PlayerFilter*)((byte*)this_ + 12)).isFilteredOut();
+        return GetManagedItemState((ItemSlot*)((byte*)this_ + 12)).isFilteredOut();
     }
 
     internal static unsafe bool hasNoBrowserStringLoaded(CPostProcessingItem* this_)

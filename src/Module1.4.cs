@@ -1,37 +1,37 @@
 internal partial class Module1 {
     internal static unsafe void SetStateDone(CPostProcessingItem* a) {
-        dhw(a, (IPostProcessingQueue.CJob.eStates)4, (CPostProcessingItem.EStateChangeCause)0);
+        SetState(a, (IPostProcessingQueue.CJob.eStates)4, (CPostProcessingItem.EStateChangeCause)0);
     }
     internal static unsafe void SetStateFailed(CPostProcessingItem* a) {
-        dhw(a, (IPostProcessingQueue.CJob.eStates)5, (CPostProcessingItem.EStateChangeCause)0);
+        SetState(a, (IPostProcessingQueue.CJob.eStates)5, (CPostProcessingItem.EStateChangeCause)0);
     }
     internal static unsafe void SetStateRunning(CPostProcessingItem* a) {
-        dhw(a, (IPostProcessingQueue.CJob.eStates)1, (CPostProcessingItem.EStateChangeCause)0);
+        SetState(a, (IPostProcessingQueue.CJob.eStates)1, (CPostProcessingItem.EStateChangeCause)0);
     }
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     internal static unsafe bool IsDownloadItem(CPostProcessingItem* a) {
         // An item matches when its source is 4 or 256.
-        return (IPostProcessingQueue.eItemSource)4 == dhg(a) || (IPostProcessingQueue.eItemSource)256 == dhg(a);
+        return (IPostProcessingQueue.eItemSource)4 == GetItemSource(a) || (IPostProcessingQueue.eItemSource)256 == GetItemSource(a);
     }
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     internal static unsafe bool IsRipItem(CPostProcessingItem* a) {
         // Value 128 is also accepted by IsRecordedItem, so one item can be both a rip and a
         // recorded item.
-        return (IPostProcessingQueue.eItemSource)8 == dhg(a) || (IPostProcessingQueue.eItemSource)128 == dhg(a);
+        return (IPostProcessingQueue.eItemSource)8 == GetItemSource(a) || (IPostProcessingQueue.eItemSource)128 == GetItemSource(a);
     }
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     internal static unsafe bool IsRecordedItem(CPostProcessingItem* a) {
-        return (IPostProcessingQueue.eItemSource)2 == dhg(a) || (IPostProcessingQueue.eItemSource)128 == dhg(a);
+        return (IPostProcessingQueue.eItemSource)2 == GetItemSource(a) || (IPostProcessingQueue.eItemSource)128 == GetItemSource(a);
     }
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     internal static unsafe bool IsRadioItem(CPostProcessingItem* a) {
         // Value 2 is shared with IsRecordedItem.
-        return (IPostProcessingQueue.eItemSource)2 == dhg(a) || (IPostProcessingQueue.eItemSource)1 == dhg(a);
+        return (IPostProcessingQueue.eItemSource)2 == GetItemSource(a) || (IPostProcessingQueue.eItemSource)1 == GetItemSource(a);
     }
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     internal static unsafe bool IsRecordingItem(CPostProcessingItem* a) {
         // Any source not listed here, including 1, 4 and 256, is not a recording.
-        switch (dhg(a)) {
+        switch (GetItemSource(a)) {
         case (IPostProcessingQueue.eItemSource)2:
         case (IPostProcessingQueue.eItemSource)8:
         case (IPostProcessingQueue.eItemSource)128:
@@ -51,13 +51,13 @@ internal partial class Module1 {
         return (IPostProcessingQueue.CJob.eStates)1 == state || (IPostProcessingQueue.CJob.eStates)4 == state;
     }
     internal static unsafe void UpdateJingleFlag(CPostProcessingItem* a) {
-        cgh((jh*)((nint)a + 8)).isJingle = false;
+        GetItemData((jh*)((nint)a + 8)).isJingle = false;
         // The flag is cleared first, so an item that no longer qualifies loses a flag set earlier.
         // Only source value 2 can be a jingle. A length of zero or less means unknown and never
         // counts. Integer division truncates before the compare against MinSongLength, which is in
         // seconds: 29999 ms gives 29, so it is a jingle when MinSongLength is 30.
-        if (dhg(a) == (IPostProcessingQueue.eItemSource)2 && cgh((jh*)((nint)a + 8)).songLengthInMilliseconds > 0 && cgh((jh*)((nint)a + 8)).songLengthInMilliseconds / 1000 < ManagedConfig.PostProcessingConfig.Instance.MinSongLength) {
-            cgh((jh*)((nint)a + 8)).isJingle = true;
+        if (GetItemSource(a) == (IPostProcessingQueue.eItemSource)2 && GetItemData((jh*)((nint)a + 8)).songLengthInMilliseconds > 0 && GetItemData((jh*)((nint)a + 8)).songLengthInMilliseconds / 1000 < ManagedConfig.PostProcessingConfig.Instance.MinSongLength) {
+            GetItemData((jh*)((nint)a + 8)).isJingle = true;
         }
     }
     internal static unsafe CUniqueTormeraId* GetUniqueId(CPostProcessingItem* a) {
@@ -68,56 +68,56 @@ internal partial class Module1 {
     }
     internal static unsafe void AddDuplicateFileToDelete(CPostProcessingItem* a, int dbId) {
         // The list is created on first use, so a null list means no duplicates were ever added.
-        if (null == cgh((jh*)((nint)a + 8)).duplicateFilesToBeDeleted) {
-            cgh((jh*)((nint)a + 8)).duplicateFilesToBeDeleted = new System.Collections.Generic.List<int>();
+        if (null == GetItemData((jh*)((nint)a + 8)).duplicateFilesToBeDeleted) {
+            GetItemData((jh*)((nint)a + 8)).duplicateFilesToBeDeleted = new System.Collections.Generic.List<int>();
         }
         // This linear scan keeps each database id in the list at most once. Adding an id that is
         // already there does nothing.
-        foreach (int id in cgh((jh*)((nint)a + 8)).duplicateFilesToBeDeleted) {
+        foreach (int id in GetItemData((jh*)((nint)a + 8)).duplicateFilesToBeDeleted) {
             if (id == dbId) {
                 return;
             }
         }
-        cgh((jh*)((nint)a + 8)).duplicateFilesToBeDeleted.Add(dbId);
+        GetItemData((jh*)((nint)a + 8)).duplicateFilesToBeDeleted.Add(dbId);
     }
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     internal static unsafe bool ShouldCheckDuplicates(CPostProcessingItem* a) {
         // The byte at offset 386 must be non-zero. Sources 128 and 2 are excluded here even though
         // IsRecordingItem accepts them.
-        return *(byte*)((nint)a + 386) != 0 && IsRecordingItem(a) && dhg(a) != (IPostProcessingQueue.eItemSource)128 && dhg(a) != (IPostProcessingQueue.eItemSource)2;
+        return *(byte*)((nint)a + 386) != 0 && IsRecordingItem(a) && GetItemSource(a) != (IPostProcessingQueue.eItemSource)128 && GetItemSource(a) != (IPostProcessingQueue.eItemSource)2;
     }
     internal static unsafe int GetSongLengthInMilliseconds(CPostProcessingItem* a) {
         int b;
         // The length is fetched only while the cached value is zero or negative. Once it is
         // positive it is returned without asking again.
-        if (cgh((jh*)((nint)a + 8)).songLengthInMilliseconds <= 0) {
-            b = eii(dhj(a));
+        if (GetItemData((jh*)((nint)a + 8)).songLengthInMilliseconds <= 0) {
+            b = GetFileLengthInSeconds(getOutputFilePath(a));
             // The fetched value is in seconds and is stored as milliseconds, so 215 becomes
             // 215000. If it returns zero or less, nothing is stored and the old non-positive value
             // is returned. A later call then tries again.
             if (b > 0) {
-                cgh((jh*)((nint)a + 8)).songLengthInMilliseconds = b * 1000;
+                GetItemData((jh*)((nint)a + 8)).songLengthInMilliseconds = b * 1000;
             }
         }
-        int p = cgh((jh*)((nint)a + 8)).songLengthInMilliseconds;
+        int p = GetItemData((jh*)((nint)a + 8)).songLengthInMilliseconds;
         return p;
     }
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     internal static unsafe bool IsCompleteRecording(CPostProcessingItem* a) {
-        switch (dhg(a)) {
+        switch (GetItemSource(a)) {
         case (IPostProcessingQueue.eItemSource)2:
         case (IPostProcessingQueue.eItemSource)128:
             return true;
         case (IPostProcessingQueue.eItemSource)8:
             // A source-8 item counts as complete only when it is neither a continuous rip nor a
             // ripped file from history. Sources 2 and 128 always count as complete.
-            return !cgh((jh*)((nint)a + 8)).rippedFileData.isContinuousRip && !cgh((jh*)((nint)a + 8)).isRippedFileFromHistory;
+            return !GetItemData((jh*)((nint)a + 8)).rippedFileData.isContinuousRip && !GetItemData((jh*)((nint)a + 8)).isRippedFileFromHistory;
         default:
             return false;
         }
     }
     internal static unsafe void DestroyContainer(std.sw* a) {
-        djw(a);
+        Container_Tidy((std.container*)a);
     }
     [System.Security.SecuritySafeCritical]
     internal static unsafe PostProcessing.PPQJobProgressInfo GetProgressInfo(sx* a) {
@@ -274,19 +274,19 @@ internal partial class Module1 {
             **(std.ax***)((nint)a + 8) = null;
             while (node != null) {
                 std.ax* current = node;
-                // The next pointer is read before the current node is handed to dgg, because the
+                // The next pointer is read before the current node is handed to delete, because the
                 // node cannot be read after that call.
                 node = *(std.ax**)current;
-                dgg(*(int*)a, current);
+                delete((void*)current);
             }
         }
     }
     internal static unsafe void ReleaseSharedCount(boost.tf* a) {
         boost.detail.shared_count* b = (boost.detail.shared_count*)((nint)a + 4);
-        // ckt is called only when the shared count pointer is non-zero, so an empty slot is
+        // ReleaseCountedBase is called only when the shared count pointer is non-zero, so an empty slot is
         // skipped.
         if (*(int*)b != 0) {
-            ckt(*(int*)b);
+            ReleaseCountedBase(*(int*)b);
         }
     }
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
@@ -555,10 +555,10 @@ internal partial class Module1 {
         std.ue* b = (std.ue*)a;
         // The same pointer is passed as both arguments, cast to two types. The two ReleaseNodes
         // overloads do the same thing.
-        dnu(b, (std.uf*)a);
+        TidyPathTree((std.PathTree*)b, (std.PathTreeAllocator*)a);
     }
     internal static unsafe void ReleaseNodes(std.ua* a) {
         std.ue* b = (std.ue*)a;
-        dnu(b, (std.uf*)a);
+        TidyPathTree((std.PathTree*)b, (std.PathTreeAllocator*)a);
     }
 }

@@ -15,7 +15,7 @@ internal partial class @Module1
     }
 
     internal unsafe static void bue(CUniqueTormeraId* id) {
-        ebx((ATL.ak*)id);
+        FreeStringBuffer((ATL.WideStringBuffer*)id);
     }
 
     internal unsafe static void bui(CTormeraItemState* state, int iFlags) {
@@ -25,14 +25,14 @@ internal partial class @Module1
     }
 
     internal unsafe static void buq(CFormatString* formatString) {
-        ebx((ATL.ak*)formatString);
+        FreeStringBuffer((ATL.WideStringBuffer*)formatString);
     }
 
     internal unsafe static void bus(CTormeraItemState* state) {
         // The status and tooltip strings sit at offsets 60 and 64. Each is copied into a new
         // managed string, so later native changes do not show through.
-        but((am*)((((nint)state) + 4))).@ProcessingStatus = new string(ecg((ATL.av*)((((nint)state) + 60))));
-        but((am*)((((nint)state) + 4))).@StatusTooltip = new string(ecg((ATL.av*)((((nint)state) + 64))));
+        but((am*)((((nint)state) + 4))).@ProcessingStatus = new string(GetStringBuffer((ATL.NameBuffer*)((((nint)state) + 60))));
+        but((am*)((((nint)state) + 4))).@StatusTooltip = new string(GetStringBuffer((ATL.NameBuffer*)((((nint)state) + 64))));
     }
 
     [System.Security.SecuritySafeCritical()]
@@ -75,7 +75,7 @@ internal partial class @Module1
     }
 
     internal unsafe static void buy(CSingleLock* singleLock) {
-        ecb(singleLock);
+        CSingleLock_Destruct(singleLock);
     }
 
     internal unsafe static void bva(void* p) {
@@ -131,8 +131,8 @@ internal partial class @Module1
     }
 
     internal unsafe static void bvj(IPostProcessingQueue.CJob* job, ATL.ak* @statusText, ATL.ak* @tooltipText, int* @iProgressPercent) {
-        ech((ATL.av*)@statusText);
-        ech((ATL.av*)@tooltipText);
+        CSimpleString_Empty((ATL.CSimpleStringW*)@statusText);
+        CSimpleString_Empty((ATL.CSimpleStringW*)@tooltipText);
         (*@iProgressPercent) = (-1);
     }
 
@@ -150,27 +150,27 @@ internal partial class @Module1
 
     internal unsafe static void bvx(std.em* container) {
         std.fq* @_Myt = (std.fq*)container;
-        bzk(@_Myt, (std.fr*)container);
+        EraseNameTreeHead((std.NameTree*)@_Myt, (std.NameTreeAllocator*)container);
     }
 
     internal unsafe static void bwl(std.en* container) {
         std.fs* @_Myt = (std.fs*)container;
-        bzm(@_Myt, (std.ft*)container);
+        EraseItemMapHead((std.ItemMap*)@_Myt, (std.ItemMapAllocator*)container);
     }
 
     internal unsafe static void bwp(std.eq* container) {
         std.fx* @_Myt = (std.fx*)container;
-        bzq(@_Myt, (std.fy*)container);
+        EraseItemTreeHead((std.ItemTreeValue*)@_Myt, (std.ItemTreeAllocator*)container);
     }
 
     internal unsafe static void bws(std.es* container) {
         std.fu* @_Myt = (std.fu*)container;
-        bzo(@_Myt, (std.fv*)container);
+        EraseFolderTreeHead((std.FolderTreeValue*)@_Myt, (std.FolderTreeAllocator*)container);
     }
 
     internal unsafe static void bwu(std.et* container) {
         std.fn* @_Myt = (std.fn*)container;
-        bzf(@_Myt, (std.fo*)container);
+        EraseNameTreeHead((std.NameTree*)@_Myt, (std.NameTreeAllocator*)container);
     }
 
     internal unsafe static std.er* bwy(std.ep* vector, std.er* value) {
@@ -179,23 +179,23 @@ internal partial class @Module1
         // When the last pointer differs from the end of capacity there is still room, so the
         // element is built in place. Otherwise the call goes to the path that reallocates.
         if ((*(int*)@_Myptr != *(int*)((((nint)@_Myt) + 8)))) {
-            return bwz(vector, value);
+            return EmplaceEntryInPlace(vector, value);
         } else {
             std.er* @_Right = value;
-            return bzd(vector, *(int*)@_Myptr, @_Right);
+            return EmplaceEntryReallocate(vector, *(int*)@_Myptr, @_Right);
         }
     }
 
     internal unsafe static void bxa(PPQSubtitleJob.n.__l3.eu* p) {
-        ebx((ATL.ak*)p);
+        FreeStringBuffer((ATL.WideStringBuffer*)p);
     }
 
     internal unsafe static void bxd(std.ey* container) {
-        bxy(container);
+        DestroyWideStringHash((std.ew*)container);
     }
 
     internal unsafe static void bxe(std.ez* container) {
-        bya(container);
+        TidyWideStringList((std.ez*)container);
     }
 
     internal unsafe static ATL.ak* bxg(std.fb* vector, ATL.ak* value) {
@@ -205,7 +205,7 @@ internal partial class @Module1
             return bxh(vector, value);
         } else {
             ATL.ak* @_Right = value;
-            return bzi(vector, *(int*)@_Myptr, @_Right);
+            return EmplaceStringReallocate(vector, *(int*)@_Myptr, @_Right);
         }
     }
 
@@ -213,14 +213,14 @@ internal partial class @Module1
         ATL.ak** @_Myptr = (ATL.ak**)((((nint)((std.ho*)(vector))) + 4));
         ATL.ak* @_Right = value;
         int @_Where = *(int*)@_Myptr;
-        ebw(@_Where, @_Right);
+        ConstructStringCopy((void*)@_Where, @_Right);
         ATL.ak* @_Ptr = *@_Myptr;
         *((int*)(@_Myptr)) = *(((int*)(@_Myptr))) + 4;
         return @_Ptr;
     }
 
     internal unsafe static void bxi(std.fb* vector) {
-        bye(vector);
+        TidyStringVector(vector);
     }
 
     [System.Security.SecuritySafeCritical()]
@@ -277,7 +277,7 @@ internal partial class @Module1
         // so a cleared vector can be refilled without reallocating.
         while ((@_Ptr != @_Last)) {
             std.hl* @_Al = (std.hl*)@_Ptr;
-            cdq(@_Al, (std.hn*)@_Ptr);
+            EraseNameTreeHead((std.NameTree*)@_Ptr, (std.NameTreeAllocator*)@_Ptr);
             @_Ptr = (std.er*)((((nint)@_Ptr) + 8));
         }
 
@@ -285,7 +285,7 @@ internal partial class @Module1
     }
 
     internal unsafe static void bxt(std.ep* vector) {
-        byk(vector);
+        TidyEntryVector(vector);
     }
 
     internal unsafe static std.ep* bxu(std.ep* vector) {
@@ -298,13 +298,13 @@ internal partial class @Module1
     internal unsafe static void bxv(std.an* registration) {
         // The registration is released only when a nonzero id is stored at offset 4.
         if ((*((int*)((((nint)registration) + 4))) != 0)) {
-            cgg(*((int*)((((nint)registration) + 4))));
+            ReleaseCountedBase(*((int*)((((nint)registration) + 4))));
         }
     }
 
     internal unsafe static void bxw(std.ao* registration) {
         if ((*((int*)((((nint)registration) + 4))) != 0)) {
-            cgg(*((int*)((((nint)registration) + 4))));
+            ReleaseCountedBase(*((int*)((((nint)registration) + 4))));
         }
     }
 
@@ -312,7 +312,7 @@ internal partial class @Module1
         // The guard cleans up only while it still holds a pointer. When it has been zeroed, the
         // owner has taken over the storage.
         if ((*((int*)(guard)) != 0)) {
-            byk(*((std.ep**)(guard)));
+            TidyEntryVector(*((std.ep**)(guard)));
         }
     }
 
@@ -346,7 +346,7 @@ internal partial class @Module1
         std.er* @_Ptr = @_First;
         while ((@_Ptr != @_Last)) {
             std.hl* @_Al = (std.hl*)@_Ptr;
-            cdq(@_Al, (std.hn*)@_Ptr);
+            EraseNameTreeHead((std.NameTree*)@_Ptr, (std.NameTreeAllocator*)@_Ptr);
             @_Ptr = (std.er*)((((nint)@_Ptr) + 8));
         }
     }
@@ -372,7 +372,7 @@ internal partial class @Module1
     internal unsafe static void byr(std.fb* vector, ATL.ak* @_First, ATL.ak* @_Last) {
         ATL.ak* @_Ptr = @_First;
         while ((@_Ptr != @_Last)) {
-            ebx(@_Ptr);
+            FreeStringBuffer((ATL.WideStringBuffer*)@_Ptr);
             // ATL strings are 4 bytes each, and each one in the half-open range is released.
             @_Ptr = (ATL.ak*)((((nint)@_Ptr) + 4));
         }
@@ -383,7 +383,7 @@ internal partial class @Module1
         // The limit keeps count times 8 within 32 bits. Above it, cgd is called before any
         // multiply can overflow.
         if ((_Count > @_Max_possible_count)) {
-            cgd();
+            ThrowLengthError();
         }
 
         uint @_Bytes = (_Count * 8);
@@ -391,9 +391,9 @@ internal partial class @Module1
         // Blocks of 4096 bytes or more go through cge and smaller ones through plain new. A count
         // of zero allocates nothing and returns null, so callers must not treat null as failure.
         if (@_Bytes >= 4096) {
-            @_Ptr = cge(@_Bytes);
+            @_Ptr = AllocateLargeBlock(@_Bytes);
         } else if (@_Bytes != 0) {
-            @_Ptr = @new(@_Bytes);
+            @_Ptr = AllocateMemory(@_Bytes);
         } else {
             @_Ptr = null;
         }
@@ -403,15 +403,15 @@ internal partial class @Module1
     internal unsafe static std.dx* byv(std.gc* allocator, uint _Count) {
         uint @_Max_possible_count = 1073741823;
         if ((_Count > @_Max_possible_count)) {
-            cgd();
+            ThrowLengthError();
         }
 
         uint @_Bytes = (_Count * 4);
         void* @_Ptr;
         if (@_Bytes >= 4096) {
-            @_Ptr = cge(@_Bytes);
+            @_Ptr = AllocateLargeBlock(@_Bytes);
         } else if (@_Bytes != 0) {
-            @_Ptr = @new(@_Bytes);
+            @_Ptr = AllocateMemory(@_Bytes);
         } else {
             @_Ptr = null;
         }
@@ -428,7 +428,7 @@ internal partial class @Module1
         while ((*((sbyte*)((((nint)@_Pnode) + 13))) == 0)) {
             bzz(@_Myt, @_Al, *((std.gf**)((((nint)@_Pnode) + 8))));
             std.gf* @_Pnext = *((std.gf**)(@_Pnode));
-            cdl(@_Al, @_Pnode);
+            FreeNameTreeNode((std.NameTreeAllocator*)@_Al, (std.NameTreeNode*)@_Pnode);
             @_Pnode = @_Pnext;
         }
 
@@ -446,7 +446,7 @@ internal partial class @Module1
         while ((*((sbyte*)((((nint)@_Pnode) + 13))) == 0)) {
             caa(@_Myt, @_Al, *((std.gg**)((((nint)@_Pnode) + 8))));
             std.gg* @_Pnext = *((std.gg**)(@_Pnode));
-            cdm(@_Al, @_Pnode);
+            FreeItemMapNode((std.ItemMapAllocator*)@_Al, (std.ItemMapNode*)@_Pnode);
             @_Pnode = @_Pnext;
         }
 
@@ -461,15 +461,15 @@ internal partial class @Module1
         // use plain new.
         uint @_Max_possible_count = 134217727;
         if ((_Count > @_Max_possible_count)) {
-            cgd();
+            ThrowLengthError();
         }
 
         uint @_Bytes = (_Count * 32);
         void* @_Ptr;
         if (@_Bytes >= 4096) {
-            @_Ptr = cge(@_Bytes);
+            @_Ptr = AllocateLargeBlock(@_Bytes);
         } else if (@_Bytes != 0) {
-            @_Ptr = @new(@_Bytes);
+            @_Ptr = AllocateMemory(@_Bytes);
         } else {
             @_Ptr = null;
         }
@@ -537,7 +537,7 @@ internal partial class @Module1
         while ((*((sbyte*)((((nint)@_Rootnode) + 13))) == 0)) {
             bzz(tree, @_Al, *((std.gf**)((((nint)@_Rootnode) + 8))));
             std.gf* @_Pnext = *((std.gf**)(@_Rootnode));
-            cdl(@_Al, @_Rootnode);
+            FreeNameTreeNode((std.NameTreeAllocator*)@_Al, (std.NameTreeNode*)@_Rootnode);
             @_Rootnode = @_Pnext;
         }
     }
@@ -546,7 +546,7 @@ internal partial class @Module1
         while ((*((sbyte*)((((nint)@_Rootnode) + 13))) == 0)) {
             caa(tree, @_Al, *((std.gg**)((((nint)@_Rootnode) + 8))));
             std.gg* @_Pnext = *((std.gg**)(@_Rootnode));
-            cdm(@_Al, @_Rootnode);
+            FreeItemMapNode((std.ItemMapAllocator*)@_Al, (std.ItemMapNode*)@_Rootnode);
             @_Rootnode = @_Pnext;
         }
     }
@@ -604,15 +604,15 @@ internal partial class @Module1
         // and switches to cge.
         uint @_Max_possible_count = 178956970;
         if ((_Count > @_Max_possible_count)) {
-            cgd();
+            ThrowLengthError();
         }
 
         uint @_Bytes = (_Count * 24);
         void* @_Ptr;
         if (@_Bytes >= 4096) {
-            @_Ptr = cge(@_Bytes);
+            @_Ptr = AllocateLargeBlock(@_Bytes);
         } else if (@_Bytes != 0) {
-            @_Ptr = @new(@_Bytes);
+            @_Ptr = AllocateMemory(@_Bytes);
         } else {
             @_Ptr = null;
         }
@@ -627,15 +627,15 @@ internal partial class @Module1
     internal unsafe static std.gf* cau(std.fr* allocator, uint _Count) {
         uint @_Max_possible_count = 178956970;
         if ((_Count > @_Max_possible_count)) {
-            cgd();
+            ThrowLengthError();
         }
 
         uint @_Bytes = (_Count * 24);
         void* @_Ptr;
         if (@_Bytes >= 4096) {
-            @_Ptr = cge(@_Bytes);
+            @_Ptr = AllocateLargeBlock(@_Bytes);
         } else if (@_Bytes != 0) {
-            @_Ptr = @new(@_Bytes);
+            @_Ptr = AllocateMemory(@_Bytes);
         } else {
             @_Ptr = null;
         }
@@ -645,15 +645,15 @@ internal partial class @Module1
     internal unsafe static std.gg* caw(std.ft* allocator, uint _Count) {
         uint @_Max_possible_count = 178956970;
         if ((_Count > @_Max_possible_count)) {
-            cgd();
+            ThrowLengthError();
         }
 
         uint @_Bytes = (_Count * 24);
         void* @_Ptr;
         if (@_Bytes >= 4096) {
-            @_Ptr = cge(@_Bytes);
+            @_Ptr = AllocateLargeBlock(@_Bytes);
         } else if (@_Bytes != 0) {
-            @_Ptr = @new(@_Bytes);
+            @_Ptr = AllocateMemory(@_Bytes);
         } else {
             @_Ptr = null;
         }
@@ -663,15 +663,15 @@ internal partial class @Module1
     internal unsafe static std.gt* cay(std.fv* allocator, uint _Count) {
         uint @_Max_possible_count = 178956970;
         if ((_Count > @_Max_possible_count)) {
-            cgd();
+            ThrowLengthError();
         }
 
         uint @_Bytes = (_Count * 24);
         void* @_Ptr;
         if (@_Bytes >= 4096) {
-            @_Ptr = cge(@_Bytes);
+            @_Ptr = AllocateLargeBlock(@_Bytes);
         } else if (@_Bytes != 0) {
-            @_Ptr = @new(@_Bytes);
+            @_Ptr = AllocateMemory(@_Bytes);
         } else {
             @_Ptr = null;
         }
@@ -681,15 +681,15 @@ internal partial class @Module1
     internal unsafe static std.gu* cbd(std.fy* allocator, uint _Count) {
         uint @_Max_possible_count = 178956970;
         if ((_Count > @_Max_possible_count)) {
-            cgd();
+            ThrowLengthError();
         }
 
         uint @_Bytes = (_Count * 24);
         void* @_Ptr;
         if (@_Bytes >= 4096) {
-            @_Ptr = cge(@_Bytes);
+            @_Ptr = AllocateLargeBlock(@_Bytes);
         } else if (@_Bytes != 0) {
-            @_Ptr = @new(@_Bytes);
+            @_Ptr = AllocateMemory(@_Bytes);
         } else {
             @_Ptr = null;
         }
@@ -699,15 +699,15 @@ internal partial class @Module1
     internal unsafe static ATL.ak* cbe(std.fp* allocator, uint _Count) {
         uint @_Max_possible_count = 1073741823;
         if ((_Count > @_Max_possible_count)) {
-            cgd();
+            ThrowLengthError();
         }
 
         uint @_Bytes = (_Count * 4);
         void* @_Ptr;
         if (@_Bytes >= 4096) {
-            @_Ptr = cge(@_Bytes);
+            @_Ptr = AllocateLargeBlock(@_Bytes);
         } else if (@_Bytes != 0) {
-            @_Ptr = @new(@_Bytes);
+            @_Ptr = AllocateMemory(@_Bytes);
         } else {
             @_Ptr = null;
         }
@@ -715,44 +715,44 @@ internal partial class @Module1
     }
 
     internal unsafe static void cbf(std.hp* p) {
-        cbl((std.gx*)p);
+        cab((std.gv*)p);
     }
 
     internal unsafe static void cbg(std.hq* p) {
-        cbm((std.gz*)p);
+        cab((std.gv*)p);
     }
 
     internal unsafe static void cbh(std.hs* p) {
-        cbn((std.hb*)p);
+        cab((std.gv*)p);
     }
 
     internal unsafe static void cbi(std.ht* p) {
-        cbo((std.hd*)p);
+        cab((std.gv*)p);
     }
 
     internal unsafe static void cbj(std.hu* p) {
-        cbp((std.hf*)p);
+        cab((std.gv*)p);
     }
 
     internal unsafe static void cbk(std.hv* p) {
-        cbq((std.hh*)p);
+        cab((std.gv*)p);
     }
 
     internal unsafe static std.er* cce(std.ep* vector, std.er* value) {
         std.gq* @_Myt = (std.gq*)vector;
         std.er** @_Myptr = (std.er**)((((nint)@_Myt) + 4));
         if ((*(int*)@_Myptr != *(int*)((((nint)@_Myt) + 8)))) {
-            return ccf(vector, value);
+            return EmplaceEntryInPlace(vector, value);
         } else {
             std.er* @_Right = value;
-            return cds(vector, *(int*)@_Myptr, @_Right);
+            return EmplaceEntryReallocate(vector, *(int*)@_Myptr, @_Right);
         }
     }
 
     internal unsafe static void cci(std.ew._Clear_guard* guard) {
         // The guard clears the table only when it is still armed with a nonzero value.
         if ((*((int*)(guard)) != 0)) {
-            ccj(*((int*)(guard)));
+            ClearWideStringHash(*((std.ew**)(guard)));
         }
     }
 
@@ -765,7 +765,7 @@ internal partial class @Module1
         while ((*((sbyte*)((((nint)@_Rootnode) + 13))) == 0)) {
             ccv(tree, @_Al, *((std.gs**)((((nint)@_Rootnode) + 8))));
             std.gs* @_Pnext = *((std.gs**)(@_Rootnode));
-            ceg(@_Al, @_Rootnode);
+            FreeNameTreeNode((std.NameTreeAllocator*)@_Al, (std.NameTreeNode*)@_Rootnode);
             @_Rootnode = @_Pnext;
         }
     }
@@ -774,7 +774,7 @@ internal partial class @Module1
         while ((*((sbyte*)((((nint)@_Rootnode) + 13))) == 0)) {
             cdd(tree, @_Al, *((std.gt**)((((nint)@_Rootnode) + 8))));
             std.gt* @_Pnext = *((std.gt**)(@_Rootnode));
-            cel(@_Al, @_Rootnode);
+            FreeFolderNode((std.FolderTreeAllocator*)@_Al, (std.FolderTreeNode*)@_Rootnode);
             @_Rootnode = @_Pnext;
         }
     }
@@ -783,14 +783,14 @@ internal partial class @Module1
         while ((*((sbyte*)((((nint)@_Rootnode) + 13))) == 0)) {
             cdh(tree, @_Al, *((std.gu**)((((nint)@_Rootnode) + 8))));
             std.gu* @_Pnext = *((std.gu**)(@_Rootnode));
-            ceo(@_Al, @_Rootnode);
+            FreeItemNode((std.ItemTreeAllocator*)@_Al, (std.ItemTreeNode*)@_Rootnode);
             @_Rootnode = @_Pnext;
         }
     }
 
     internal unsafe static void cdt(std.er* element) {
         std.hl* @_Destroyer = (std.hl*)element;
-        cdq(@_Destroyer, (std.hn*)element);
+        EraseNameTreeHead((std.NameTree*)element, (std.NameTreeAllocator*)element);
     }
 
     internal unsafe static void cdu(std.ir* range) {
@@ -798,7 +798,7 @@ internal partial class @Module1
         ATL.ak* @_Last = *((ATL.ak**)((((nint)range) + 4)));
         ATL.ak* @_Ptr = @_First;
         while ((@_Ptr != @_Last)) {
-            ebx(@_Ptr);
+            FreeStringBuffer((ATL.WideStringBuffer*)@_Ptr);
             @_Ptr = (ATL.ak*)((((nint)@_Ptr) + 4));
         }
     }
@@ -807,7 +807,7 @@ internal partial class @Module1
         // The allocator at offset 4 is used only when it is set, and then destroys the held
         // element.
         if ((*((int*)((((nint)holder) + 4))) != 0)) {
-            cdq(*((std.hl**)((((nint)holder) + 4))), *((std.hn**)(holder)));
+            EraseNameTreeHead(*((std.NameTree**)(holder)), *((std.NameTreeAllocator**)(holder)));
         }
     }
 
@@ -817,7 +817,7 @@ internal partial class @Module1
         std.er* @_Ptr = @_First;
         while ((@_Ptr != @_Last)) {
             std.hl* @_Destroyer = (std.hl*)@_Ptr;
-            cdq(@_Destroyer, (std.hn*)@_Ptr);
+            EraseNameTreeHead((std.NameTree*)@_Ptr, (std.NameTreeAllocator*)@_Ptr);
             @_Ptr = (std.er*)((((nint)@_Ptr) + 8));
         }
     }
@@ -839,21 +839,21 @@ internal partial class @Module1
             @_Keyptr = *((char**)(@_Keyval));
         }
 
-        return cfw(@_Keyptr, @_Size);
+        return HashWideChars(@_Keyptr, @_Size);
     }
 
     internal unsafe static std.gl* cdz(std.hn* allocator, uint _Count) {
         uint @_Max_possible_count = 178956970;
         if ((_Count > @_Max_possible_count)) {
-            cgd();
+            ThrowLengthError();
         }
 
         uint @_Bytes = (_Count * 24);
         void* @_Ptr;
         if (@_Bytes >= 4096) {
-            @_Ptr = cge(@_Bytes);
+            @_Ptr = AllocateLargeBlock(@_Bytes);
         } else if (@_Bytes != 0) {
-            @_Ptr = @new(@_Bytes);
+            @_Ptr = AllocateMemory(@_Bytes);
         } else {
             @_Ptr = null;
         }
@@ -867,7 +867,7 @@ internal partial class @Module1
         while ((*((sbyte*)((((nint)@_Todo) + 13))) == 0)) {
             cep(tree, @_Al, *((std.gf**)((((nint)@_Todo) + 8))));
             std.gf* @_Pnext = *((std.gf**)(@_Todo));
-            cdl(@_Al, @_Todo);
+            FreeNameTreeNode((std.NameTreeAllocator*)@_Al, (std.NameTreeNode*)@_Todo);
             @_Todo = @_Pnext;
         }
     }

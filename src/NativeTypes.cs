@@ -3,31 +3,31 @@ using System.Runtime.InteropServices;
 
 // Opaque native layouts of the component and its host: sizes follow the offsets the code uses.
 [NativeCppClass]
-[StructLayout(LayoutKind.Sequential, Size = 4)]
+[StructLayout(LayoutKind.Sequential, Size = 8)]
 internal struct AFX_MSGMAP
 {}
 [NativeCppClass]
-[StructLayout(LayoutKind.Sequential, Size = 4)]
+[StructLayout(LayoutKind.Sequential, Size = 32)]
 internal struct CArchive
 {}
 [NativeCppClass]
-[StructLayout(LayoutKind.Sequential, Size = 4)]
+[StructLayout(LayoutKind.Sequential, Size = 32)]
 internal struct CCriticalSection
 {}
 [NativeCppClass]
-[StructLayout(LayoutKind.Sequential, Size = 4)]
+[StructLayout(LayoutKind.Sequential, Size = 16)]
 internal struct CDataExchange
 {}
 [NativeCppClass]
-[StructLayout(LayoutKind.Sequential, Size = 4)]
+[StructLayout(LayoutKind.Sequential, Size = 36)]
 internal struct CDialog
 {}
 [NativeCppClass]
-[StructLayout(LayoutKind.Sequential, Size = 4)]
+[StructLayout(LayoutKind.Sequential, Size = 36)]
 internal struct CDialogWithExceptionHandler
 {}
 [NativeCppClass]
-[StructLayout(LayoutKind.Sequential, Size = 4)]
+[StructLayout(LayoutKind.Sequential, Size = 1476)]
 internal struct CEditNegativeFilterDlg
 {}
 [NativeCppClass]
@@ -43,15 +43,15 @@ internal struct CFingerprintUploaderWrapper
 internal struct CFormatString
 {}
 [NativeCppClass]
-[StructLayout(LayoutKind.Sequential, Size = 4)]
+[StructLayout(LayoutKind.Sequential, Size = 36)]
 internal struct CListCtrl
 {}
 [NativeCppClass]
-[StructLayout(LayoutKind.Sequential, Size = 4)]
+[StructLayout(LayoutKind.Sequential, Size = 112)]
 internal struct CNegativeFilter
 {}
 [NativeCppClass]
-[StructLayout(LayoutKind.Sequential, Size = 4)]
+[StructLayout(LayoutKind.Sequential, Size = 2588)]
 internal struct CNegativeFilterDlg
 {}
 [NativeCppClass]
@@ -79,19 +79,19 @@ internal struct CPostProcessingQueue
 internal struct CPromptFilterCtl
 {}
 [NativeCppClass]
-[StructLayout(LayoutKind.Sequential, Size = 4)]
+[StructLayout(LayoutKind.Sequential, Size = 36)]
 internal struct CResizableDialog
 {}
 [NativeCppClass]
-[StructLayout(LayoutKind.Sequential, Size = 4)]
+[StructLayout(LayoutKind.Sequential, Size = 36)]
 internal struct CResizableDialogWithExceptionHandler
 {}
 [NativeCppClass]
-[StructLayout(LayoutKind.Sequential, Size = 4)]
+[StructLayout(LayoutKind.Sequential, Size = 28)]
 internal struct CRuntimeClass
 {}
 [NativeCppClass]
-[StructLayout(LayoutKind.Sequential, Size = 4)]
+[StructLayout(LayoutKind.Sequential, Size = 12)]
 internal struct CSingleLock
 {}
 [NativeCppClass]
@@ -99,7 +99,7 @@ internal struct CSingleLock
 internal struct CTormeraItemState
 {}
 [NativeCppClass]
-[StructLayout(LayoutKind.Sequential, Size = 4)]
+[StructLayout(LayoutKind.Sequential, Size = 36)]
 internal struct CWnd
 {}
 [NativeCppClass]
@@ -107,11 +107,18 @@ internal struct CWnd
 internal struct CXMLExpImpProperties
 {}
 [NativeCppClass]
-[StructLayout(LayoutKind.Sequential, Size = 16)]
+[StructLayout(LayoutKind.Sequential, Size = 20)]
 internal struct DiskOperationData
 {}
+/// <summary>
+/// One queued disk operation: its id, its DiskOperationState and its DiskOperationData at +8.
+/// </summary>
 [NativeCppClass]
-[StructLayout(LayoutKind.Sequential, Size = 4)]
+[StructLayout(LayoutKind.Sequential, Size = 28)]
+internal struct DiskOperation
+{}
+[NativeCppClass]
+[StructLayout(LayoutKind.Sequential, Size = 108)]
 internal struct DiskOperationHandlerThread
 {}
 [NativeCppClass]
@@ -123,7 +130,7 @@ internal struct FilesManagerHandle
 internal struct FingerprintUploaderHandle
 {}
 [NativeCppClass]
-[StructLayout(LayoutKind.Sequential, Size = 4)]
+[StructLayout(LayoutKind.Sequential, Size = 16)]
 internal struct FolderSortState
 {}
 [NativeCppClass]
@@ -159,7 +166,7 @@ internal struct IUDESignalSender
 internal struct IAudioCore
 {}
 [NativeCppClass]
-[StructLayout(LayoutKind.Sequential, Size = 4)]
+[StructLayout(LayoutKind.Sequential, Size = 20)]
 internal struct ItemBuffer
 {}
 [NativeCppClass]
@@ -171,11 +178,11 @@ internal struct ItemDataHandle
 internal struct ItemSlot
 {}
 [NativeCppClass]
-[StructLayout(LayoutKind.Sequential, Size = 4)]
+[StructLayout(LayoutKind.Sequential, Size = 16)]
 internal struct ItemSortState
 {}
 [NativeCppClass]
-[StructLayout(LayoutKind.Sequential, Size = 4)]
+[StructLayout(LayoutKind.Sequential, Size = 16)]
 internal struct ListSortState
 {}
 [NativeCppClass]
@@ -197,6 +204,22 @@ internal struct StringHandle
 [NativeCppClass]
 [StructLayout(LayoutKind.Sequential, Size = 4)]
 internal struct TagsHandle
+{}
+// MFC's CStringArray: +4 the CString slots, +8 their count, +12 the room, +16 the growth step.
+[NativeCppClass]
+[StructLayout(LayoutKind.Sequential, Size = 20)]
+internal struct CStringArray
+{}
+// One block of an MFC CList's node chain: the next block at +0, the nodes after it.
+[NativeCppClass]
+[StructLayout(LayoutKind.Sequential, Size = 4)]
+internal struct CPlex
+{}
+// NMHDR (from +0, code at +8) followed by iItem +12, iSubItem +16, uNewState +20, uOldState +24,
+// uChanged +28, ptAction +32 and lParam +40.
+[NativeCppClass]
+[StructLayout(LayoutKind.Sequential, Size = 44)]
+internal struct tagNMLISTVIEW
 {}
 [NativeCppClass]
 [StructLayout(LayoutKind.Sequential, Size = 4)]
@@ -267,11 +290,11 @@ internal struct sy
 internal struct sz
 {}
 [NativeCppClass]
-[StructLayout(LayoutKind.Sequential, Size = 4)]
+[StructLayout(LayoutKind.Sequential, Size = 28)]
 internal struct tagMSG
 {}
 [NativeCppClass]
-[StructLayout(LayoutKind.Sequential, Size = 4)]
+[StructLayout(LayoutKind.Sequential, Size = 12)]
 internal struct tagNMHDR
 {}
 [NativeCppClass]
@@ -303,7 +326,7 @@ internal struct type_info
 internal struct HWND__
 {}
 [NativeCppClass]
-[StructLayout(LayoutKind.Sequential, Size = 4)]
+[StructLayout(LayoutKind.Sequential, Size = 24)]
 internal struct _RTL_CRITICAL_SECTION
 {}
 [NativeCppClass]
@@ -356,17 +379,19 @@ internal struct IPostProcessingQueue
     }
 }
 [NativeCppClass]
-[StructLayout(LayoutKind.Sequential, Size = 4)]
+[StructLayout(LayoutKind.Sequential, Size = 28)]
 internal struct CNegativeFilterItem
 {
     internal enum eManualFilterType
     {
-        mftDefault = 0
+        mftDefault = 1,
+        mftCustom = 2
     }
+    // Bits of the packed word's high word (SetFilterType ORs them in, SetNegativeType clears them).
     internal enum eNegatifeFilterType
     {
-        nftAutomatic = 0,
-        nftManual = 1
+        nftAutomatic = 1,
+        nftManual = 2
     }
 }
 [NativeCppClass]

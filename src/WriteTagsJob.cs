@@ -17,4 +17,19 @@ internal class WriteTagsJob : DiskOperationJob
         captureCoreItem = itemState as CaptureCoreTormeraItemBase;
         GC.KeepAlive(this);
     }
+
+    public override PpqJobType getActionType()
+    {
+        return PpqJobType.Operation_WriteTagsGenerateDuration;
+    }
+
+    /// <summary>
+    /// Queues the write-tags operation for the item's file and tags.
+    /// </summary>
+    protected override uint addDiskOperation()
+    {
+        uint result = diskOpsHandler.AddWriteTagsOperation(filePath, tormeraId, m_Tags);
+        GC.KeepAlive(this);
+        return result;
+    }
 }

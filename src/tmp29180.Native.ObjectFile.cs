@@ -442,7 +442,7 @@ internal static DiskOperationData* CopyDiskOperationData(DiskOperationData* a, D
 }
 internal static void DestroyDeletableFile(Files.SDeletableFile* a)
 {
-  global::Module1.FreeStringBuffer(((ATL.FixedSizeHandle*)a));
+  global::Module1.FreeStringBuffer(((ATL.WideStringBuffer*)a));
 }
 internal static void DestroyFileHolder(std.FileHolder* a)
 {
@@ -509,7 +509,7 @@ internal static void RemoveAllNodes(NodeList* a)
   while (_pStart != null)
   {
     NodeList.CNode* A_0 = ((NodeList.CNode*)((byte*)_pStart + 8));
-    global::Module1.FreeStringBuffer(((ATL.FixedSizeHandle*)A_0));
+    global::Module1.FreeStringBuffer(((ATL.WideStringBuffer*)A_0));
     _pStart = (NodeList.CNode*)(*((int*)_pStart));
   }
   (*((int*)((byte*)a + 12))) = 0;
@@ -526,7 +526,7 @@ internal static void RemoveAllNodes(NodeList* a)
 internal static void FreeNode(NodeList* a, NodeList.CNode* A_0)
 {
   NodeList.CNode* A_1 = ((NodeList.CNode*)((byte*)A_0 + 8));
-  global::Module1.FreeStringBuffer(((ATL.FixedSizeHandle*)A_1));
+  global::Module1.FreeStringBuffer(((ATL.WideStringBuffer*)A_1));
   (*((int*)A_0)) = (*((int*)((byte*)a + 16)));
   (*((int*)((byte*)a + 16))) = (int)A_0;
   (*((int*)((byte*)a + 12))) = (((int)(*((int*)((byte*)a + 12)))) - 1);
@@ -710,7 +710,7 @@ internal static void ReleaseHandlerThreadPointer(boost.HandlerThreadPointer* a)
 }
 internal static void DestroyEncoderOutput(IEncoder.CEncoderOutput* a)
 {
-  global::Module1.FreeStringBuffer(((ATL.FixedSizeHandle*)a));
+  global::Module1.FreeStringBuffer(((ATL.WideStringBuffer*)a));
 }
 internal static IEncoder.CEncoderParams* CopyEncoderParams(IEncoder.CEncoderParams* a, IEncoder.CEncoderParams* A_0)
 {

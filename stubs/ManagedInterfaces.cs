@@ -100,3 +100,52 @@ namespace CaptureCore
         bool JoinParts(CaptureCoreTormeraItemBase item);
     }
 }
+
+namespace CaptureCore
+{
+    /// <summary>
+    /// Plain stand-in for the host's muxer: it is not rebuilt here; it records each join it was
+    /// asked for and reports it as done.
+    /// </summary>
+    public class AdaptiveStreamingJoiner : IAdaptiveStreamingJoiner
+    {
+        public List<CaptureCoreTormeraItemBase> Joined = new List<CaptureCoreTormeraItemBase>();
+
+        public bool JoinParts(CaptureCoreTormeraItemBase item)
+        {
+            Joined.Add(item);
+            return true;
+        }
+    }
+}
+
+namespace ManagedInterfaces
+{
+    /// <summary>
+    /// Plain stand-in for the host's native audio core: a block that only counts its references.
+    /// </summary>
+    public static class AudioCore
+    {
+        public static IntPtr Create()
+        {
+            IntPtr core = System.Runtime.InteropServices.Marshal.AllocHGlobal(4);
+            System.Runtime.InteropServices.Marshal.WriteInt32(core, 1);
+            return core;
+        }
+
+        public static int RefCount(IntPtr core)
+        {
+            return System.Runtime.InteropServices.Marshal.ReadInt32(core);
+        }
+
+        public static void AddRef(IntPtr core)
+        {
+            System.Runtime.InteropServices.Marshal.WriteInt32(core, RefCount(core) + 1);
+        }
+
+        public static void Release(IntPtr core)
+        {
+            System.Runtime.InteropServices.Marshal.WriteInt32(core, RefCount(core) - 1);
+        }
+    }
+}

@@ -63,9 +63,13 @@ namespace MediaManager.Tagging
 
     public class TagsAnalyzer
     {
-        public void SafeReadTags(string filePath, TagsCollection tags)
+        /// <summary>
+        /// Reads the file's tags into the collection; the duration only with readProperties, which
+        /// makes TagLib read the audio properties too.
+        /// </summary>
+        public void SafeReadTags(string filePath, TagsCollection tags, bool readProperties)
         {
-            using (TagLib.File file = TagLib.File.Create(filePath))
+            using (TagLib.File file = TagLib.File.Create(filePath, readProperties ? TagLib.ReadStyle.Average : TagLib.ReadStyle.None))
             {
                 tags.Title = file.Tag.Title;
                 tags.Artist = file.Tag.FirstPerformer;
@@ -75,7 +79,10 @@ namespace MediaManager.Tagging
                 tags.TrackNumber = (int)file.Tag.Track;
                 tags.Year = (int)file.Tag.Year;
                 tags.Lyrics = file.Tag.Lyrics;
-                tags.Duration = file.Properties.Duration;
+                if (readProperties)
+                {
+                    tags.Duration = file.Properties.Duration;
+                }
             }
         }
 

@@ -32,8 +32,6 @@ namespace TormeraComponents
         public string Stage;
         public int State;
         public string Status;
-        public string Tooltip;
-        public int ProgressPercent;
     }
 
     /// <summary>
@@ -57,6 +55,13 @@ namespace TormeraComponents
     {
     }
 
+    /// <summary>
+    /// Plain stand-in for the host's lyrics tagger: the lyrics stage only holds it.
+    /// </summary>
+    public class LyricsAutotagger : ILyricsAutotagger
+    {
+    }
+
     public class PPQAutotagger
     {
     }
@@ -67,7 +72,7 @@ namespace TormeraComponents
 
         public ILyricsAutotagger createLyricsAutotagger()
         {
-            return null;
+            return new LyricsAutotagger();
         }
     }
 }

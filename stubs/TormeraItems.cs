@@ -118,6 +118,7 @@ namespace TormeraItems
         public bool isFakeAutoripItem;
         public bool isRippedFileFromHistory;
         public bool TaggingRequired;
+        public bool checkDuplicates;
         public int songLengthInMilliseconds;
         public List<int> duplicateFilesToBeDeleted;
         public ConverterData converterData = new ConverterData();

@@ -13,7 +13,7 @@ namespace ATL
         [SpecialName]
         public unsafe static void ReleaseHandle(FixedSizeHandle* handle)
         {
-            Module1.FreeStringBuffer(handle);
+            Module1.FreeStringBuffer((WideStringBuffer*)handle);
         }
     }
 }

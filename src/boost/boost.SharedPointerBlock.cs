@@ -16,7 +16,7 @@ namespace boost
             boost.detail.shared_count* pValue = (boost.detail.shared_count*)((nint)block + 4);
             if (0 != *(int*)pValue)
             {
-                Module1.ReleaseSharedCount(*(int*)pValue);
+                Module1.ReleaseCountedBase(*(int*)pValue);
             }
         }
     }

@@ -23,7 +23,7 @@ namespace boost
     namespace detail
     {
         [NativeCppClass]
-        [StructLayout(LayoutKind.Sequential, Size = 4)]
+        [StructLayout(LayoutKind.Sequential, Size = 16)]
         internal struct HandlerThreadCountedImpl
         {}
         [NativeCppClass]

@@ -64,7 +64,7 @@ internal partial class Module1
     /// runs out.
     /// </summary>
     [SecurityCritical]
-    internal unsafe static int _atexit_helper(delegate*<void> func, uint* __pexit_list_size, delegate*<void>** __ponexitend_e, delegate*<void>** __ponexitbegin_e)
+    internal unsafe static int _atexit_helper(delegate*<void> func, uint* __pexit_list_size, void*** __ponexitend_e, void*** __ponexitbegin_e)
     {
         delegate*<void> result = null;
         if (func == null)
@@ -81,11 +81,11 @@ internal partial class Module1
                 {
                     // The stored pointers are encoded. Decode them before use and encode them
                     // again before storing them back.
-                    delegate*<void>* ponexitbegin_e = (delegate*<void>*)DecodePointer(*__ponexitbegin_e);
-                    delegate*<void>* ponexitend_e = (delegate*<void>*)DecodePointer(*__ponexitend_e);
+                    void** ponexitbegin_e = (void**)DecodePointer(*__ponexitbegin_e);
+                    void** ponexitend_e = (void**)DecodePointer(*__ponexitend_e);
                     int usedBytes = (int)((nint)ponexitend_e - (nint)ponexitbegin_e);
                     // The entry count is taken as used bytes divided by 4. The list grows once it
-                    // holds size - 1 entries.
+                    // holds more than size - 1 entries, i.e. when it is full.
                     if (*__pexit_list_size - 1 < (uint)(usedBytes >> 2))
                     {
                         try
@@ -106,8 +106,8 @@ internal partial class Module1
                             IntPtr new_ptr = new IntPtr((int)(exit_list_size + list_size_to_increase));
                             IntPtr ponexitbegin_e_ptr = new IntPtr(ponexitbegin_e);
                             IntPtr val = Marshal.ReAllocHGlobal(ponexitbegin_e_ptr, new_ptr);
-                            ponexitend_e = (delegate*<void>*)((nint)val.ToPointer() + usedBytes);
-                            ponexitbegin_e = (delegate*<void>*)val.ToPointer();
+                            ponexitend_e = (void**)((nint)val.ToPointer() + usedBytes);
+                            ponexitbegin_e = (void**)val.ToPointer();
                             uint pexit_list_size_org = *__pexit_list_size;
                             uint size_to_add;
                             if (512 < pexit_list_size_org)
@@ -124,21 +124,21 @@ internal partial class Module1
                         {
                             // If the large reallocation fails, a smaller one is tried. A second
                             // failure is caught by the outer handler and returns -1.
-                            IntPtr new_ptr2 = new IntPtr((int)(*__pexit_list_size * 4 + 8));
+                            IntPtr new_ptr2 = new IntPtr((int)(*__pexit_list_size * 4 + 16));
                             IntPtr ponexitbegin_e_ptr2 = new IntPtr(ponexitbegin_e);
                             IntPtr val2 = Marshal.ReAllocHGlobal(ponexitbegin_e_ptr2, new_ptr2);
                             // The end pointer is rebuilt from its offset, because the block may
                             // have moved.
-                            ponexitend_e = (delegate*<void>*)((nint)val2.ToPointer() - (nint)ponexitbegin_e + (nint)ponexitend_e);
-                            ponexitbegin_e = (delegate*<void>*)val2.ToPointer();
+                            ponexitend_e = (void**)((nint)val2.ToPointer() - (nint)ponexitbegin_e + (nint)ponexitend_e);
+                            ponexitbegin_e = (void**)val2.ToPointer();
                             *__pexit_list_size = *__pexit_list_size + 4;
                         }
                     }
                     *ponexitend_e = func;
                     ponexitend_e = ponexitend_e + 1;
                     result = func;
-                    *__ponexitbegin_e = (delegate*<void>*)EncodePointer(ponexitbegin_e);
-                    *__ponexitend_e = (delegate*<void>*)EncodePointer(ponexitend_e);
+                    *__ponexitbegin_e = (void**)EncodePointer(ponexitbegin_e);
+                    *__ponexitend_e = (void**)EncodePointer(ponexitend_e);
                 }
                 catch (OutOfMemoryException)
                 {
@@ -170,7 +170,7 @@ internal partial class Module1
         if (TryInitializeRuntime() == flag)
         {
             IntPtr val = Marshal.AllocHGlobal(128);
-            __onexitbegin_m = (delegate*<void>*)EncodePointer(val.ToPointer());
+            __onexitbegin_m = (void**)EncodePointer(val.ToPointer());
             __onexitend_m = __onexitbegin_m;
             __exit_list_size_m = 32;
             result = 1;
@@ -188,7 +188,7 @@ internal partial class Module1
         if (TryInitializeRuntime() == flag)
         {
             IntPtr val = Marshal.AllocHGlobal(128);
-            __onexitbegin_app_domain = (delegate*<void>*)EncodePointer(val.ToPointer());
+            __onexitbegin_app_domain = (void**)EncodePointer(val.ToPointer());
             __onexitend_app_domain = __onexitbegin_app_domain;
             __exit_list_size_app_domain = 32;
         }

@@ -57,11 +57,11 @@ namespace std
     internal struct FolderVectorAllocator
     {}
     [NativeCppClass]
-    [StructLayout(LayoutKind.Sequential, Size = 20)]
+    [StructLayout(LayoutKind.Sequential, Size = 12)]
     internal struct HandlerQueue
     {}
     [NativeCppClass]
-    [StructLayout(LayoutKind.Sequential, Size = 4)]
+    [StructLayout(LayoutKind.Sequential, Size = 12)]
     internal struct HandlerQueueBase
     {}
     [NativeCppClass]
@@ -185,7 +185,7 @@ namespace std
     internal struct PathTreeIterator
     {}
     [NativeCppClass]
-    [StructLayout(LayoutKind.Sequential, Size = 24)]
+    [StructLayout(LayoutKind.Sequential, Size = 44)]
     internal struct PathTreeNode
     {}
     [NativeCppClass]
@@ -237,7 +237,7 @@ namespace std
     internal struct StringVectorAllocator
     {}
     [NativeCppClass]
-    [StructLayout(LayoutKind.Sequential, Size = 16)]
+    [StructLayout(LayoutKind.Sequential, Size = 8)]
     internal struct SubtitleEntry
     {}
     [NativeCppClass]
@@ -285,7 +285,7 @@ namespace std
     internal struct basic_string
     {}
     [NativeCppClass]
-    [StructLayout(LayoutKind.Sequential, Size = 4)]
+    [StructLayout(LayoutKind.Sequential, Size = 12)]
     internal struct container
     {}
     [NativeCppClass]

@@ -13,7 +13,7 @@ namespace PPQSubtitleJob.Interop
         [SpecialName]
         public unsafe static void ReleaseSubtitleHandle(SubtitleJobHandle* handle)
         {
-            Module1.FreeStringBuffer((ATL.FixedSizeHandle*)handle);
+            Module1.FreeStringBuffer((ATL.WideStringBuffer*)handle);
         }
     }
 }

@@ -1,0 +1,17 @@
+// Stands in for the crash reporter library (CrashRpt's crExceptionFilter) linked into the original
+// image: instead of writing and sending a report it records the call.
+internal partial class Module1
+{
+    internal static int CrashReportCount;
+    internal static uint LastCrashExceptionCode;
+    internal unsafe static _EXCEPTION_POINTERS* LastCrashExceptionPointers;
+
+    /// <summary>Records the exception as reported and returns 1 (EXCEPTION_EXECUTE_HANDLER).</summary>
+    internal unsafe static int crExceptionFilter(uint code, _EXCEPTION_POINTERS* ep)
+    {
+        LastCrashExceptionCode = code;
+        LastCrashExceptionPointers = ep;
+        CrashReportCount++;
+        return 1;
+    }
+}
