@@ -56,7 +56,11 @@ internal static class Program
         {
             AddItem(component, "download " + i, "/music/download" + i + ".mp3", 4, new DownloadJob());
         }
-        AddItem(component, "wishlist song", "/music/wish.m4a", 256, new DownloadJob());
+        string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "ppq-example");
+        System.IO.Directory.CreateDirectory(folder);
+        string wished = System.IO.Path.Combine(folder, "wished.mp3");
+        System.IO.File.WriteAllBytes(wished, SilentMp3());
+        AddItem(component, "Wished Song", wished, 256, new DownloadJob(), "Example Artist");
         var autorip = new TormeraItemData { isFakeAutoripItem = true };
         autorip.fileTagsData.FILETAGSDATA_pureTitle = "fake autorip";
         component.AddItem(autorip, new ManagedTormeraItemState(), 512);
@@ -68,17 +72,37 @@ internal static class Program
             Console.WriteLine("pass " + pass + ":");
             foreach (PPQGuiItem row in rows)
             {
-                Console.WriteLine("  " + row.Title.PadRight(16) + row.Stage.PadRight(22) + (ItemState)row.State);
+                Console.WriteLine("  " + row.Title.PadRight(16) + row.Stage.PadRight(38) + (ItemState)row.State);
             }
             if (rows.Count == 0) break;
+            System.Threading.Thread.Sleep(50);
         }
         Console.WriteLine("shut down: " + component.ShutDown());
+        var written = new MediaManager.Tagging.TagsCollection();
+        MediaManager.MoManager.Instance.TagsAnalyzer.SafeReadTags(wished, written, false);
+        Console.WriteLine("tags in " + wished + ": " + written.Artist + " - " + written.Title + " (album artist " + written.AlbumArtist + ")");
     }
 
-    private static void AddItem(PostProcessingComponent component, string title, string path, int source, PPQJob job)
+    /// <summary>
+    /// 20 silent MPEG-1 layer III frames (128 kbit/s, 44.1 kHz), enough for a file to carry tags.
+    /// </summary>
+    private static byte[] SilentMp3()
+    {
+        byte[] bytes = new byte[20 * 417];
+        for (int i = 0; i < 20; i++)
+        {
+            bytes[i * 417] = 0xFF;
+            bytes[i * 417 + 1] = 0xFB;
+            bytes[i * 417 + 2] = 0x90;
+        }
+        return bytes;
+    }
+
+    private static void AddItem(PostProcessingComponent component, string title, string path, int source, PPQJob job, string artist = null)
     {
         var data = new TormeraItemData { currentFilePath = path };
         data.fileTagsData.FILETAGSDATA_pureTitle = title;
+        data.fileTagsData.artist = artist;
         component.AddItem(data, new ManagedTormeraItemState(), source, job);
     }
 

@@ -11,8 +11,9 @@ internal abstract partial class CProcessingItemsManager
     }
 
     /// <summary>
-    /// Counts are rebuilt by ProcessItem for every item; a finished item is handed on to the next
-    /// stage and a removed one is destroyed. Then the next stage takes its pass.
+    /// Counts are rebuilt by ProcessItem for every item; a finished item is handed on, waiting, to
+    /// the next stage with its tags, and a removed one is destroyed. Then the next stage takes its
+    /// pass.
     /// </summary>
     public virtual unsafe void ProcessItems(IReportCollector* reportCollector)
     {
@@ -35,7 +36,8 @@ internal abstract partial class CProcessingItemsManager
             {
                 Module1.UnlinkItemNode(m_pListItems, node);
                 Module1.FinishItem(item);
-                Module1.ResetState(item);
+                Module1.ResetProcessingData(item);
+                Module1.SetState(item, IPostProcessingQueue.CJob.eStates.Waiting, CPostProcessingItem.EStateChangeCause.None);
                 m_pNextManager.AddPPItem(item);
             }
             node = next;

@@ -121,6 +121,14 @@ internal partial class Module1
         *(int*)(item + 356) = tags.movieType;
         *(item + 386) = (byte)(data.checkDuplicates ? 1 : 0);
         SetStringTarget((StringHandle*)(item + 316), tags.sourceUrl);
+        MediaManager.Tagging.TagsCollection metaFile = GetTags((TagsHandle*)(item + 320));
+        metaFile.Title = tags.FILETAGSDATA_pureTitle;
+        metaFile.Artist = tags.artist;
+        metaFile.AlbumArtist = tags.albumArtist;
+        metaFile.Album = tags.album;
+        metaFile.Genre = tags.genre;
+        metaFile.TrackNumber = tags.trackNumber;
+        metaFile.Year = tags.year;
     }
 
     [System.Security.SecurityCritical]

@@ -1,6 +1,9 @@
 using System;
 using Xunit;
 
+// The queue's settings and the module runtime are process-wide, so tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 public class RuntimeTests
 {
     [Fact]

@@ -17,7 +17,7 @@ namespace ATL
     internal struct NameBuffer
     {}
     [NativeCppClass]
-    [StructLayout(LayoutKind.Sequential, Size = 4)]
+    [StructLayout(LayoutKind.Sequential, Size = 260)]
     internal struct WideStringBuffer
     {}
     [NativeCppClass]

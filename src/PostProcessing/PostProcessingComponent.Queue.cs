@@ -20,6 +20,7 @@ namespace PostProcessing
             {
                 if (null == m_pQueue)
                 {
+                    Module1.StartModule();
                     m_pQueue = Module1.CreatePostProcessingQueue(moInterfaceForPPQ, AdaptiveStreamingJoiner);
                 }
                 return m_pQueue;
@@ -51,7 +52,8 @@ namespace PostProcessing
         }
 
         /// <summary>
-        /// Stops the queue: its stages and their items are destroyed and the disk operations end.
+        /// Stops the queue: its stages and their items are destroyed, the disk operations end and
+        /// the module's runtime is released.
         /// </summary>
         public unsafe bool ShutDown()
         {
@@ -60,6 +62,7 @@ namespace PostProcessing
             if (stopped)
             {
                 Module1.GetDiskOperationsHandler((th*)((byte*)queue + 4)).Dispose();
+                Module1.ShutdownRuntime();
             }
             return stopped;
         }
