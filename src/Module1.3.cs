@@ -147,8 +147,8 @@ internal partial class Module1
         // counts as unchecked.
         int isChecked = (SendMessageW(checkBox, 240u, 0u, 0) == 1) ? 1 : 0;
         FilterList_SetAutomatic(*(int*)((byte*)this_ + 2584), current, isChecked);
-        CListCtrl_SetItemState((CListCtrl*)((byte*)this_ + 2080), FilterList_GetAutomaticIndex(*(int*)((byte*)this_ + 2584), current), 3u, 3u);
-        CListCtrl_SetItemState((CListCtrl*)((byte*)this_ + 544), FilterList_GetResultIndex(*(int*)((byte*)this_ + 2584), current), 3u, 3u);
+        CListCtrl_SetItemState((CListCtrl*)((byte*)this_ + 2080), FilterList_GetAutomaticIndex(*(int*)((byte*)this_ + 2584), current), 3u);
+        CListCtrl_SetItemState((CListCtrl*)((byte*)this_ + 544), FilterList_GetResultIndex(*(int*)((byte*)this_ + 2584), current), 3u);
         // The current filter is stored again because setting the item states can raise change
         // notifications that move it.
         FilterList_SetCurrent(*(int*)((byte*)this_ + 2584), current);
@@ -172,8 +172,8 @@ internal partial class Module1
         HWND__* checkBox = (HWND__*)(*(int*)((byte*)this_ + 2336 + 32));
         int isChecked = (SendMessageW(checkBox, 240u, 0u, 0) == 1) ? 1 : 0;
         FilterList_SetManual(filterList, current, isChecked);
-        CListCtrl_SetItemState((CListCtrl*)((byte*)this_ + 1440), FilterList_GetManualIndex(*(int*)((byte*)this_ + 2584), current), 3u, 3u);
-        CListCtrl_SetItemState((CListCtrl*)((byte*)this_ + 544), FilterList_GetResultIndex(*(int*)((byte*)this_ + 2584), current), 3u, 3u);
+        CListCtrl_SetItemState((CListCtrl*)((byte*)this_ + 1440), FilterList_GetManualIndex(*(int*)((byte*)this_ + 2584), current), 3u);
+        CListCtrl_SetItemState((CListCtrl*)((byte*)this_ + 544), FilterList_GetResultIndex(*(int*)((byte*)this_ + 2584), current), 3u);
         FilterList_SetCurrent(*(int*)((byte*)this_ + 2584), current);
         CNegativeFilterDlg_UpdateManualControls(this_);
         CNegativeFilterDlg_RedrawList(this_, (CListCtrl*)((byte*)this_ + 1440));
@@ -352,17 +352,17 @@ internal partial class Module1
         int current = FilterList_GetCurrent(*(int*)((byte*)this_ + 2584));
         if (bAutomatic != 0)
         {
-            CListCtrl_SetItemState((CListCtrl*)((byte*)this_ + 2080), FilterList_GetAutomaticIndex(*(int*)((byte*)this_ + 2584), current), 3u, 3u);
+            CListCtrl_SetItemState((CListCtrl*)((byte*)this_ + 2080), FilterList_GetAutomaticIndex(*(int*)((byte*)this_ + 2584), current), 3u);
             CNegativeFilterDlg_RedrawList(this_, (CListCtrl*)((byte*)this_ + 2080));
         }
 
         if (bManual != 0)
         {
-            CListCtrl_SetItemState((CListCtrl*)((byte*)this_ + 1440), FilterList_GetManualIndex(*(int*)((byte*)this_ + 2584), current), 3u, 3u);
+            CListCtrl_SetItemState((CListCtrl*)((byte*)this_ + 1440), FilterList_GetManualIndex(*(int*)((byte*)this_ + 2584), current), 3u);
             CNegativeFilterDlg_RedrawList(this_, (CListCtrl*)((byte*)this_ + 1440));
         }
 
-        CListCtrl_SetItemState((CListCtrl*)((byte*)this_ + 544), FilterList_GetResultIndex(*(int*)((byte*)this_ + 2584), current), 3u, 3u);
+        CListCtrl_SetItemState((CListCtrl*)((byte*)this_ + 544), FilterList_GetResultIndex(*(int*)((byte*)this_ + 2584), current), 3u);
         CNegativeFilterDlg_RedrawList(this_, (CListCtrl*)((byte*)this_ + 544));
         FilterList_SetCurrent(*(int*)((byte*)this_ + 2584), current);
     }

@@ -410,7 +410,10 @@ internal partial class Module1
         }
     }
 
-    internal static unsafe int CListCtrl_SetItemState(CListCtrl* pList, int nItem, uint nState, uint nMask)
+    /// <summary>
+    /// Sets the given state bits of a row, the bits serving as their own mask.
+    /// </summary>
+    internal static unsafe int CListCtrl_SetItemState(CListCtrl* pList, int nItem, uint nState)
     {
         byte* item = stackalloc byte[60];
         for (int i = 0; i < 60; i++)
@@ -418,7 +421,7 @@ internal partial class Module1
             item[i] = 0;
         }
         *(uint*)(item + 12) = nState;
-        *(uint*)(item + 16) = nMask;
+        *(uint*)(item + 16) = nState;
         return SendMessageW((HWND__*)*(int*)((byte*)pList + 32), 4139u, (uint)nItem, (int)item);
     }
 
