@@ -415,13 +415,18 @@ internal partial class Module1
     /// </summary>
     internal static unsafe int CListCtrl_SetItemState(CListCtrl* pList, int nItem, uint nState)
     {
+        return CListCtrl_SetItemState(pList, nItem, nState, nState);
+    }
+
+    internal static unsafe int CListCtrl_SetItemState(CListCtrl* pList, int nItem, uint nState, uint nMask)
+    {
         byte* item = stackalloc byte[60];
         for (int i = 0; i < 60; i++)
         {
             item[i] = 0;
         }
         *(uint*)(item + 12) = nState;
-        *(uint*)(item + 16) = nState;
+        *(uint*)(item + 16) = nMask;
         return SendMessageW((HWND__*)*(int*)((byte*)pList + 32), 4139u, (uint)nItem, (int)item);
     }
 
