@@ -380,7 +380,7 @@ internal partial class @Module1
 
     internal unsafe static std.er* bys(std.fh* allocator, uint _Count) {
         uint @_Max_possible_count = 536870911;
-        // The limit keeps count times 8 within 32 bits. Above it, cgd is called before any
+        // The limit keeps count times 8 within 32 bits. Above it, ThrowLengthError is called before any
         // multiply can overflow.
         if ((_Count > @_Max_possible_count)) {
             ThrowLengthError();
@@ -388,7 +388,7 @@ internal partial class @Module1
 
         uint @_Bytes = (_Count * 8);
         void* @_Ptr;
-        // Blocks of 4096 bytes or more go through cge and smaller ones through plain new. A count
+        // Blocks of 4096 bytes or more go through AllocateLargeBlock and smaller ones through plain new. A count
         // of zero allocates nothing and returns null, so callers must not treat null as failure.
         if (@_Bytes >= 4096) {
             @_Ptr = AllocateLargeBlock(@_Bytes);
@@ -601,7 +601,7 @@ internal partial class @Module1
 
     internal unsafe static std.gs* can(std.fo* allocator, uint _Count) {
         // A 24-byte node gives a limit of 178956970. At 171 nodes the request reaches 4104 bytes
-        // and switches to cge.
+        // and switches to AllocateLargeBlock.
         uint @_Max_possible_count = 178956970;
         if ((_Count > @_Max_possible_count)) {
             ThrowLengthError();

@@ -251,10 +251,6 @@ internal struct fd
 {}
 [NativeCppClass]
 [StructLayout(LayoutKind.Sequential, Size = 4)]
-internal struct gcroot_ItemData
-{}
-[NativeCppClass]
-[StructLayout(LayoutKind.Sequential, Size = 4)]
 internal struct gcroot_Job
 {}
 [NativeCppClass]
@@ -264,10 +260,6 @@ internal struct gcroot_MetaFile
 [NativeCppClass]
 [StructLayout(LayoutKind.Sequential, Size = 4)]
 internal struct gcroot_Object
-{}
-[NativeCppClass]
-[StructLayout(LayoutKind.Sequential, Size = 4)]
-internal struct gcroot_PlayerFilter
 {}
 [NativeCppClass]
 [StructLayout(LayoutKind.Sequential, Size = 4)]

@@ -24,8 +24,4 @@ namespace ATL
     [StructLayout(LayoutKind.Sequential, Size = 4)]
     internal struct ak
     {}
-    [NativeCppClass]
-    [StructLayout(LayoutKind.Sequential, Size = 4)]
-    internal struct av
-    {}
 }

@@ -13,9 +13,6 @@ namespace PostProcessing
 
     public class PPQJobProgressInfo
     {
-        public int ProgressPercent;
-
-        public string StatusText;
     }
 
     /// <summary>

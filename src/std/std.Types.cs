@@ -458,30 +458,6 @@ namespace std
     {}
     [NativeCppClass]
     [StructLayout(LayoutKind.Sequential, Size = 4)]
-    internal struct gx
-    {}
-    [NativeCppClass]
-    [StructLayout(LayoutKind.Sequential, Size = 4)]
-    internal struct gz
-    {}
-    [NativeCppClass]
-    [StructLayout(LayoutKind.Sequential, Size = 4)]
-    internal struct hb
-    {}
-    [NativeCppClass]
-    [StructLayout(LayoutKind.Sequential, Size = 4)]
-    internal struct hd
-    {}
-    [NativeCppClass]
-    [StructLayout(LayoutKind.Sequential, Size = 4)]
-    internal struct hf
-    {}
-    [NativeCppClass]
-    [StructLayout(LayoutKind.Sequential, Size = 4)]
-    internal struct hh
-    {}
-    [NativeCppClass]
-    [StructLayout(LayoutKind.Sequential, Size = 4)]
     internal struct hl
     {}
     [NativeCppClass]
@@ -559,10 +535,6 @@ namespace std
     [NativeCppClass]
     [StructLayout(LayoutKind.Sequential, Size = 4)]
     internal struct ue
-    {}
-    [NativeCppClass]
-    [StructLayout(LayoutKind.Sequential, Size = 4)]
-    internal struct uf
     {}
     [NativeCppClass]
     [StructLayout(LayoutKind.Sequential, Size = 24)]

@@ -3,14 +3,10 @@
 internal partial class Module1
 {
     internal static int CrashReportCount;
-    internal static uint LastCrashExceptionCode;
-    internal unsafe static _EXCEPTION_POINTERS* LastCrashExceptionPointers;
 
     /// <summary>Records the exception as reported and returns 1 (EXCEPTION_EXECUTE_HANDLER).</summary>
     internal unsafe static int crExceptionFilter(uint code, _EXCEPTION_POINTERS* ep)
     {
-        LastCrashExceptionCode = code;
-        LastCrashExceptionPointers = ep;
         CrashReportCount++;
         return 1;
     }
