@@ -670,8 +670,8 @@ internal partial class Module1
 
     internal static unsafe void Set_FileInfo(CPostProcessingItem* this_, PostProcessing.PPQJob job)
     {
-        // Metadata is cleared before the new job is attached, so no tags from the previous job
-        // carry over.
+        // The meta file's file information is cleared before the new job is attached, so none from
+        // the previous job carries over.
         ClearMetaFileInfo(this_);
         SetJob((gcroot_Job*)((byte*)this_ + 20), job);
     }

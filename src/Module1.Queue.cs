@@ -67,8 +67,8 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// Fills the native fields from the item data the host handed in, so that UpdateItemData gives
-    /// them back unchanged.
+    /// Fills the native fields and the meta file from the item data the host handed in, or that a
+    /// finished job wrote, so that UpdateItemData gives them back unchanged.
     /// </summary>
     private static unsafe void LoadItemFields(CPostProcessingItem* this_, TormeraItems.TormeraItemData data)
     {
@@ -129,6 +129,16 @@ internal partial class Module1
         metaFile.Genre = tags.genre;
         metaFile.TrackNumber = tags.trackNumber;
         metaFile.Year = tags.year;
+        metaFile.Lyrics = tags.lyrics;
+        metaFile.Duration = TimeSpan.FromMilliseconds(Math.Max(0, tags.duration));
+        metaFile.MovieDirectors = tags.directors;
+        metaFile.MovieProducers = tags.producers;
+        metaFile.MovieActors = tags.actors;
+        metaFile.MovieWriters = tags.writers;
+        metaFile.MovieStudio = tags.productionCompany;
+        metaFile.MovieDescription = tags.movieDescription;
+        metaFile.PrimaryPicturePath = tags.pictureFilePath;
+        metaFile.TvNetworkName = tags.tvNetworkName;
     }
 
     [System.Security.SecurityCritical]
@@ -181,21 +191,33 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// An item with a job follows the job's state; one without a job moves one state a call.
+    /// An item with a job follows the job's state; one without a job moves one state a call. A
+    /// waiting item whose job already runs or ended goes straight to Running, Finished or Failed.
     /// </summary>
     internal static unsafe void UpdateItemState(CPostProcessingItem* item)
     {
         PostProcessing.PPQJob job = GetJob((sy*)((byte*)item + 20));
         IPostProcessingQueue.CJob.eStates state = (IPostProcessingQueue.CJob.eStates)(*(int*)((byte*)item + 104));
+        PostProcessing.JobStateType jobState = null == job ? PostProcessing.JobStateType.Finished : job.getJobState();
         switch (state)
         {
             case IPostProcessingQueue.CJob.eStates.Waiting:
             case IPostProcessingQueue.CJob.eStates.Paused:
             case IPostProcessingQueue.CJob.eStates.Stopped:
-                QueueItem(item);
+                if (null == job || PostProcessing.JobStateType.Inactive == jobState)
+                {
+                    QueueItem(item);
+                }
+                else if (PostProcessing.JobStateType.StartPerformed == jobState)
+                {
+                    SetState(item, IPostProcessingQueue.CJob.eStates.Running, CPostProcessingItem.EStateChangeCause.None);
+                }
+                else
+                {
+                    goto case IPostProcessingQueue.CJob.eStates.Running;
+                }
                 break;
             case IPostProcessingQueue.CJob.eStates.Running:
-                PostProcessing.JobStateType jobState = null == job ? PostProcessing.JobStateType.Finished : job.getJobState();
                 if (PostProcessing.JobStateType.Finished == jobState)
                 {
                     SetState(item, IPostProcessingQueue.CJob.eStates.Finished, CPostProcessingItem.EStateChangeCause.None);
@@ -256,19 +278,21 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// The finished job writes its result to the item data and is released; the item data is
-    /// then refreshed from the item.
+    /// The item data is refreshed from the item; then the finished job writes its result to it,
+    /// which the item takes back, and the job is released.
     /// </summary>
     internal static unsafe void FinishItem(CPostProcessingItem* item)
     {
         PostProcessing.PPQJob job = GetJob((sy*)((byte*)item + 20));
+        UpdateItemData(item);
         if (null != job)
         {
-            job.writeJobResultTo(GetItemData((ItemDataHandle*)((byte*)item + 8)));
+            TormeraItems.TormeraItemData data = GetItemData((ItemDataHandle*)((byte*)item + 8));
+            job.writeJobResultTo(data);
+            LoadItemFields(item, data);
             job.releaseJob();
             SetJob((gcroot_Job*)((byte*)item + 20), null);
         }
-        UpdateItemData(item);
     }
 
     internal static unsafe void SetState(CPostProcessingItem* item, IPostProcessingQueue.CJob.eStates state, CPostProcessingItem.EStateChangeCause cause)
@@ -285,9 +309,13 @@ internal partial class Module1
         bui((CTormeraItemState*)((byte*)item + 36), 0);
     }
 
+    /// <summary>
+    /// Clears the meta file's file information (its duration) in place, so a job that took the
+    /// item's tags keeps the same object as the item.
+    /// </summary>
     internal static unsafe void ClearMetaFileInfo(CPostProcessingItem* item)
     {
-        SetTags((TagsHandle*)((byte*)item + 320), new MediaManager.Tagging.TagsCollection());
+        GetTags((TagsHandle*)((byte*)item + 320)).Duration = TimeSpan.Zero;
     }
 
     internal static unsafe void SetJob(gcroot_Job* slot, PostProcessing.PPQJob job)
@@ -311,6 +339,13 @@ internal partial class Module1
         guiItem.Stage = ((TormeraItems.PpqJobType)(*(int*)((byte*)item + 36))).ToString();
         guiItem.State = *(int*)((byte*)item + 104);
         guiItem.Status = new string(GetStringBuffer((ATL.NameBuffer*)((byte*)item + 96)));
+        // An item handed on during the pass is reported again by its next stage: that row replaces
+        // the earlier one.
+        System.Collections.Generic.List<TormeraComponents.PPQGuiItem> rows = GetGuiItems((tl*)((byte*)reportCollector + 24));
+        lock (rows)
+        {
+            rows.RemoveAll(row => row.UniqueId == guiItem.UniqueId);
+        }
         AddGuiItem((CPostProcessingQueue*)reportCollector, guiItem, false);
     }
 

@@ -51,12 +51,13 @@ public unsafe class DiskOperationsTests : IDisposable
     }
 
     /// <summary>
-    /// A small MP3: 20 silent MPEG-1 layer III frames, 128 kbit/s at 44.1 kHz (417 bytes each).
+    /// A small MP3 of about one second: 39 silent MPEG-1 layer III frames, 128 kbit/s at 44.1 kHz
+    /// (417 bytes each).
     /// </summary>
     private string MakeMp3(string name)
     {
-        byte[] bytes = new byte[20 * 417];
-        for (int i = 0; i < 20; i++)
+        byte[] bytes = new byte[39 * 417];
+        for (int i = 0; i < 39; i++)
         {
             bytes[i * 417] = 0xFF;
             bytes[i * 417 + 1] = 0xFB;
@@ -92,34 +93,31 @@ public unsafe class DiskOperationsTests : IDisposable
     }
 
     [Fact]
-    public void TagsWriterStageWritesTheItemTagsWithTheArtistAsAlbumArtist()
+    public void TagsWriterStageWritesTheItemTagsWithTheArtistAsAlbumArtistAndTheDuration()
     {
         string path = MakeMp3("song.mp3");
-        CDiskOperationsHandlerImpl handler = new CDiskOperationsHandlerImpl(Path.Combine(folder, "work"), Path.Combine(folder, "buffers"));
-        SinkItemsManager sink = new SinkItemsManager();
-        TagsWriterItemsManager stage = new TagsWriterItemsManager(sink, handler);
-        byte* collector = stackalloc byte[28];
-        GCHandle rows = GCHandle.Alloc(new List<PPQGuiItem>());
-        *(int*)(collector + 24) = ((IntPtr)rows).ToInt32();
-
-        stage.AddPPItem(MakeItem(path, true, new TagsCollection { Artist = "New Artist", Title = "New Title" }));
-        Assert.Equal(1, stage.GetAllItemsCount());
-        for (int i = 0; i < 500 && stage.GetAllItemsCount() > 0; i++)
+        TormeraItemData data = new TormeraItemData { currentFilePath = path, TaggingRequired = true };
+        data.fileTagsData.artist = "New Artist";
+        data.fileTagsData.FILETAGSDATA_pureTitle = "New Title";
+        PostProcessingComponent component = new PostProcessingComponent(new RecordingMoInterface());
+        component.AddItem(data, new ManagedTormeraItemState(), 4);
+        component.RunPass();
+        PPQGuiItem row = Assert.Single(component.GetGuiItems());
+        Assert.Equal("Operation_WriteTagsGenerateDuration", row.Stage);
+        for (int i = 0; i < 500 && component.GetGuiItems().Count > 0; i++)
         {
-            stage.ProcessItems((IReportCollector*)collector);
+            component.RunPass();
             Thread.Sleep(10);
         }
 
-        Assert.Equal(0, stage.GetAllItemsCount());
-        Assert.Equal(1, sink.GetAllItemsCount());
+        Assert.Empty(component.GetGuiItems());
         TagsCollection written = ReadTags(path);
         Assert.Equal("New Artist", written.Artist);
         Assert.Equal("New Title", written.Title);
         Assert.Equal("New Artist", written.AlbumArtist);
-        Assert.Empty(Directory.GetFiles(Path.Combine(folder, "work")));
-        stage.DestroyProcessingItemsManager();
-        handler.Dispose();
-        rows.Free();
+        Assert.InRange(data.fileTagsData.duration, 950, 1100);
+        Assert.False(File.Exists(Path.Combine(Path.GetTempPath(), "PostProcessing", row.UniqueId + ".mp3")));
+        component.ShutDown();
     }
 
     [Fact]

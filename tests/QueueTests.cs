@@ -16,6 +16,7 @@ public class TestJob : PPQJob
     public JobStateType State = JobStateType.Inactive;
     public PpqJobType ActionType;
     public List<string> Log;
+    public string ResultPath;
 
     public TestJob(PpqJobType actionType, List<string> log = null)
     {
@@ -26,7 +27,7 @@ public class TestJob : PPQJob
     public override bool startJob() { Log.Add("start"); State = JobStateType.StartPerformed; return true; }
     public override bool stopJob() { Log.Add("stop"); State = JobStateType.Inactive; return true; }
     public override void releaseJob() { Log.Add("release"); }
-    public override void writeJobResultTo(TormeraItemData itemData) { Log.Add("result"); }
+    public override void writeJobResultTo(TormeraItemData itemData) { Log.Add("result"); itemData.currentFilePath = ResultPath ?? itemData.currentFilePath; }
     public override JobStateType getJobState() { return State; }
     public override PpqJobType getActionType() { return ActionType; }
 }
@@ -61,6 +62,8 @@ public class QueueTests
         {
             jobs.Add(new TestJob(PpqJobType.DownloadOperation));
             data.Add(new TormeraItemData { currentFilePath = "/tmp/song" + i + ".ogg" });
+            data[i].fileTagsData.tvNetworkName = "NBC";
+            data[i].fileTagsData.duration = 1000;
             component.AddItem(data[i], new ManagedTormeraItemState(), Download, jobs[i]);
         }
         Assert.All(Pass(component), row => Assert.Equal(1, row.State));
@@ -68,11 +71,20 @@ public class QueueTests
         Assert.Equal(new[] { 4, 4, 1 }, second.Select(row => row.State).ToArray());
         Assert.Equal("DownloadOperation", second[0].Stage);
 
+        // The finished job's new path and the host's own tags reach the next stage's item; each
+        // item is listed once a pass.
+        jobs[0].ResultPath = "/tmp/song0.m4a";
         jobs[0].State = JobStateType.Finished;
-        Pass(component);
+        Assert.Equal(3, Pass(component).Count);
         Assert.Equal("ogg", data[0].originalFileData.originalFileFormat);
         Assert.Null(data[1].originalFileData.originalFileFormat);
         Assert.Equal(new[] { "start", "result", "release" }, jobs[0].Log);
+        Pass(component);
+        Pass(component);
+        Assert.Equal(2, Pass(component).Count);
+        Assert.Equal("/tmp/song0.m4a", data[0].currentFilePath);
+        Assert.Equal("NBC", data[0].fileTagsData.tvNetworkName);
+        Assert.Equal(1000, data[0].fileTagsData.duration);
         component.ShutDown();
     }
 
@@ -85,6 +97,22 @@ public class QueueTests
         Assert.Equal(5, first.State);
         Assert.Equal("RealTimeRecording", first.Stage);
         Assert.Empty(Pass(component));
+        component.ShutDown();
+    }
+
+    [Fact]
+    public void RunningRecordingIsFollowedAndRemovedWhenItFinishes()
+    {
+        var component = new PostProcessingComponent(new RecordingMoInterface());
+        var job = new TestJob(PpqJobType.RealTimeRecording) { State = JobStateType.StartPerformed };
+        component.AddItem(new TormeraItemData(), new ManagedTormeraItemState(), Download, job);
+        PPQGuiItem row = Assert.Single(Pass(component));
+        Assert.Equal("RealTimeRecording", row.Stage);
+        Assert.Equal(4, row.State);
+        job.State = JobStateType.Finished;
+        Assert.Equal(5, Assert.Single(Pass(component)).State);
+        Assert.Empty(Pass(component));
+        Assert.Equal(new[] { "release" }, job.Log);
         component.ShutDown();
     }
 
