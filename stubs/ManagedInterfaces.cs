@@ -2,6 +2,7 @@
 // and the post-processing component hand each other.
 using System;
 using System.Collections.Generic;
+using System.IO;
 
 namespace ManagedInterfaces
 {
@@ -58,6 +59,11 @@ namespace CaptureCore
     {
         public bool NeedsAdaptiveStreamingJoin;
         public List<string> StreamParts = new List<string>();
+
+        /// <summary>
+        /// The file the stream parts are joined into.
+        /// </summary>
+        public string TargetFilePath;
     }
 }
 
@@ -104,16 +110,28 @@ namespace CaptureCore
 namespace CaptureCore
 {
     /// <summary>
-    /// Plain stand-in for the host's muxer: it is not rebuilt here; it records each join it was
-    /// asked for and reports it as done.
+    /// Stand-in for the host's muxer in its plainest form: it joins the item's part files, in
+    /// order and byte for byte, into the item's target file. Without a part, or with a part
+    /// missing, it joins nothing and answers false.
     /// </summary>
     public class AdaptiveStreamingJoiner : IAdaptiveStreamingJoiner
     {
-        public List<CaptureCoreTormeraItemBase> Joined = new List<CaptureCoreTormeraItemBase>();
-
         public bool JoinParts(CaptureCoreTormeraItemBase item)
         {
-            Joined.Add(item);
+            if (0 == item.StreamParts.Count || !item.StreamParts.TrueForAll(File.Exists))
+            {
+                return false;
+            }
+            using (FileStream joined = File.Create(item.TargetFilePath))
+            {
+                foreach (string part in item.StreamParts)
+                {
+                    using (FileStream stream = File.OpenRead(part))
+                    {
+                        stream.CopyTo(joined);
+                    }
+                }
+            }
             return true;
         }
     }

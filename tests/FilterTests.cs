@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using CaptureCore;
 using ManagedConfig;
@@ -126,21 +127,34 @@ public class FilterTests
     [Fact]
     public void CaptureItemsAreJoinedOneAtATime()
     {
-        var joiner = new AdaptiveStreamingJoiner();
-        var component = new PostProcessingComponent(new RecordingMoInterface()) { AdaptiveStreamingJoiner = joiner };
-        var first = new CaptureCoreTormeraItemBase { NeedsAdaptiveStreamingJoin = true };
-        var second = new CaptureCoreTormeraItemBase { NeedsAdaptiveStreamingJoin = true };
-        component.AddItem(Song(null, "first"), first, Capture);
-        component.AddItem(Song(null, "second"), second, Capture);
+        string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
+        var component = new PostProcessingComponent(new RecordingMoInterface());
+        CaptureCoreTormeraItemBase Add(string name, params string[] parts)
+        {
+            var state = new CaptureCoreTormeraItemBase { NeedsAdaptiveStreamingJoin = true, TargetFilePath = Path.Combine(dir, name) };
+            foreach (string part in parts)
+            {
+                state.StreamParts.Add(Path.Combine(dir, part));
+                File.WriteAllText(Path.Combine(dir, part), part);
+            }
+            component.AddItem(Song(null, name), state, Capture);
+            return state;
+        }
+        string JoinRows() => string.Join(" ", Passes(component, 1).Where(row => row.Stage == "Join_AdaptiveStreams").Select(row => row.Title + ":" + row.State));
+        CaptureCoreTormeraItemBase first = Add("first", "a1", "a2"), second = Add("second", "b1", "b2"), broken = Add("broken", "c1");
+        broken.StreamParts.Add(Path.Combine(dir, "missing"));
 
-        List<PPQGuiItem> rows = Passes(component, 1);
-        Assert.Equal(new[] { "Join_AdaptiveStreams:4", "Join_AdaptiveStreams:1" }, rows.Select(row => row.Stage + ":" + row.State).ToArray());
-        Assert.Equal(new[] { first }, joiner.Joined);
-        rows = Passes(component, 1);
-        Assert.Equal(1, rows.Single(row => row.Title == "second").State);
-        Assert.Equal(4, Passes(component, 1).Single(row => row.Title == "second").State);
-        Assert.Equal(new[] { first, second }, joiner.Joined);
+        Assert.Equal("first:4 second:1 broken:1", JoinRows());
+        Assert.Equal("a1a2", File.ReadAllText(first.TargetFilePath));
+        Assert.False(File.Exists(second.TargetFilePath));
+        Assert.Equal("first:5 second:1 broken:1", JoinRows());
+        Assert.Equal("second:4 broken:1", JoinRows());
+        Assert.Equal("second:5 broken:1", JoinRows());
+        Assert.Equal("b1b2", File.ReadAllText(second.TargetFilePath));
+        Assert.Equal("broken:6", JoinRows());
+        Assert.False(File.Exists(broken.TargetFilePath));
         component.ShutDown();
+        Directory.Delete(dir, true);
     }
 
     [Fact]
