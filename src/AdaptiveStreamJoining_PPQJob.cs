@@ -42,10 +42,11 @@ internal class AdaptiveStreamJoining_PPQJob : PPQJob
     }
 
     /// <summary>
-    /// The joined parts become the item's own file, so the item data keeps its path.
+    /// The item is left at the joined file: its path becomes the item data's file path.
     /// </summary>
     public override void writeJobResultTo(TormeraItemData itemData)
     {
+        itemData.currentFilePath = capturedItem.TargetFilePath;
     }
 
     public override JobStateType getJobState()
