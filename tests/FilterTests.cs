@@ -129,6 +129,7 @@ public class FilterTests
     {
         string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
         var component = new PostProcessingComponent(new RecordingMoInterface());
+        var data = new Dictionary<string, TormeraItemData>();
         CaptureCoreTormeraItemBase Add(string name, params string[] parts)
         {
             var state = new CaptureCoreTormeraItemBase { NeedsAdaptiveStreamingJoin = true, TargetFilePath = Path.Combine(dir, name) };
@@ -137,7 +138,7 @@ public class FilterTests
                 state.StreamParts.Add(Path.Combine(dir, part));
                 File.WriteAllText(Path.Combine(dir, part), part);
             }
-            component.AddItem(Song(null, name), state, Capture);
+            component.AddItem(data[name] = Song(null, name), state, Capture);
             return state;
         }
         string JoinRows() => string.Join(" ", Passes(component, 1).Where(row => row.Stage == "Join_AdaptiveStreams").Select(row => row.Title + ":" + row.State));
@@ -147,9 +148,10 @@ public class FilterTests
         Assert.Equal("first:4 second:1 broken:1", JoinRows());
         Assert.Equal("a1a2", File.ReadAllText(first.TargetFilePath));
         Assert.False(File.Exists(second.TargetFilePath));
-        Assert.Equal("first:5 second:1 broken:1", JoinRows());
+        Assert.Equal("second:1 broken:1", JoinRows());
+        Assert.Equal(first.TargetFilePath, data["first"].currentFilePath);
         Assert.Equal("second:4 broken:1", JoinRows());
-        Assert.Equal("second:5 broken:1", JoinRows());
+        Assert.Equal("broken:1", JoinRows());
         Assert.Equal("b1b2", File.ReadAllText(second.TargetFilePath));
         Assert.Equal("broken:6", JoinRows());
         Assert.False(File.Exists(broken.TargetFilePath));
