@@ -458,8 +458,8 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// Creates the edit dialog on the filter: the first check box stands for mftDefault, whose text
-    /// is in the control at +816, the second for mftCustom, whose text is in the one at +1344.
+    /// Creates the edit dialog on the filter: the first radio button stands for mftDefault, whose
+    /// text is in the control at +816, the second for mftCustom, whose text is in the one at +1344.
     /// </summary>
     internal static unsafe CEditNegativeFilterDlg* CEditNegativeFilterDlg_Create(CNegativeFilterItem* filter, HWND__* hWndParent)
     {
@@ -472,7 +472,7 @@ internal partial class Module1
         }
         *(CNegativeFilterItem**)(dialog + 1472) = filter;
         CDialog_Create((CDialog*)dialog, hWndParent, GetThisMessageMap(), (IntPtr)(void*)(delegate*<CEditNegativeFilterDlg*, CDataExchange*, void>)&DoEditNegativeFilterDataExchange, new (string, int, uint)[] {
-            ("Button", 36018, 3u), ("Button", 36017, 3u), ("Static", 36021, 0u), ("Static", 36022, 0u),
+            ("Button", 36018, 9u), ("Button", 36017, 9u), ("Static", 36021, 0u), ("Static", 36022, 0u),
             ("Button", 1, 0u), ("Edit", 36019, 0u), ("Edit", 36020, 0u), ("Edit", 36002, 0u) });
         bool custom = (*(int*)filter & 65535) == (int)CNegativeFilterItem.eManualFilterType.mftCustom;
         SendMessageW((HWND__*)*(int*)(dialog + 176 + 32), 241u, custom ? 0u : 1u, 0);
@@ -495,7 +495,7 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// Writes the dialog into its filter: a manual filter of the type the check boxes choose (as
+    /// Writes the dialog into its filter: a manual filter of the type the radio buttons choose (as
     /// UpdateFilterControls reads them), named by the text of that type's control; OK is enabled
     /// only for a name.
     /// </summary>

@@ -164,7 +164,7 @@ public unsafe class NegativeFilterTests
     }
 
     [Fact]
-    public void TheEditDialogsCheckBoxesSwitchTheTwoControlGroups()
+    public void TheEditDialogsRadioButtonsSwitchTheTwoControlGroups()
     {
         CNegativeFilterItem* item = Module1.CNegativeFilterItem_Create(Text("x"));
         CEditNegativeFilterDlg* dialog = Module1.CEditNegativeFilterDlg_Create(item, null);
@@ -178,6 +178,7 @@ public unsafe class NegativeFilterTests
         Click(dialog, 176);
         Expect(true);
         Click(dialog, 304);
+        Assert.Equal(0, Control(dialog, 176).Check);
         Expect(false);
         Click(dialog, 176);
         Expect(true);

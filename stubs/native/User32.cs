@@ -132,8 +132,10 @@ internal partial class Module1
 
     /// <summary>
     /// The built-in controls: text for every window, check state and BM_CLICK for a "Button" (an
-    /// auto check box, style 3, toggles and notifies its parent with BN_CLICKED), rows, row states,
-    /// LVN_ITEMCHANGED notifications and column widths for a "SysListView32".
+    /// auto check box, style 3, toggles; an auto radio button, style 9, is checked and unchecks the
+    /// parent's other auto radio buttons, the one group its dialogs have; each notifies its parent
+    /// with BN_CLICKED), rows, row states, LVN_ITEMCHANGED notifications and column widths for a
+    /// "SysListView32".
     /// </summary>
     internal static unsafe int DefWindowProcW(HWND__* hWnd, uint Msg, uint wParam, int lParam)
     {
@@ -181,6 +183,16 @@ internal partial class Module1
                     if ((window.Style & 15u) == 3u)
                     {
                         window.Check = window.Check == 1 ? 0 : 1;
+                    }
+                    if ((window.Style & 15u) == 9u)
+                    {
+                        foreach (StandInWindow sibling in StandInWindows.Values)
+                        {
+                            if (sibling.Parent == window.Parent && sibling.ClassName == "Button" && (sibling.Style & 15u) == 9u)
+                            {
+                                sibling.Check = sibling == window ? 1 : 0;
+                            }
+                        }
                     }
                     SendMessageW((HWND__*)window.Parent, 273u, (uint)window.Id, window.Handle);
                     return 0;
