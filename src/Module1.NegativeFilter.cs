@@ -460,6 +460,7 @@ internal partial class Module1
     /// <summary>
     /// Creates the edit dialog on the filter: the first radio button stands for mftDefault, whose
     /// text is in the control at +816, the second for mftCustom, whose text is in the one at +1344.
+    /// The dialog's listener (+168) then hears each text change of its prompt-filter controls.
     /// </summary>
     internal static unsafe CEditNegativeFilterDlg* CEditNegativeFilterDlg_Create(CNegativeFilterItem* filter, HWND__* hWndParent)
     {
@@ -473,11 +474,15 @@ internal partial class Module1
         *(CNegativeFilterItem**)(dialog + 1472) = filter;
         CDialog_Create((CDialog*)dialog, hWndParent, GetThisMessageMap(), (IntPtr)(void*)(delegate*<CEditNegativeFilterDlg*, CDataExchange*, void>)&DoEditNegativeFilterDataExchange, new (string, int, uint)[] {
             ("Button", 36018, 9u), ("Button", 36017, 9u), ("Static", 36021, 0u), ("Static", 36022, 0u),
-            ("Button", 1, 0u), ("Edit", 36019, 0u), ("Edit", 36020, 0u), ("Edit", 36002, 0u) });
+            ("Button", 1, 0u), ("PromptFilterCtl", 36019, 0u), ("PromptFilterCtl", 36020, 0u), ("PromptFilterCtl", 36002, 0u) });
         bool custom = (*(int*)filter & 65535) == (int)CNegativeFilterItem.eManualFilterType.mftCustom;
         SendMessageW((HWND__*)*(int*)(dialog + 176 + 32), 241u, custom ? 0u : 1u, 0);
         SendMessageW((HWND__*)*(int*)(dialog + 304 + 32), 241u, custom ? 1u : 0u, 0);
         SendMessageW((HWND__*)*(int*)(dialog + (custom ? 1344 : 816) + 32), 12u, 0u, (int)GetStringBuffer((NameBuffer*)((byte*)filter + 4)));
+        foreach (int offset in new[] { 816, 1080, 1344 })
+        {
+            CPromptFilterCtl_SetListener((CPromptFilterCtl*)(dialog + offset), (CEditNegativeFilterDlg*)(dialog + 168), &PostRefreshMessage);
+        }
         UpdateFilterControls((CEditNegativeFilterDlg*)dialog);
         return (CEditNegativeFilterDlg*)dialog;
     }

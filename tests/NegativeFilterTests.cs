@@ -164,7 +164,7 @@ public unsafe class NegativeFilterTests
     }
 
     [Fact]
-    public void TheEditDialogsRadioButtonsSwitchTheTwoControlGroups()
+    public void TypingIntoTheEditDialogRenamesTheFilterAndItsRadioButtonsChooseTheType()
     {
         CNegativeFilterItem* item = Module1.CNegativeFilterItem_Create(Text("x"));
         CEditNegativeFilterDlg* dialog = Module1.CEditNegativeFilterDlg_Create(item, null);
@@ -174,32 +174,27 @@ public unsafe class NegativeFilterTests
             foreach (int offset in first) Assert.Equal(firstGroup, Enabled(dialog, offset));
             Assert.Equal(!firstGroup, Enabled(dialog, 1344));
         }
+        void Type(int offset, string text)
+        {
+            Module1.SendMessageW(*(HWND__**)((byte*)dialog + offset + 32), 12u, 0u, (int)Text(text));
+            Module1.DispatchPostedMessages();
+        }
         Expect(true);
-        Click(dialog, 176);
-        Expect(true);
+        Type(816, "news");
+        Assert.Equal("news", Name(item));
+        Assert.Equal(0x20001, *(int*)item);
         Click(dialog, 304);
         Assert.Equal(0, Control(dialog, 176).Check);
         Expect(false);
-        Click(dialog, 176);
-        Expect(true);
-        Module1.CEditNegativeFilterDlg_Destroy(dialog);
-        Module1.CNegativeFilterItem_Destroy(item);
-    }
-
-    [Fact]
-    public void ThePromptsPostedRefreshAppliesTheDialogToTheFilter()
-    {
-        CNegativeFilterItem* item = Module1.CNegativeFilterItem_Create(Text("x"));
-        CEditNegativeFilterDlg* dialog = Module1.CEditNegativeFilterDlg_Create(item, null);
-        Click(dialog, 176);
-        Click(dialog, 304);
-        Module1.SendMessageW(*(HWND__**)((byte*)dialog + 1344 + 32), 12u, 0u, (int)Text("news"));
-        Module1.PostRefreshMessage((CEditNegativeFilterDlg*)((byte*)dialog + 168), null, null);
-        Assert.Equal("x", Name(item));
-        Module1.DispatchPostedMessages();
-        Assert.Equal("news", Name(item));
+        Type(1344, "talk");
+        Assert.Equal("talk", Name(item));
         Assert.Equal(0x20002, *(int*)item);
         Assert.True(Enabled(dialog, 688));
+        Type(1344, "");
+        Assert.False(Enabled(dialog, 688));
+        Click(dialog, 176);
+        Assert.Equal(0, Control(dialog, 304).Check);
+        Expect(true);
         Module1.CEditNegativeFilterDlg_Destroy(dialog);
         Module1.CNegativeFilterItem_Destroy(item);
     }
