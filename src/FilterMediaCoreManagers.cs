@@ -91,7 +91,7 @@ internal partial class AutoripDuplicatesFilterManager : CProcessingItemsManager
 internal partial class WishedItemsDuplicatesFilterManager : CProcessingItemsManager
 {
     public WishedItemsDuplicatesFilterManager(CProcessingItemsManager pNext)
-        : base(PpqJobType.Select_FilterAutoripped, pNext)
+        : base(PpqJobType.Filter_Wished, pNext)
     {
     }
 

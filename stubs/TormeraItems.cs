@@ -11,6 +11,7 @@ namespace TormeraItems
         RealTimeRecording,
         Filter_Reviewed,
         Select_FilterAutoripped,
+        Filter_Wished,
         Join_AdaptiveStreams,
         Encode_OperationEncode,
         Adjust_ReplaygainOperation,
