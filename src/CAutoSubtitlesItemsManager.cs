@@ -8,7 +8,7 @@ internal partial class CAutoSubtitlesItemsManager : CProcessingItemsManager
     private unsafe ITormeraAutotagger* m_pAutotagger;
 
     public unsafe CAutoSubtitlesItemsManager(CProcessingItemsManager pNext, ITormeraAutotagger* pAutotagger)
-        : base(TormeraItems.PpqJobType.Tag_AutoMovieTagging, pNext)
+        : base(TormeraItems.PpqJobType.Tag_AutoSubtitles, pNext)
     {
         m_pAutotagger = pAutotagger;
         m_bStopOnWeakStopAll = true;

@@ -10,7 +10,7 @@ internal partial class CAutoTaggingItemsManager : CProcessingItemsManager
     private ILyricsAutotagger lyricsAutotagger;
 
     public CAutoTaggingItemsManager(CProcessingItemsManager pNext)
-        : base(PpqJobType.Tag_AutoMovieTagging, pNext)
+        : base(PpqJobType.Tag_Lyrics, pNext)
     {
         m_bStopOnWeakStopAll = true;
         // The tagger is created once, when the manager is built.

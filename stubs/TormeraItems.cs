@@ -16,6 +16,8 @@ namespace TormeraItems
         Encode_OperationEncode,
         Adjust_ReplaygainOperation,
         Tag_AutoMovieTagging,
+        Tag_AutoSubtitles,
+        Tag_Lyrics,
         Identify_Fingerprinting,
         Operation_WriteTagsGenerateDuration,
         FilesMoving

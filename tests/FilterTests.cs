@@ -107,16 +107,6 @@ public class FilterTests
     }
 
     [Fact]
-    public void WishedItemsFilterTakesItsOwnJobsOneAtATime()
-    {
-        var component = new PostProcessingComponent(new RecordingMoInterface());
-        component.AddItem(Song("A", "T1"), new ManagedTormeraItemState(), Wishlist, new TestJob(PpqJobType.Filter_Wished));
-        component.AddItem(Song("A", "T2"), new ManagedTormeraItemState(), Wishlist, new TestJob(PpqJobType.Filter_Wished));
-        Assert.Equal(new[] { "Filter_Wished:4", "Filter_Wished:1" }, Passes(component, 2).Select(row => row.Stage + ":" + row.State).ToArray());
-        component.ShutDown();
-    }
-
-    [Fact]
     public void FinishedWishlistDownloadAsksForTagging()
     {
         PostProcessingConfig.Instance.MaxDownloadLimit = 2;

@@ -117,6 +117,20 @@ public class QueueTests
     }
 
     [Fact]
+    public void EachStageTakesTheJobsOfItsOwnType()
+    {
+        var component = new PostProcessingComponent(new RecordingMoInterface());
+        foreach (PpqJobType type in new[] { PpqJobType.Filter_Wished, PpqJobType.Filter_Wished, PpqJobType.Tag_AutoSubtitles, PpqJobType.Tag_Lyrics })
+        {
+            component.AddItem(new TormeraItemData(), new ManagedTormeraItemState(), Download, new TestJob(type));
+        }
+        // The wished-items filter starts one item a pass.
+        Pass(component);
+        Assert.Equal(new[] { "Filter_Wished:4", "Filter_Wished:1", "Tag_AutoSubtitles:4", "Tag_Lyrics:4" }, Pass(component).Select(row => row.Stage + ":" + row.State).ToArray());
+        component.ShutDown();
+    }
+
+    [Fact]
     public void EncodingLimitBelowTheRunningCountGivesNoSlot()
     {
         PostProcessingConfig.Instance.MaxParallelEncodings = 3;
