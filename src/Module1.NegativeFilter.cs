@@ -1,7 +1,7 @@
 using System;
 using ATL;
 
-// The negative filter's own parts that Module1.2.cs and Module1.3.cs call.
+// The negative filter's own parts that Module1.NegativeFilterLists.cs and Module1.FilterDialogAndItemData.cs call.
 //   CNegativeFilterItem (28 bytes): +0 the packed word (low word: the manual filter type, high
 //     word: eNegatifeFilterType bits), +4 the name (CStringW), +8 the folders (CStringArray).
 //   CNegativeFilter, the filter list a CNegativeFilterDlg holds at +2584 (112 bytes): +4 and +8 the

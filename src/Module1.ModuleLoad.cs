@@ -5,7 +5,7 @@ using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using System.Security;
 
-namespace d
+namespace CrtImplementationDetails
 {
     /// <summary>
     /// Exception type for a module that fails to load; it stays serializable so it can cross
@@ -199,8 +199,8 @@ internal partial class Module1
     internal static ModuleHandle GetModuleHandle()
     {
         // Method tokens passed to ResolveFunctionPointer are resolved against the module that
-        // contains d.ThisModule.
-        ModuleHandle moduleHandle = typeof(d.ThisModule).Module.ModuleHandle;
+        // contains CrtImplementationDetails.ThisModule.
+        ModuleHandle moduleHandle = typeof(CrtImplementationDetails.ThisModule).Module.ModuleHandle;
         return moduleHandle;
     }
 

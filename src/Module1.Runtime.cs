@@ -2,7 +2,7 @@ using System;
 using System.Runtime.InteropServices;
 using System.Threading;
 
-namespace d
+namespace CrtImplementationDetails
 {
     /// <summary>Marks the component's own module: GetModuleHandle resolves method tokens against it.</summary>
     internal static class ThisModule
@@ -60,7 +60,7 @@ internal partial class Module1
 
     /// <summary>
     /// Starts the module's runtime and sets up both exit lists. Does nothing when it already runs;
-    /// ShutdownRuntime releases it again. A failed start throws d.ModuleLoadException.
+    /// ShutdownRuntime releases it again. A failed start throws CrtImplementationDetails.ModuleLoadException.
     /// </summary>
     internal static void StartModule()
     {
@@ -86,9 +86,9 @@ internal partial class Module1
         }
         catch (Exception nested)
         {
-            throw new d.ModuleLoadException(d.ModuleLoadException.Nested, nested);
+            throw new CrtImplementationDetails.ModuleLoadException(CrtImplementationDetails.ModuleLoadException.Nested, nested);
         }
-        throw new d.ModuleLoadException("The module's runtime failed to start.", failure);
+        throw new CrtImplementationDetails.ModuleLoadException("The module's runtime failed to start.", failure);
     }
 
     /// <summary>
