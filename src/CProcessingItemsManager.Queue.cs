@@ -56,7 +56,7 @@ internal abstract partial class CProcessingItemsManager
     /// </summary>
     public unsafe void AddPPItem(CPostProcessingItem* item)
     {
-        PostProcessing.PPQJob job = Module1.GetJob((sy*)((byte*)item + 20));
+        PostProcessing.PPQJob job = Module1.GetJob((gcroot_Job*)((byte*)item + 20));
         if (null == m_pNextManager || ShouldProcessThisItem(item) || (null != job && job.getActionType() == m_ActionType))
         {
             Module1.buj((CTormeraItemState*)((byte*)item + 36), m_ActionType);

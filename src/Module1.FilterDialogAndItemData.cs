@@ -679,7 +679,7 @@ internal partial class Module1
     internal static unsafe bool HasNoExtension(CPostProcessingItem* this_)
     {
         // True only when there is no job and the value at offset 24 is zero.
-        return (object)GetJob((sy*)((byte*)this_ + 20)) == null && *(int*)((byte*)this_ + 24) == 0;
+        return (object)GetJob((gcroot_Job*)((byte*)this_ + 20)) == null && *(int*)((byte*)this_ + 24) == 0;
     }
 
     internal static unsafe IPostProcessingQueue.eItemSource GetItemSource(CPostProcessingItem* this_)

@@ -51,13 +51,13 @@ internal partial class Module1 {
         return (IPostProcessingQueue.CJob.eStates)1 == state || (IPostProcessingQueue.CJob.eStates)4 == state;
     }
     internal static unsafe void UpdateJingleFlag(CPostProcessingItem* a) {
-        GetItemData((jh*)((nint)a + 8)).isJingle = false;
+        GetItemData((gcroot_ItemData*)((nint)a + 8)).isJingle = false;
         // The flag is cleared first, so an item that no longer qualifies loses a flag set earlier.
         // Only source value 2 can be a jingle. A length of zero or less means unknown and never
         // counts. Integer division truncates before the compare against MinSongLength, which is in
         // seconds: 29999 ms gives 29, so it is a jingle when MinSongLength is 30.
-        if (GetItemSource(a) == (IPostProcessingQueue.eItemSource)2 && GetItemData((jh*)((nint)a + 8)).songLengthInMilliseconds > 0 && GetItemData((jh*)((nint)a + 8)).songLengthInMilliseconds / 1000 < ManagedConfig.PostProcessingConfig.Instance.MinSongLength) {
-            GetItemData((jh*)((nint)a + 8)).isJingle = true;
+        if (GetItemSource(a) == (IPostProcessingQueue.eItemSource)2 && GetItemData((gcroot_ItemData*)((nint)a + 8)).songLengthInMilliseconds > 0 && GetItemData((gcroot_ItemData*)((nint)a + 8)).songLengthInMilliseconds / 1000 < ManagedConfig.PostProcessingConfig.Instance.MinSongLength) {
+            GetItemData((gcroot_ItemData*)((nint)a + 8)).isJingle = true;
         }
     }
     internal static unsafe CUniqueTormeraId* GetUniqueId(CPostProcessingItem* a) {
@@ -68,17 +68,17 @@ internal partial class Module1 {
     }
     internal static unsafe void AddDuplicateFileToDelete(CPostProcessingItem* a, int dbId) {
         // The list is created on first use, so a null list means no duplicates were ever added.
-        if (null == GetItemData((jh*)((nint)a + 8)).duplicateFilesToBeDeleted) {
-            GetItemData((jh*)((nint)a + 8)).duplicateFilesToBeDeleted = new System.Collections.Generic.List<int>();
+        if (null == GetItemData((gcroot_ItemData*)((nint)a + 8)).duplicateFilesToBeDeleted) {
+            GetItemData((gcroot_ItemData*)((nint)a + 8)).duplicateFilesToBeDeleted = new System.Collections.Generic.List<int>();
         }
         // This linear scan keeps each database id in the list at most once. Adding an id that is
         // already there does nothing.
-        foreach (int id in GetItemData((jh*)((nint)a + 8)).duplicateFilesToBeDeleted) {
+        foreach (int id in GetItemData((gcroot_ItemData*)((nint)a + 8)).duplicateFilesToBeDeleted) {
             if (id == dbId) {
                 return;
             }
         }
-        GetItemData((jh*)((nint)a + 8)).duplicateFilesToBeDeleted.Add(dbId);
+        GetItemData((gcroot_ItemData*)((nint)a + 8)).duplicateFilesToBeDeleted.Add(dbId);
     }
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     internal static unsafe bool ShouldCheckDuplicates(CPostProcessingItem* a) {
@@ -90,16 +90,16 @@ internal partial class Module1 {
         int b;
         // The length is fetched only while the cached value is zero or negative. Once it is
         // positive it is returned without asking again.
-        if (GetItemData((jh*)((nint)a + 8)).songLengthInMilliseconds <= 0) {
+        if (GetItemData((gcroot_ItemData*)((nint)a + 8)).songLengthInMilliseconds <= 0) {
             b = GetFileLengthInSeconds(getOutputFilePath(a));
             // The fetched value is in seconds and is stored as milliseconds, so 215 becomes
             // 215000. If it returns zero or less, nothing is stored and the old non-positive value
             // is returned. A later call then tries again.
             if (b > 0) {
-                GetItemData((jh*)((nint)a + 8)).songLengthInMilliseconds = b * 1000;
+                GetItemData((gcroot_ItemData*)((nint)a + 8)).songLengthInMilliseconds = b * 1000;
             }
         }
-        int p = GetItemData((jh*)((nint)a + 8)).songLengthInMilliseconds;
+        int p = GetItemData((gcroot_ItemData*)((nint)a + 8)).songLengthInMilliseconds;
         return p;
     }
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
@@ -111,7 +111,7 @@ internal partial class Module1 {
         case (IPostProcessingQueue.eItemSource)8:
             // A source-8 item counts as complete only when it is neither a continuous rip nor a
             // ripped file from history. Sources 2 and 128 always count as complete.
-            return !GetItemData((jh*)((nint)a + 8)).rippedFileData.isContinuousRip && !GetItemData((jh*)((nint)a + 8)).isRippedFileFromHistory;
+            return !GetItemData((gcroot_ItemData*)((nint)a + 8)).rippedFileData.isContinuousRip && !GetItemData((gcroot_ItemData*)((nint)a + 8)).isRippedFileFromHistory;
         default:
             return false;
         }
@@ -120,7 +120,7 @@ internal partial class Module1 {
         Container_Tidy((std.container*)a);
     }
     [System.Security.SecuritySafeCritical]
-    internal static unsafe PostProcessing.PPQJobProgressInfo GetProgressInfo(sx* a) {
+    internal static unsafe PostProcessing.PPQJobProgressInfo GetProgressInfo(gcroot_ProgressInfo* a) {
         PostProcessing.PPQJobProgressInfo b;
         nint p = new System.IntPtr(*(int*)a);
         System.Runtime.InteropServices.GCHandle r = (System.Runtime.InteropServices.GCHandle)p;
@@ -128,7 +128,7 @@ internal partial class Module1 {
         return b;
     }
     [System.Security.SecuritySafeCritical]
-    internal static unsafe PostProcessing.PPQJobProgressInfo ToProgressInfo(sx* a) {
+    internal static unsafe PostProcessing.PPQJobProgressInfo ToProgressInfo(gcroot_ProgressInfo* a) {
         PostProcessing.PPQJobProgressInfo b;
         nint p = new System.IntPtr(*(int*)a);
         System.Runtime.InteropServices.GCHandle r = (System.Runtime.InteropServices.GCHandle)p;
@@ -137,8 +137,8 @@ internal partial class Module1 {
     }
     [System.Diagnostics.DebuggerStepThrough]
     [System.Security.SecurityCritical]
-    internal static unsafe sx* AssignProgressInfo(sx* a, PostProcessing.PPQJobProgressInfo t) {
-        sx* b;
+    internal static unsafe gcroot_ProgressInfo* AssignProgressInfo(gcroot_ProgressInfo* a, PostProcessing.PPQJobProgressInfo t) {
+        gcroot_ProgressInfo* b;
         nint p = new System.IntPtr(*(int*)a);
         System.Runtime.InteropServices.GCHandle r = (System.Runtime.InteropServices.GCHandle)p;
         r.Target = (object)t;
@@ -147,7 +147,7 @@ internal partial class Module1 {
     }
     [System.Diagnostics.DebuggerStepThrough]
     [System.Security.SecurityCritical]
-    internal static unsafe void FreeProgressInfo(sx* a) {
+    internal static unsafe void FreeProgressInfo(gcroot_ProgressInfo* a) {
         nint b = new System.IntPtr(*(int*)a);
         System.Runtime.InteropServices.GCHandle p = (System.Runtime.InteropServices.GCHandle)b;
         // The slot is zeroed after Free. It must go through Init again before any Get, To or
@@ -157,7 +157,7 @@ internal partial class Module1 {
     }
     [System.Security.SecuritySafeCritical]
     [System.Diagnostics.DebuggerStepThrough]
-    internal static unsafe sx* InitProgressInfo(sx* a) {
+    internal static unsafe gcroot_ProgressInfo* InitProgressInfo(gcroot_ProgressInfo* a) {
         // The handle is allocated with a null target, so the Assign helpers can later change
         // Target without allocating again. The handle value is kept as a 32-bit int in the first
         // four bytes of the slot.
@@ -166,7 +166,7 @@ internal partial class Module1 {
         return a;
     }
     [System.Security.SecuritySafeCritical]
-    internal static unsafe PostProcessing.PPQJob GetJob(sy* a) {
+    internal static unsafe PostProcessing.PPQJob GetJob(gcroot_Job* a) {
         PostProcessing.PPQJob b;
         nint p = new System.IntPtr(*(int*)a);
         System.Runtime.InteropServices.GCHandle r = (System.Runtime.InteropServices.GCHandle)p;
@@ -174,7 +174,7 @@ internal partial class Module1 {
         return b;
     }
     [System.Security.SecuritySafeCritical]
-    internal static unsafe PostProcessing.PPQJob ToJob(sy* a) {
+    internal static unsafe PostProcessing.PPQJob ToJob(gcroot_Job* a) {
         PostProcessing.PPQJob b;
         nint p = new System.IntPtr(*(int*)a);
         System.Runtime.InteropServices.GCHandle r = (System.Runtime.InteropServices.GCHandle)p;
@@ -183,8 +183,8 @@ internal partial class Module1 {
     }
     [System.Diagnostics.DebuggerStepThrough]
     [System.Security.SecurityCritical]
-    internal static unsafe sy* AssignJob(sy* a, PostProcessing.PPQJob t) {
-        sy* b;
+    internal static unsafe gcroot_Job* AssignJob(gcroot_Job* a, PostProcessing.PPQJob t) {
+        gcroot_Job* b;
         nint p = new System.IntPtr(*(int*)a);
         System.Runtime.InteropServices.GCHandle r = (System.Runtime.InteropServices.GCHandle)p;
         r.Target = (object)t;
@@ -193,7 +193,7 @@ internal partial class Module1 {
     }
     [System.Diagnostics.DebuggerStepThrough]
     [System.Security.SecurityCritical]
-    internal static unsafe void FreeJob(sy* a) {
+    internal static unsafe void FreeJob(gcroot_Job* a) {
         nint b = new System.IntPtr(*(int*)a);
         System.Runtime.InteropServices.GCHandle p = (System.Runtime.InteropServices.GCHandle)b;
         p.Free();
@@ -201,15 +201,15 @@ internal partial class Module1 {
     }
     [System.Security.SecuritySafeCritical]
     [System.Diagnostics.DebuggerStepThrough]
-    internal static unsafe sy* InitJob(sy* a) {
+    internal static unsafe gcroot_Job* InitJob(gcroot_Job* a) {
         System.IntPtr b = (nint)System.Runtime.InteropServices.GCHandle.Alloc((object)null);
         *(int*)a = b.ToInt32();
         return a;
     }
     [System.Security.SecurityCritical]
     [System.Diagnostics.DebuggerStepThrough]
-    internal static unsafe sz* AssignGuiItem(sz* a, TormeraComponents.PPQGuiItem t) {
-        sz* b;
+    internal static unsafe gcroot_GuiItem* AssignGuiItem(gcroot_GuiItem* a, TormeraComponents.PPQGuiItem t) {
+        gcroot_GuiItem* b;
         nint p = new System.IntPtr(*(int*)a);
         System.Runtime.InteropServices.GCHandle r = (System.Runtime.InteropServices.GCHandle)p;
         r.Target = (object)t;
@@ -218,7 +218,7 @@ internal partial class Module1 {
     }
     [System.Security.SecurityCritical]
     [System.Diagnostics.DebuggerStepThrough]
-    internal static unsafe void FreeGuiItem(sz* a) {
+    internal static unsafe void FreeGuiItem(gcroot_GuiItem* a) {
         nint b = new System.IntPtr(*(int*)a);
         System.Runtime.InteropServices.GCHandle p = (System.Runtime.InteropServices.GCHandle)b;
         p.Free();
@@ -226,13 +226,13 @@ internal partial class Module1 {
     }
     [System.Diagnostics.DebuggerStepThrough]
     [System.Security.SecuritySafeCritical]
-    internal static unsafe sz* InitGuiItem(sz* a) {
+    internal static unsafe gcroot_GuiItem* InitGuiItem(gcroot_GuiItem* a) {
         System.IntPtr b = (nint)System.Runtime.InteropServices.GCHandle.Alloc((object)null);
         *(int*)a = b.ToInt32();
         return a;
     }
     [System.Security.SecuritySafeCritical]
-    internal static unsafe TormeraItems.TormeraItemData GetItemData(jh* a) {
+    internal static unsafe TormeraItems.TormeraItemData GetItemData(gcroot_ItemData* a) {
         TormeraItems.TormeraItemData b;
         nint p = new System.IntPtr(*(int*)a);
         System.Runtime.InteropServices.GCHandle r = (System.Runtime.InteropServices.GCHandle)p;
@@ -241,14 +241,14 @@ internal partial class Module1 {
     }
     [System.Diagnostics.DebuggerStepThrough]
     [System.Security.SecurityCritical]
-    internal static unsafe void FreeItemData(jh* a) {
+    internal static unsafe void FreeItemData(gcroot_ItemData* a) {
         nint b = new System.IntPtr(*(int*)a);
         System.Runtime.InteropServices.GCHandle p = (System.Runtime.InteropServices.GCHandle)b;
         p.Free();
         *(int*)a = 0;
     }
     [System.Runtime.CompilerServices.SpecialName]
-    internal static unsafe at* CopyHandle(at* a, at* r) {
+    internal static unsafe gcroot_String* CopyHandle(gcroot_String* a, gcroot_String* r) {
         nint b = new System.IntPtr(*(int*)r);
         System.IntPtr p;
         System.Runtime.InteropServices.GCHandle t = (System.Runtime.InteropServices.GCHandle)b;
@@ -257,7 +257,7 @@ internal partial class Module1 {
         return a;
     }
     [System.Runtime.CompilerServices.SpecialName]
-    internal static unsafe au* CopyHandle(au* a, au* r) {
+    internal static unsafe gcroot_Object* CopyHandle(gcroot_Object* a, gcroot_Object* r) {
         nint b = new System.IntPtr(*(int*)r);
         System.IntPtr p;
         System.Runtime.InteropServices.GCHandle t = (System.Runtime.InteropServices.GCHandle)b;
@@ -296,15 +296,15 @@ internal partial class Module1 {
         if (dku(a)) {
             // This runs only when dku returns true. It returns true even if no items manager was
             // set.
-            if (ToItemsManager((tk*)((nint)a + 28)) != null) {
-                GetItemsManager((tk*)((nint)a + 28)).DestroyProcessingItemsManager();
+            if (ToItemsManager((gcroot_ItemsManager*)((nint)a + 28)) != null) {
+                GetItemsManager((gcroot_ItemsManager*)((nint)a + 28)).DestroyProcessingItemsManager();
                 nint r;
-                tk* t;
+                gcroot_ItemsManager* t;
                 // The slot at offset 32 gets a null target. That null is then read back and
                 // written into the slot at offset 28. Both slots end up holding null, and their
                 // handles stay allocated, so the matching Free calls are still needed.
-                tk* x = AssignItemsManager((tk*)((nint)a + 32), null);
-                t = (tk*)((nint)a + 28);
+                gcroot_ItemsManager* x = AssignItemsManager((gcroot_ItemsManager*)((nint)a + 32), null);
+                t = (gcroot_ItemsManager*)((nint)a + 28);
                 p = ToItemsManager(x);
                 r = new System.IntPtr(*(int*)t);
                 System.Runtime.InteropServices.GCHandle ar = (System.Runtime.InteropServices.GCHandle)r;
@@ -319,29 +319,29 @@ internal partial class Module1 {
     internal static unsafe void AddGuiItem(CPostProcessingQueue* a, TormeraComponents.PPQGuiItem item, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool addFirstInList) {
         // The lock is taken on the list object itself. ClearGuiItems locks the same object, so any
         // other code that touches this list should lock it too.
-        System.Threading.Monitor.Enter((object)ToGuiItems((tl*)((nint)a + 24)));
+        System.Threading.Monitor.Enter((object)ToGuiItems((gcroot_GuiItems*)((nint)a + 24)));
         if (addFirstInList) {
             // Inserting at index 0 shifts every existing item, so front insertion costs time in
             // proportion to the list length.
-            GetGuiItems((tl*)((nint)a + 24)).Insert(0, item);
+            GetGuiItems((gcroot_GuiItems*)((nint)a + 24)).Insert(0, item);
         } else {
-            GetGuiItems((tl*)((nint)a + 24)).Add(item);
+            GetGuiItems((gcroot_GuiItems*)((nint)a + 24)).Add(item);
         }
-        System.Threading.Monitor.Exit((object)ToGuiItems((tl*)((nint)a + 24)));
+        System.Threading.Monitor.Exit((object)ToGuiItems((gcroot_GuiItems*)((nint)a + 24)));
     }
     internal static unsafe void ClearGuiItems(CPostProcessingQueue* a) {
-        System.Threading.Monitor.Enter((object)ToGuiItems((tl*)((nint)a + 24)));
-        GetGuiItems((tl*)((nint)a + 24)).Clear();
-        System.Threading.Monitor.Exit((object)ToGuiItems((tl*)((nint)a + 24)));
+        System.Threading.Monitor.Enter((object)ToGuiItems((gcroot_GuiItems*)((nint)a + 24)));
+        GetGuiItems((gcroot_GuiItems*)((nint)a + 24)).Clear();
+        System.Threading.Monitor.Exit((object)ToGuiItems((gcroot_GuiItems*)((nint)a + 24)));
     }
     internal static unsafe void AddItem(CPostProcessingQueue* a, CPostProcessingItem* pPPItem) {
         // The job type is reset to 0 before the item is handed to the items manager. The manager
         // therefore never sees a type left over from an earlier run.
         buj((CTormeraItemState*)((nint)pPPItem + 36), (TormeraItems.PpqJobType)0);
-        GetItemsManager((tk*)((nint)a + 28)).AddPPItem(pPPItem);
+        GetItemsManager((gcroot_ItemsManager*)((nint)a + 28)).AddPPItem(pPPItem);
     }
     [System.Security.SecuritySafeCritical]
-    internal static unsafe TormeraComponents.PPQGuiItem GetGuiItem(sz* a) {
+    internal static unsafe TormeraComponents.PPQGuiItem GetGuiItem(gcroot_GuiItem* a) {
         TormeraComponents.PPQGuiItem b;
         nint p = new System.IntPtr(*(int*)a);
         System.Runtime.InteropServices.GCHandle r = (System.Runtime.InteropServices.GCHandle)p;
@@ -349,7 +349,7 @@ internal partial class Module1 {
         return b;
     }
     [System.Security.SecuritySafeCritical]
-    internal static unsafe CDiskOperationsHandlerImpl GetDiskOperationsHandler(th* a) {
+    internal static unsafe CDiskOperationsHandlerImpl GetDiskOperationsHandler(gcroot_DiskOperationsHandler* a) {
         CDiskOperationsHandlerImpl b;
         nint p = new System.IntPtr(*(int*)a);
         System.Runtime.InteropServices.GCHandle r = (System.Runtime.InteropServices.GCHandle)p;
@@ -357,7 +357,7 @@ internal partial class Module1 {
         return b;
     }
     [System.Security.SecuritySafeCritical]
-    internal static unsafe CDiskOperationsHandlerImpl ToDiskOperationsHandler(th* a) {
+    internal static unsafe CDiskOperationsHandlerImpl ToDiskOperationsHandler(gcroot_DiskOperationsHandler* a) {
         CDiskOperationsHandlerImpl b;
         nint p = new System.IntPtr(*(int*)a);
         System.Runtime.InteropServices.GCHandle r = (System.Runtime.InteropServices.GCHandle)p;
@@ -366,8 +366,8 @@ internal partial class Module1 {
     }
     [System.Diagnostics.DebuggerStepThrough]
     [System.Security.SecurityCritical]
-    internal static unsafe th* AssignDiskOperationsHandler(th* a, CDiskOperationsHandlerImpl t) {
-        th* b;
+    internal static unsafe gcroot_DiskOperationsHandler* AssignDiskOperationsHandler(gcroot_DiskOperationsHandler* a, CDiskOperationsHandlerImpl t) {
+        gcroot_DiskOperationsHandler* b;
         nint p = new System.IntPtr(*(int*)a);
         System.Runtime.InteropServices.GCHandle r = (System.Runtime.InteropServices.GCHandle)p;
         r.Target = (object)t;
@@ -376,7 +376,7 @@ internal partial class Module1 {
     }
     [System.Security.SecurityCritical]
     [System.Diagnostics.DebuggerStepThrough]
-    internal static unsafe void FreeDiskOperationsHandler(th* a) {
+    internal static unsafe void FreeDiskOperationsHandler(gcroot_DiskOperationsHandler* a) {
         nint b = new System.IntPtr(*(int*)a);
         System.Runtime.InteropServices.GCHandle p = (System.Runtime.InteropServices.GCHandle)b;
         p.Free();
@@ -384,15 +384,15 @@ internal partial class Module1 {
     }
     [System.Security.SecuritySafeCritical]
     [System.Diagnostics.DebuggerStepThrough]
-    internal static unsafe th* InitDiskOperationsHandler(th* a) {
+    internal static unsafe gcroot_DiskOperationsHandler* InitDiskOperationsHandler(gcroot_DiskOperationsHandler* a) {
         System.IntPtr b = (nint)System.Runtime.InteropServices.GCHandle.Alloc((object)null);
         *(int*)a = b.ToInt32();
         return a;
     }
     [System.Security.SecurityCritical]
     [System.Diagnostics.DebuggerStepThrough]
-    internal static unsafe ti* AssignMoInterface(ti* a, ManagedInterfaces.IMoInterfaceForPPQ t) {
-        ti* b;
+    internal static unsafe gcroot_MoInterface* AssignMoInterface(gcroot_MoInterface* a, ManagedInterfaces.IMoInterfaceForPPQ t) {
+        gcroot_MoInterface* b;
         nint p = new System.IntPtr(*(int*)a);
         System.Runtime.InteropServices.GCHandle r = (System.Runtime.InteropServices.GCHandle)p;
         r.Target = (object)t;
@@ -401,7 +401,7 @@ internal partial class Module1 {
     }
     [System.Diagnostics.DebuggerStepThrough]
     [System.Security.SecurityCritical]
-    internal static unsafe void FreeMoInterface(ti* a) {
+    internal static unsafe void FreeMoInterface(gcroot_MoInterface* a) {
         nint b = new System.IntPtr(*(int*)a);
         System.Runtime.InteropServices.GCHandle p = (System.Runtime.InteropServices.GCHandle)b;
         p.Free();
@@ -409,13 +409,13 @@ internal partial class Module1 {
     }
     [System.Security.SecuritySafeCritical]
     [System.Diagnostics.DebuggerStepThrough]
-    internal static unsafe ti* InitMoInterface(ti* a) {
+    internal static unsafe gcroot_MoInterface* InitMoInterface(gcroot_MoInterface* a) {
         System.IntPtr b = (nint)System.Runtime.InteropServices.GCHandle.Alloc((object)null);
         *(int*)a = b.ToInt32();
         return a;
     }
     [System.Security.SecuritySafeCritical]
-    internal static unsafe ManagedInterfaces.ITormeraInterfaces GetTormeraInterfaces(tj* a) {
+    internal static unsafe ManagedInterfaces.ITormeraInterfaces GetTormeraInterfaces(gcroot_TormeraInterfaces* a) {
         ManagedInterfaces.ITormeraInterfaces b;
         nint p = new System.IntPtr(*(int*)a);
         System.Runtime.InteropServices.GCHandle r = (System.Runtime.InteropServices.GCHandle)p;
@@ -424,8 +424,8 @@ internal partial class Module1 {
     }
     [System.Diagnostics.DebuggerStepThrough]
     [System.Security.SecurityCritical]
-    internal static unsafe tj* AssignTormeraInterfaces(tj* a, ManagedInterfaces.ITormeraInterfaces t) {
-        tj* b;
+    internal static unsafe gcroot_TormeraInterfaces* AssignTormeraInterfaces(gcroot_TormeraInterfaces* a, ManagedInterfaces.ITormeraInterfaces t) {
+        gcroot_TormeraInterfaces* b;
         nint p = new System.IntPtr(*(int*)a);
         System.Runtime.InteropServices.GCHandle r = (System.Runtime.InteropServices.GCHandle)p;
         r.Target = (object)t;
@@ -434,7 +434,7 @@ internal partial class Module1 {
     }
     [System.Security.SecurityCritical]
     [System.Diagnostics.DebuggerStepThrough]
-    internal static unsafe void FreeTormeraInterfaces(tj* a) {
+    internal static unsafe void FreeTormeraInterfaces(gcroot_TormeraInterfaces* a) {
         nint b = new System.IntPtr(*(int*)a);
         System.Runtime.InteropServices.GCHandle p = (System.Runtime.InteropServices.GCHandle)b;
         p.Free();
@@ -442,13 +442,13 @@ internal partial class Module1 {
     }
     [System.Diagnostics.DebuggerStepThrough]
     [System.Security.SecuritySafeCritical]
-    internal static unsafe tj* InitTormeraInterfaces(tj* a) {
+    internal static unsafe gcroot_TormeraInterfaces* InitTormeraInterfaces(gcroot_TormeraInterfaces* a) {
         System.IntPtr b = (nint)System.Runtime.InteropServices.GCHandle.Alloc((object)null);
         *(int*)a = b.ToInt32();
         return a;
     }
     [System.Security.SecuritySafeCritical]
-    internal static unsafe CProcessingItemsManager GetItemsManager(tk* a) {
+    internal static unsafe CProcessingItemsManager GetItemsManager(gcroot_ItemsManager* a) {
         CProcessingItemsManager b;
         nint p = new System.IntPtr(*(int*)a);
         System.Runtime.InteropServices.GCHandle r = (System.Runtime.InteropServices.GCHandle)p;
@@ -456,7 +456,7 @@ internal partial class Module1 {
         return b;
     }
     [System.Security.SecuritySafeCritical]
-    internal static unsafe CProcessingItemsManager ToItemsManager(tk* a) {
+    internal static unsafe CProcessingItemsManager ToItemsManager(gcroot_ItemsManager* a) {
         CProcessingItemsManager b;
         nint p = new System.IntPtr(*(int*)a);
         System.Runtime.InteropServices.GCHandle r = (System.Runtime.InteropServices.GCHandle)p;
@@ -465,8 +465,8 @@ internal partial class Module1 {
     }
     [System.Diagnostics.DebuggerStepThrough]
     [System.Security.SecurityCritical]
-    internal static unsafe tk* AssignItemsManager(tk* a, CProcessingItemsManager t) {
-        tk* b;
+    internal static unsafe gcroot_ItemsManager* AssignItemsManager(gcroot_ItemsManager* a, CProcessingItemsManager t) {
+        gcroot_ItemsManager* b;
         nint p = new System.IntPtr(*(int*)a);
         System.Runtime.InteropServices.GCHandle r = (System.Runtime.InteropServices.GCHandle)p;
         r.Target = (object)t;
@@ -475,7 +475,7 @@ internal partial class Module1 {
     }
     [System.Diagnostics.DebuggerStepThrough]
     [System.Security.SecurityCritical]
-    internal static unsafe void FreeItemsManager(tk* a) {
+    internal static unsafe void FreeItemsManager(gcroot_ItemsManager* a) {
         nint b = new System.IntPtr(*(int*)a);
         System.Runtime.InteropServices.GCHandle p = (System.Runtime.InteropServices.GCHandle)b;
         p.Free();
@@ -483,13 +483,13 @@ internal partial class Module1 {
     }
     [System.Security.SecuritySafeCritical]
     [System.Diagnostics.DebuggerStepThrough]
-    internal static unsafe tk* InitItemsManager(tk* a) {
+    internal static unsafe gcroot_ItemsManager* InitItemsManager(gcroot_ItemsManager* a) {
         System.IntPtr b = (nint)System.Runtime.InteropServices.GCHandle.Alloc((object)null);
         *(int*)a = b.ToInt32();
         return a;
     }
     [System.Security.SecuritySafeCritical]
-    internal static unsafe System.Collections.Generic.List<TormeraComponents.PPQGuiItem> GetGuiItems(tl* a) {
+    internal static unsafe System.Collections.Generic.List<TormeraComponents.PPQGuiItem> GetGuiItems(gcroot_GuiItems* a) {
         System.Collections.Generic.List<TormeraComponents.PPQGuiItem> b;
         nint p = new System.IntPtr(*(int*)a);
         System.Runtime.InteropServices.GCHandle r = (System.Runtime.InteropServices.GCHandle)p;
@@ -497,7 +497,7 @@ internal partial class Module1 {
         return b;
     }
     [System.Security.SecuritySafeCritical]
-    internal static unsafe System.Collections.Generic.List<TormeraComponents.PPQGuiItem> ToGuiItems(tl* a) {
+    internal static unsafe System.Collections.Generic.List<TormeraComponents.PPQGuiItem> ToGuiItems(gcroot_GuiItems* a) {
         System.Collections.Generic.List<TormeraComponents.PPQGuiItem> b;
         nint p = new System.IntPtr(*(int*)a);
         System.Runtime.InteropServices.GCHandle r = (System.Runtime.InteropServices.GCHandle)p;
@@ -506,8 +506,8 @@ internal partial class Module1 {
     }
     [System.Security.SecurityCritical]
     [System.Diagnostics.DebuggerStepThrough]
-    internal static unsafe tl* AssignGuiItems(tl* a, System.Collections.Generic.List<TormeraComponents.PPQGuiItem> t) {
-        tl* b;
+    internal static unsafe gcroot_GuiItems* AssignGuiItems(gcroot_GuiItems* a, System.Collections.Generic.List<TormeraComponents.PPQGuiItem> t) {
+        gcroot_GuiItems* b;
         nint p = new System.IntPtr(*(int*)a);
         System.Runtime.InteropServices.GCHandle r = (System.Runtime.InteropServices.GCHandle)p;
         r.Target = (object)t;
@@ -516,7 +516,7 @@ internal partial class Module1 {
     }
     [System.Diagnostics.DebuggerStepThrough]
     [System.Security.SecurityCritical]
-    internal static unsafe void FreeGuiItems(tl* a) {
+    internal static unsafe void FreeGuiItems(gcroot_GuiItems* a) {
         nint b = new System.IntPtr(*(int*)a);
         System.Runtime.InteropServices.GCHandle p = (System.Runtime.InteropServices.GCHandle)b;
         p.Free();
@@ -524,7 +524,7 @@ internal partial class Module1 {
     }
     [System.Diagnostics.DebuggerStepThrough]
     [System.Security.SecuritySafeCritical]
-    internal static unsafe tl* InitGuiItems(tl* a) {
+    internal static unsafe gcroot_GuiItems* InitGuiItems(gcroot_GuiItems* a) {
         System.IntPtr b = (nint)System.Runtime.InteropServices.GCHandle.Alloc((object)null);
         *(int*)a = b.ToInt32();
         return a;

@@ -55,9 +55,9 @@ internal partial class Module1
             item[i] = 0;
         }
         *(int*)(item + 8) = ((IntPtr)GCHandle.Alloc(data)).ToInt32();
-        buu(buw((am*)(item + 12)), state);
-        buu(buw((am*)(item + 40)), state);
-        AssignJob(InitJob((sy*)(item + 20)), job);
+        buu(buw((ItemSlot*)(item + 12)), state);
+        buu(buw((ItemSlot*)(item + 40)), state);
+        AssignJob(InitJob((gcroot_Job*)(item + 20)), job);
         AllocStringHandle((StringHandle*)(item + 316));
         SetTags(AllocTagsHandle((TagsHandle*)(item + 320)), new MediaManager.Tagging.TagsCollection());
         *(int*)(item + 32) = (int)source;
@@ -145,15 +145,15 @@ internal partial class Module1
     internal static unsafe void DestroyPostProcessingItem(CPostProcessingItem* this_)
     {
         byte* item = (byte*)this_;
-        PostProcessing.PPQJob job = GetJob((sy*)(item + 20));
+        PostProcessing.PPQJob job = GetJob((gcroot_Job*)(item + 20));
         if (null != job)
         {
             job.releaseJob();
         }
-        FreeItemData((jh*)(item + 8));
-        buv((am*)(item + 12));
-        buv((am*)(item + 40));
-        FreeJob((sy*)(item + 20));
+        FreeItemData((gcroot_ItemData*)(item + 8));
+        buv((ItemSlot*)(item + 12));
+        buv((ItemSlot*)(item + 40));
+        FreeJob((gcroot_Job*)(item + 20));
         FreeStringHandle((StringHandle*)(item + 316));
         FreeTagsHandle((TagsHandle*)(item + 320));
         foreach (int offset in ItemStringOffsets)
@@ -196,7 +196,7 @@ internal partial class Module1
     /// </summary>
     internal static unsafe void UpdateItemState(CPostProcessingItem* item)
     {
-        PostProcessing.PPQJob job = GetJob((sy*)((byte*)item + 20));
+        PostProcessing.PPQJob job = GetJob((gcroot_Job*)((byte*)item + 20));
         IPostProcessingQueue.CJob.eStates state = (IPostProcessingQueue.CJob.eStates)(*(int*)((byte*)item + 104));
         PostProcessing.JobStateType jobState = null == job ? PostProcessing.JobStateType.Finished : job.getJobState();
         switch (state)
@@ -233,7 +233,7 @@ internal partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool TryStartItem(CPostProcessingItem* item)
     {
-        PostProcessing.PPQJob job = GetJob((sy*)((byte*)item + 20));
+        PostProcessing.PPQJob job = GetJob((gcroot_Job*)((byte*)item + 20));
         if (null != job && !job.startJob())
         {
             SetState(item, IPostProcessingQueue.CJob.eStates.Failed, CPostProcessingItem.EStateChangeCause.None);
@@ -255,7 +255,7 @@ internal partial class Module1
 
     internal static unsafe void SetItemJob(CPostProcessingItem* item, PostProcessing.PPQJob job)
     {
-        PostProcessing.PPQJob previous = GetJob((sy*)((byte*)item + 20));
+        PostProcessing.PPQJob previous = GetJob((gcroot_Job*)((byte*)item + 20));
         if (null != previous && previous != job)
         {
             previous.releaseJob();
@@ -283,7 +283,7 @@ internal partial class Module1
     /// </summary>
     internal static unsafe void FinishItem(CPostProcessingItem* item)
     {
-        PostProcessing.PPQJob job = GetJob((sy*)((byte*)item + 20));
+        PostProcessing.PPQJob job = GetJob((gcroot_Job*)((byte*)item + 20));
         UpdateItemData(item);
         if (null != job)
         {
@@ -320,12 +320,12 @@ internal partial class Module1
 
     internal static unsafe void SetJob(gcroot_Job* slot, PostProcessing.PPQJob job)
     {
-        AssignJob((sy*)slot, job);
+        AssignJob((gcroot_Job*)slot, job);
     }
 
     internal static unsafe TormeraItems.ManagedTormeraItemState GetManagedItemState(ItemSlot* slot)
     {
-        return but((am*)slot);
+        return but((ItemSlot*)slot);
     }
 
     /// <summary>
@@ -341,7 +341,7 @@ internal partial class Module1
         guiItem.Status = new string(GetStringBuffer((ATL.NameBuffer*)((byte*)item + 96)));
         // An item handed on during the pass is reported again by its next stage: that row replaces
         // the earlier one.
-        System.Collections.Generic.List<TormeraComponents.PPQGuiItem> rows = GetGuiItems((tl*)((byte*)reportCollector + 24));
+        System.Collections.Generic.List<TormeraComponents.PPQGuiItem> rows = GetGuiItems((gcroot_GuiItems*)((byte*)reportCollector + 24));
         lock (rows)
         {
             rows.RemoveAll(row => row.UniqueId == guiItem.UniqueId);
@@ -423,10 +423,10 @@ internal partial class Module1
             queue[i] = 0;
         }
         CDiskOperationsHandlerImpl handler = new CDiskOperationsHandlerImpl();
-        AssignDiskOperationsHandler(InitDiskOperationsHandler((th*)(queue + 4)), handler);
-        AssignMoInterface(InitMoInterface((ti*)(queue + 8)), moInterface);
-        InitTormeraInterfaces((tj*)(queue + 12));
-        AssignGuiItems(InitGuiItems((tl*)(queue + 24)), new System.Collections.Generic.List<TormeraComponents.PPQGuiItem>());
+        AssignDiskOperationsHandler(InitDiskOperationsHandler((gcroot_DiskOperationsHandler*)(queue + 4)), handler);
+        AssignMoInterface(InitMoInterface((gcroot_MoInterface*)(queue + 8)), moInterface);
+        InitTormeraInterfaces((gcroot_TormeraInterfaces*)(queue + 12));
+        AssignGuiItems(InitGuiItems((gcroot_GuiItems*)(queue + 24)), new System.Collections.Generic.List<TormeraComponents.PPQGuiItem>());
         CProcessingItemsManager processed = new CProcessedItemsManager(moInterface);
         CProcessingItemsManager chain = new CFileMovingItemsManager(processed, new CPPFilesManager(), handler);
         chain = new TagsWriterItemsManager(chain, handler);
@@ -442,8 +442,8 @@ internal partial class Module1
         chain = new ReviewedDuplicatesFilterManager(chain);
         chain = new CRTRecordingItemsManager(chain);
         chain = new CDownloadingItemsManager(chain);
-        AssignItemsManager(InitItemsManager((tk*)(queue + 28)), chain);
-        AssignItemsManager(InitItemsManager((tk*)(queue + 32)), processed);
+        AssignItemsManager(InitItemsManager((gcroot_ItemsManager*)(queue + 28)), chain);
+        AssignItemsManager(InitItemsManager((gcroot_ItemsManager*)(queue + 32)), processed);
         return (CPostProcessingQueue*)queue;
     }
 
@@ -453,7 +453,7 @@ internal partial class Module1
     internal static unsafe void RunQueuePass(CPostProcessingQueue* queue)
     {
         ClearGuiItems(queue);
-        CProcessingItemsManager first = GetItemsManager((tk*)((byte*)queue + 28));
+        CProcessingItemsManager first = GetItemsManager((gcroot_ItemsManager*)((byte*)queue + 28));
         if (null != first)
         {
             first.ProcessItems((IReportCollector*)queue);

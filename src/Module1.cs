@@ -3,7 +3,7 @@ using System;
 internal partial class @Module1
 {
     [System.Security.SecuritySafeCritical()]
-    internal unsafe static TormeraItems.ManagedTormeraItemState btw(am* root) {
+    internal unsafe static TormeraItems.ManagedTormeraItemState btw(ItemSlot* root) {
         // The first 4 bytes of the native object hold a GCHandle stored as a 32-bit integer. The
         // cast back only works while that handle has not been freed.
         var StateAsIntPtr = new System.IntPtr(*(int*)root);
@@ -21,7 +21,7 @@ internal partial class @Module1
     internal unsafe static void bui(CTormeraItemState* state, int iFlags) {
         // The managed state root sits 4 bytes into the native item state, and the flags are
         // written straight into the managed object.
-        but((am*)((((nint)state) + 4))).@currentJobFlags = iFlags;
+        but((ItemSlot*)((((nint)state) + 4))).@currentJobFlags = iFlags;
     }
 
     internal unsafe static void buq(CFormatString* formatString) {
@@ -31,12 +31,12 @@ internal partial class @Module1
     internal unsafe static void bus(CTormeraItemState* state) {
         // The status and tooltip strings sit at offsets 60 and 64. Each is copied into a new
         // managed string, so later native changes do not show through.
-        but((am*)((((nint)state) + 4))).@ProcessingStatus = new string(GetStringBuffer((ATL.NameBuffer*)((((nint)state) + 60))));
-        but((am*)((((nint)state) + 4))).@StatusTooltip = new string(GetStringBuffer((ATL.NameBuffer*)((((nint)state) + 64))));
+        but((ItemSlot*)((((nint)state) + 4))).@ProcessingStatus = new string(GetStringBuffer((ATL.NameBuffer*)((((nint)state) + 60))));
+        but((ItemSlot*)((((nint)state) + 4))).@StatusTooltip = new string(GetStringBuffer((ATL.NameBuffer*)((((nint)state) + 64))));
     }
 
     [System.Security.SecuritySafeCritical()]
-    internal unsafe static TormeraItems.ManagedTormeraItemState but(am* root) {
+    internal unsafe static TormeraItems.ManagedTormeraItemState but(ItemSlot* root) {
         var StateAsIntPtr = new System.IntPtr(*(int*)root);
         System.Runtime.InteropServices.GCHandle RetrievedState = ((System.Runtime.InteropServices.GCHandle)StateAsIntPtr);
         return (TormeraItems.ManagedTormeraItemState)RetrievedState.Target;
@@ -44,7 +44,7 @@ internal partial class @Module1
 
     [System.Diagnostics.DebuggerStepThrough()]
     [System.Security.SecurityCritical()]
-    internal unsafe static am* buu(am* root, TormeraItems.ManagedTormeraItemState @t) {
+    internal unsafe static ItemSlot* buu(ItemSlot* root, TormeraItems.ManagedTormeraItemState @t) {
         var StateAsIntPtr = new System.IntPtr(*(int*)root);
         System.Runtime.InteropServices.GCHandle @RetrievedState = ((System.Runtime.InteropServices.GCHandle)StateAsIntPtr);
         // Only the target is replaced. The handle value stored in native memory stays the same, so
@@ -55,7 +55,7 @@ internal partial class @Module1
 
     [System.Diagnostics.DebuggerStepThrough()]
     [System.Security.SecurityCritical()]
-    internal unsafe static void buv(am* root) {
+    internal unsafe static void buv(ItemSlot* root) {
         var StateAsIntPtr = new System.IntPtr(*(int*)root);
         System.Runtime.InteropServices.GCHandle @RetrievedState = ((System.Runtime.InteropServices.GCHandle)StateAsIntPtr);
         // The handle is freed and the slot is then zeroed, so that a later read fails on a zero
@@ -66,7 +66,7 @@ internal partial class @Module1
 
     [System.Diagnostics.DebuggerStepThrough()]
     [System.Security.SecuritySafeCritical()]
-    internal unsafe static am* buw(am* root) {
+    internal unsafe static ItemSlot* buw(ItemSlot* root) {
         // A handle to null is allocated first, and the target is set later through the matching
         // setter. The native slot is therefore never left holding a stale or random value.
         var NewHandle = System.Runtime.InteropServices.GCHandle.Alloc(null);
@@ -110,21 +110,21 @@ internal partial class @Module1
     }
 
     [System.Security.SecuritySafeCritical()]
-    internal unsafe static MediaManager.Tagging.TagsCollection bvg(aq* root) {
+    internal unsafe static MediaManager.Tagging.TagsCollection bvg(gcroot_MetaFile* root) {
         var StateAsIntPtr = new System.IntPtr(*(int*)root);
         System.Runtime.InteropServices.GCHandle RetrievedState = ((System.Runtime.InteropServices.GCHandle)StateAsIntPtr);
         return (MediaManager.Tagging.TagsCollection)RetrievedState.Target;
     }
 
     [System.Security.SecuritySafeCritical()]
-    internal unsafe static MediaManager.Tagging.TagsCollection bvh(aq* root) {
+    internal unsafe static MediaManager.Tagging.TagsCollection bvh(gcroot_MetaFile* root) {
         var StateAsIntPtr = new System.IntPtr(*(int*)root);
         System.Runtime.InteropServices.GCHandle RetrievedState = ((System.Runtime.InteropServices.GCHandle)StateAsIntPtr);
         return (MediaManager.Tagging.TagsCollection)RetrievedState.Target;
     }
 
     [System.Security.SecuritySafeCritical()]
-    internal unsafe static string bvi(at* root) {
+    internal unsafe static string bvi(gcroot_String* root) {
         var StateAsIntPtr = new System.IntPtr(*(int*)root);
         System.Runtime.InteropServices.GCHandle RetrievedState = ((System.Runtime.InteropServices.GCHandle)StateAsIntPtr);
         return (string)RetrievedState.Target;
@@ -224,14 +224,14 @@ internal partial class @Module1
     }
 
     [System.Security.SecuritySafeCritical()]
-    internal unsafe static System.Collections.Generic.List<PPQSubtitleJob.SubtitleFile> bxk(fd* root) {
+    internal unsafe static System.Collections.Generic.List<PPQSubtitleJob.SubtitleFile> bxk(gcroot_SubtitleFiles* root) {
         var StateAsIntPtr = new System.IntPtr(*(int*)root);
         System.Runtime.InteropServices.GCHandle RetrievedState = ((System.Runtime.InteropServices.GCHandle)StateAsIntPtr);
         return (System.Collections.Generic.List<PPQSubtitleJob.SubtitleFile>)RetrievedState.Target;
     }
 
     [System.Security.SecuritySafeCritical()]
-    internal unsafe static System.Collections.Generic.List<PPQSubtitleJob.SubtitleFile> bxl(fd* root) {
+    internal unsafe static System.Collections.Generic.List<PPQSubtitleJob.SubtitleFile> bxl(gcroot_SubtitleFiles* root) {
         var StateAsIntPtr = new System.IntPtr(*(int*)root);
         System.Runtime.InteropServices.GCHandle RetrievedState = ((System.Runtime.InteropServices.GCHandle)StateAsIntPtr);
         return (System.Collections.Generic.List<PPQSubtitleJob.SubtitleFile>)RetrievedState.Target;
@@ -239,7 +239,7 @@ internal partial class @Module1
 
     [System.Diagnostics.DebuggerStepThrough()]
     [System.Security.SecurityCritical()]
-    internal unsafe static fd* bxm(fd* root, System.Collections.Generic.List<PPQSubtitleJob.SubtitleFile> @t) {
+    internal unsafe static gcroot_SubtitleFiles* bxm(gcroot_SubtitleFiles* root, System.Collections.Generic.List<PPQSubtitleJob.SubtitleFile> @t) {
         var StateAsIntPtr = new System.IntPtr(*(int*)root);
         System.Runtime.InteropServices.GCHandle @RetrievedState = ((System.Runtime.InteropServices.GCHandle)StateAsIntPtr);
         @RetrievedState.Target = @t;
@@ -248,7 +248,7 @@ internal partial class @Module1
 
     [System.Diagnostics.DebuggerStepThrough()]
     [System.Security.SecurityCritical()]
-    internal unsafe static void bxn(fd* root) {
+    internal unsafe static void bxn(gcroot_SubtitleFiles* root) {
         var StateAsIntPtr = new System.IntPtr(*(int*)root);
         System.Runtime.InteropServices.GCHandle @RetrievedState = ((System.Runtime.InteropServices.GCHandle)StateAsIntPtr);
         // Same pattern as the state root: free the handle, then zero the slot so it cannot be
@@ -259,7 +259,7 @@ internal partial class @Module1
 
     [System.Diagnostics.DebuggerStepThrough()]
     [System.Security.SecuritySafeCritical()]
-    internal unsafe static fd* bxo(fd* root) {
+    internal unsafe static gcroot_SubtitleFiles* bxo(gcroot_SubtitleFiles* root) {
         // Allocates an empty handle for the subtitle list. The list itself is attached afterwards
         // by replacing the target.
         var NewHandle = System.Runtime.InteropServices.GCHandle.Alloc(null);

@@ -231,23 +231,7 @@ internal struct __POSITION
 {}
 [NativeCppClass]
 [StructLayout(LayoutKind.Sequential, Size = 4)]
-internal struct am
-{}
-[NativeCppClass]
-[StructLayout(LayoutKind.Sequential, Size = 4)]
-internal struct aq
-{}
-[NativeCppClass]
-[StructLayout(LayoutKind.Sequential, Size = 4)]
-internal struct at
-{}
-[NativeCppClass]
-[StructLayout(LayoutKind.Sequential, Size = 4)]
-internal struct au
-{}
-[NativeCppClass]
-[StructLayout(LayoutKind.Sequential, Size = 4)]
-internal struct fd
+internal struct gcroot_SubtitleFiles
 {}
 [NativeCppClass]
 [StructLayout(LayoutKind.Sequential, Size = 4)]
@@ -267,19 +251,15 @@ internal struct gcroot_String
 {}
 [NativeCppClass]
 [StructLayout(LayoutKind.Sequential, Size = 4)]
-internal struct jh
+internal struct gcroot_ItemData
 {}
 [NativeCppClass]
 [StructLayout(LayoutKind.Sequential, Size = 4)]
-internal struct sx
+internal struct gcroot_ProgressInfo
 {}
 [NativeCppClass]
 [StructLayout(LayoutKind.Sequential, Size = 4)]
-internal struct sy
-{}
-[NativeCppClass]
-[StructLayout(LayoutKind.Sequential, Size = 4)]
-internal struct sz
+internal struct gcroot_GuiItem
 {}
 [NativeCppClass]
 [StructLayout(LayoutKind.Sequential, Size = 28)]
@@ -291,23 +271,23 @@ internal struct tagNMHDR
 {}
 [NativeCppClass]
 [StructLayout(LayoutKind.Sequential, Size = 4)]
-internal struct th
+internal struct gcroot_DiskOperationsHandler
 {}
 [NativeCppClass]
 [StructLayout(LayoutKind.Sequential, Size = 4)]
-internal struct ti
+internal struct gcroot_MoInterface
 {}
 [NativeCppClass]
 [StructLayout(LayoutKind.Sequential, Size = 4)]
-internal struct tj
+internal struct gcroot_TormeraInterfaces
 {}
 [NativeCppClass]
 [StructLayout(LayoutKind.Sequential, Size = 4)]
-internal struct tk
+internal struct gcroot_ItemsManager
 {}
 [NativeCppClass]
 [StructLayout(LayoutKind.Sequential, Size = 4)]
-internal struct tl
+internal struct gcroot_GuiItems
 {}
 [NativeCppClass]
 [StructLayout(LayoutKind.Sequential, Size = 4)]

@@ -172,8 +172,8 @@ public class QueueTests
         component.AddItem(new TormeraItemData(), new ManagedTormeraItemState(), Download, job);
         Pass(component);
         Assert.True(component.ShutDown());
-        Assert.Null(Module1.GetItemsManager((tk*)((byte*)component.m_pQueue + 28)));
-        Assert.Null(Module1.GetItemsManager((tk*)((byte*)component.m_pQueue + 32)));
+        Assert.Null(Module1.GetItemsManager((gcroot_ItemsManager*)((byte*)component.m_pQueue + 28)));
+        Assert.Null(Module1.GetItemsManager((gcroot_ItemsManager*)((byte*)component.m_pQueue + 32)));
         Assert.Equal(new[] { "release" }, job.Log);
         Assert.False(component.ShutDown());
     }

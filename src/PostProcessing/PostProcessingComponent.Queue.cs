@@ -44,7 +44,7 @@ namespace PostProcessing
         public unsafe List<PPQGuiItem> GetGuiItems()
         {
             CPostProcessingQueue* queue = Queue;
-            List<PPQGuiItem> items = Module1.GetGuiItems((tl*)((byte*)queue + 24));
+            List<PPQGuiItem> items = Module1.GetGuiItems((gcroot_GuiItems*)((byte*)queue + 24));
             lock (items)
             {
                 return new List<PPQGuiItem>(items);
@@ -61,7 +61,7 @@ namespace PostProcessing
             bool stopped = Module1.ShutDown(queue);
             if (stopped)
             {
-                Module1.GetDiskOperationsHandler((th*)((byte*)queue + 4)).Dispose();
+                Module1.GetDiskOperationsHandler((gcroot_DiskOperationsHandler*)((byte*)queue + 4)).Dispose();
                 Module1.ShutdownRuntime();
             }
             return stopped;
