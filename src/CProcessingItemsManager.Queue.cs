@@ -59,7 +59,7 @@ internal abstract partial class CProcessingItemsManager
         PostProcessing.PPQJob job = Module1.GetJob((gcroot_Job*)((byte*)item + 20));
         if (null == m_pNextManager || ShouldProcessThisItem(item) || (null != job && job.getActionType() == m_ActionType))
         {
-            Module1.buj((CTormeraItemState*)((byte*)item + 36), m_ActionType);
+            Module1.SetJobType((CTormeraItemState*)((byte*)item + 36), m_ActionType);
             Module1.AppendItemNode(m_pListItems, item);
         }
         else

@@ -127,9 +127,9 @@ internal unsafe partial class Module1
         std.er* first = *(std.er**)vector;
         if (first != null)
         {
-            bym(vector, first, *(std.er**)((byte*)vector + 4));
+            DestroyEntryElements(vector, first, *(std.er**)((byte*)vector + 4));
             FreeAllocatorBlock(first, (uint)((byte*)*(std.er**)((byte*)vector + 8) - (byte*)first));
-            bxu(vector);
+            ResetEntryVector(vector);
         }
     }
 
@@ -138,7 +138,7 @@ internal unsafe partial class Module1
         ATL.ak* first = *(ATL.ak**)vector;
         if (first != null)
         {
-            byr(vector, first, *(ATL.ak**)((byte*)vector + 4));
+            DestroyStringElements(vector, first, *(ATL.ak**)((byte*)vector + 4));
             FreeAllocatorBlock(first, (uint)((byte*)*(ATL.ak**)((byte*)vector + 8) - (byte*)first));
             *(int*)vector = 0;
             *(int*)((byte*)vector + 4) = 0;

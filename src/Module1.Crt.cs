@@ -122,9 +122,9 @@ internal partial class Module1
         throw new ArgumentException("invalid parameter");
     }
 
-    /// <summary>AtlThrow: the same mapping as bve, E_OUTOFMEMORY as a memory exception.</summary>
+    /// <summary>AtlThrow: the same mapping as ThrowForHResult, E_OUTOFMEMORY as a memory exception.</summary>
     internal static void ThrowHResult(int hr)
     {
-        bve(hr);
+        ThrowForHResult(hr);
     }
 }

@@ -47,7 +47,7 @@ internal partial class Module1 {
     internal static unsafe bool IsRunningOrDone(CPostProcessingItem* a) {
         // The state is read at offset 36, the same place AddItem writes the job type. Values 1 and
         // 4 are the ones SetStateRunning and SetStateDone write.
-        IPostProcessingQueue.CJob.eStates state = buk((CTormeraItemState*)((nint)a + 36));
+        IPostProcessingQueue.CJob.eStates state = GetJobState((CTormeraItemState*)((nint)a + 36));
         return (IPostProcessingQueue.CJob.eStates)1 == state || (IPostProcessingQueue.CJob.eStates)4 == state;
     }
     internal static unsafe void UpdateJingleFlag(CPostProcessingItem* a) {
@@ -293,8 +293,8 @@ internal partial class Module1 {
     internal static unsafe bool ShutDown(CPostProcessingQueue* a) {
         bool b;
         CProcessingItemsManager p = null;
-        if (dku(a)) {
-            // This runs only when dku returns true. It returns true even if no items manager was
+        if (TryStopQueue(a)) {
+            // This runs only when TryStopQueue returns true. It returns true even if no items manager was
             // set.
             if (ToItemsManager((gcroot_ItemsManager*)((nint)a + 28)) != null) {
                 GetItemsManager((gcroot_ItemsManager*)((nint)a + 28)).DestroyProcessingItemsManager();
@@ -337,7 +337,7 @@ internal partial class Module1 {
     internal static unsafe void AddItem(CPostProcessingQueue* a, CPostProcessingItem* pPPItem) {
         // The job type is reset to 0 before the item is handed to the items manager. The manager
         // therefore never sees a type left over from an earlier run.
-        buj((CTormeraItemState*)((nint)pPPItem + 36), (TormeraItems.PpqJobType)0);
+        SetJobType((CTormeraItemState*)((nint)pPPItem + 36), (TormeraItems.PpqJobType)0);
         GetItemsManager((gcroot_ItemsManager*)((nint)a + 28)).AddPPItem(pPPItem);
     }
     [System.Security.SecuritySafeCritical]
@@ -544,10 +544,10 @@ internal partial class Module1 {
         DeleteAutoMovieTagWorker(*(CPPAutoMovieTagWorker**)((nint)a + 12));
     }
     internal static unsafe void DeleteAutoMovieTagWorker(CPPAutoMovieTagWorker* worker) {
-        // A null worker is ignored. Otherwise eim runs before the 48 bytes are freed, so the
+        // A null worker is ignored. Otherwise DestroyAutoMovieTagWorker runs before the 48 bytes are freed, so the
         // worker is torn down before its memory goes away.
         if (worker != null) {
-            eim(worker);
+            DestroyAutoMovieTagWorker(worker);
             delete((void*)worker, 48u);
         }
     }

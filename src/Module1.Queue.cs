@@ -55,8 +55,8 @@ internal partial class Module1
             item[i] = 0;
         }
         *(int*)(item + 8) = ((IntPtr)GCHandle.Alloc(data)).ToInt32();
-        buu(buw((ItemSlot*)(item + 12)), state);
-        buu(buw((ItemSlot*)(item + 40)), state);
+        AssignItemState(InitItemState((ItemSlot*)(item + 12)), state);
+        AssignItemState(InitItemState((ItemSlot*)(item + 40)), state);
         AssignJob(InitJob((gcroot_Job*)(item + 20)), job);
         AllocStringHandle((StringHandle*)(item + 316));
         SetTags(AllocTagsHandle((TagsHandle*)(item + 320)), new MediaManager.Tagging.TagsCollection());
@@ -151,8 +151,8 @@ internal partial class Module1
             job.releaseJob();
         }
         FreeItemData((gcroot_ItemData*)(item + 8));
-        buv((ItemSlot*)(item + 12));
-        buv((ItemSlot*)(item + 40));
+        FreeItemState((ItemSlot*)(item + 12));
+        FreeItemState((ItemSlot*)(item + 40));
         FreeJob((gcroot_Job*)(item + 20));
         FreeStringHandle((StringHandle*)(item + 316));
         FreeTagsHandle((TagsHandle*)(item + 320));
@@ -187,7 +187,7 @@ internal partial class Module1
     /// </summary>
     internal static unsafe void BeginItemProcessing(CPostProcessingItem* item)
     {
-        bui((CTormeraItemState*)((byte*)item + 36), *(int*)((byte*)item + 36));
+        SetCurrentJobFlags((CTormeraItemState*)((byte*)item + 36), *(int*)((byte*)item + 36));
     }
 
     /// <summary>
@@ -299,14 +299,14 @@ internal partial class Module1
     {
         *(int*)((byte*)item + 104) = (int)state;
         *(int*)((byte*)item + 44) = (int)state;
-        bus((CTormeraItemState*)((byte*)item + 36));
+        CopyStatusToItemState((CTormeraItemState*)((byte*)item + 36));
     }
 
     internal static unsafe void ResetProcessingData(CPostProcessingItem* item)
     {
         AssignManagedString((ATL.FixedSizeHandle*)((byte*)item + 96), null);
         AssignManagedString((ATL.FixedSizeHandle*)((byte*)item + 100), null);
-        bui((CTormeraItemState*)((byte*)item + 36), 0);
+        SetCurrentJobFlags((CTormeraItemState*)((byte*)item + 36), 0);
     }
 
     /// <summary>
@@ -325,7 +325,7 @@ internal partial class Module1
 
     internal static unsafe TormeraItems.ManagedTormeraItemState GetManagedItemState(ItemSlot* slot)
     {
-        return but((ItemSlot*)slot);
+        return GetItemState((ItemSlot*)slot);
     }
 
     /// <summary>
@@ -362,12 +362,12 @@ internal partial class Module1
         return (uint)config.MaxParallelEncodings;
     }
 
-    internal static unsafe void buj(CTormeraItemState* state, TormeraItems.PpqJobType jobType)
+    internal static unsafe void SetJobType(CTormeraItemState* state, TormeraItems.PpqJobType jobType)
     {
         *(int*)state = (int)jobType;
     }
 
-    internal static unsafe IPostProcessingQueue.CJob.eStates buk(CTormeraItemState* state)
+    internal static unsafe IPostProcessingQueue.CJob.eStates GetJobState(CTormeraItemState* state)
     {
         return (IPostProcessingQueue.CJob.eStates)(*(int*)((byte*)state + 8));
     }
@@ -376,7 +376,7 @@ internal partial class Module1
     /// The queue's stop check: true the first time, when it stops the queue; false once stopped.
     /// </summary>
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool dku(CPostProcessingQueue* queue)
+    internal static unsafe bool TryStopQueue(CPostProcessingQueue* queue)
     {
         if (*(int*)queue != 0)
         {
@@ -466,7 +466,7 @@ internal partial class Module1
     /// <summary>
     /// Tears down the auto movie tag worker: it holds the host's autotagger in the root at +0.
     /// </summary>
-    internal static unsafe void eim(CPPAutoMovieTagWorker* worker)
+    internal static unsafe void DestroyAutoMovieTagWorker(CPPAutoMovieTagWorker* worker)
     {
         FreePpqAutotaggerHandle((PpqAutotaggerHandle*)worker);
     }

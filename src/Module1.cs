@@ -1,9 +1,9 @@
 using System;
 
-internal partial class @Module1
+internal partial class Module1
 {
     [System.Security.SecuritySafeCritical()]
-    internal unsafe static TormeraItems.ManagedTormeraItemState btw(ItemSlot* root) {
+    internal unsafe static TormeraItems.ManagedTormeraItemState ToItemState(ItemSlot* root) {
         // The first 4 bytes of the native object hold a GCHandle stored as a 32-bit integer. The
         // cast back only works while that handle has not been freed.
         var StateAsIntPtr = new System.IntPtr(*(int*)root);
@@ -14,29 +14,29 @@ internal partial class @Module1
     internal unsafe static void delete(void* pointer, void* place, f.__clr_placement_new_t tag) {
     }
 
-    internal unsafe static void bue(CUniqueTormeraId* id) {
+    internal unsafe static void CUniqueTormeraId_Destruct(CUniqueTormeraId* id) {
         FreeStringBuffer((ATL.WideStringBuffer*)id);
     }
 
-    internal unsafe static void bui(CTormeraItemState* state, int iFlags) {
+    internal unsafe static void SetCurrentJobFlags(CTormeraItemState* state, int iFlags) {
         // The managed state root sits 4 bytes into the native item state, and the flags are
         // written straight into the managed object.
-        but((ItemSlot*)((((nint)state) + 4))).@currentJobFlags = iFlags;
+        GetItemState((ItemSlot*)((((nint)state) + 4))).@currentJobFlags = iFlags;
     }
 
-    internal unsafe static void buq(CFormatString* formatString) {
+    internal unsafe static void CFormatString_Destruct(CFormatString* formatString) {
         FreeStringBuffer((ATL.WideStringBuffer*)formatString);
     }
 
-    internal unsafe static void bus(CTormeraItemState* state) {
+    internal unsafe static void CopyStatusToItemState(CTormeraItemState* state) {
         // The status and tooltip strings sit at offsets 60 and 64. Each is copied into a new
         // managed string, so later native changes do not show through.
-        but((ItemSlot*)((((nint)state) + 4))).@ProcessingStatus = new string(GetStringBuffer((ATL.NameBuffer*)((((nint)state) + 60))));
-        but((ItemSlot*)((((nint)state) + 4))).@StatusTooltip = new string(GetStringBuffer((ATL.NameBuffer*)((((nint)state) + 64))));
+        GetItemState((ItemSlot*)((((nint)state) + 4))).@ProcessingStatus = new string(GetStringBuffer((ATL.NameBuffer*)((((nint)state) + 60))));
+        GetItemState((ItemSlot*)((((nint)state) + 4))).@StatusTooltip = new string(GetStringBuffer((ATL.NameBuffer*)((((nint)state) + 64))));
     }
 
     [System.Security.SecuritySafeCritical()]
-    internal unsafe static TormeraItems.ManagedTormeraItemState but(ItemSlot* root) {
+    internal unsafe static TormeraItems.ManagedTormeraItemState GetItemState(ItemSlot* root) {
         var StateAsIntPtr = new System.IntPtr(*(int*)root);
         System.Runtime.InteropServices.GCHandle RetrievedState = ((System.Runtime.InteropServices.GCHandle)StateAsIntPtr);
         return (TormeraItems.ManagedTormeraItemState)RetrievedState.Target;
@@ -44,7 +44,7 @@ internal partial class @Module1
 
     [System.Diagnostics.DebuggerStepThrough()]
     [System.Security.SecurityCritical()]
-    internal unsafe static ItemSlot* buu(ItemSlot* root, TormeraItems.ManagedTormeraItemState @t) {
+    internal unsafe static ItemSlot* AssignItemState(ItemSlot* root, TormeraItems.ManagedTormeraItemState @t) {
         var StateAsIntPtr = new System.IntPtr(*(int*)root);
         System.Runtime.InteropServices.GCHandle @RetrievedState = ((System.Runtime.InteropServices.GCHandle)StateAsIntPtr);
         // Only the target is replaced. The handle value stored in native memory stays the same, so
@@ -55,7 +55,7 @@ internal partial class @Module1
 
     [System.Diagnostics.DebuggerStepThrough()]
     [System.Security.SecurityCritical()]
-    internal unsafe static void buv(ItemSlot* root) {
+    internal unsafe static void FreeItemState(ItemSlot* root) {
         var StateAsIntPtr = new System.IntPtr(*(int*)root);
         System.Runtime.InteropServices.GCHandle @RetrievedState = ((System.Runtime.InteropServices.GCHandle)StateAsIntPtr);
         // The handle is freed and the slot is then zeroed, so that a later read fails on a zero
@@ -66,7 +66,7 @@ internal partial class @Module1
 
     [System.Diagnostics.DebuggerStepThrough()]
     [System.Security.SecuritySafeCritical()]
-    internal unsafe static ItemSlot* buw(ItemSlot* root) {
+    internal unsafe static ItemSlot* InitItemState(ItemSlot* root) {
         // A handle to null is allocated first, and the target is set later through the matching
         // setter. The native slot is therefore never left holding a stale or random value.
         var NewHandle = System.Runtime.InteropServices.GCHandle.Alloc(null);
@@ -74,15 +74,15 @@ internal partial class @Module1
         return root;
     }
 
-    internal unsafe static void buy(CSingleLock* singleLock) {
+    internal unsafe static void DestroySingleLock(CSingleLock* singleLock) {
         CSingleLock_Destruct(singleLock);
     }
 
-    internal unsafe static void bva(void* p) {
+    internal unsafe static void DeleteBlock(void* p) {
         delete(p);
     }
 
-    internal unsafe static int bvc(CCriticalSection* section) {
+    internal unsafe static int CCriticalSection_Init(CCriticalSection* section) {
         uint @hr;
         // The critical section sits 8 bytes into the object. A zero spin count means waiters block
         // at once instead of spinning.
@@ -99,7 +99,7 @@ internal partial class @Module1
         }
     }
 
-    internal static void bve(int hr) {
+    internal static void ThrowForHResult(int hr) {
         // This one code raises the memory exception, and every other code raises an OLE exception
         // carrying the same value.
         if ((hr == -2147024882)) {
@@ -110,33 +110,33 @@ internal partial class @Module1
     }
 
     [System.Security.SecuritySafeCritical()]
-    internal unsafe static MediaManager.Tagging.TagsCollection bvg(gcroot_MetaFile* root) {
+    internal unsafe static MediaManager.Tagging.TagsCollection ToMetaFile(gcroot_MetaFile* root) {
         var StateAsIntPtr = new System.IntPtr(*(int*)root);
         System.Runtime.InteropServices.GCHandle RetrievedState = ((System.Runtime.InteropServices.GCHandle)StateAsIntPtr);
         return (MediaManager.Tagging.TagsCollection)RetrievedState.Target;
     }
 
     [System.Security.SecuritySafeCritical()]
-    internal unsafe static MediaManager.Tagging.TagsCollection bvh(gcroot_MetaFile* root) {
+    internal unsafe static MediaManager.Tagging.TagsCollection ReadMetaFile(gcroot_MetaFile* root) {
         var StateAsIntPtr = new System.IntPtr(*(int*)root);
         System.Runtime.InteropServices.GCHandle RetrievedState = ((System.Runtime.InteropServices.GCHandle)StateAsIntPtr);
         return (MediaManager.Tagging.TagsCollection)RetrievedState.Target;
     }
 
     [System.Security.SecuritySafeCritical()]
-    internal unsafe static string bvi(gcroot_String* root) {
+    internal unsafe static string ToManagedString(gcroot_String* root) {
         var StateAsIntPtr = new System.IntPtr(*(int*)root);
         System.Runtime.InteropServices.GCHandle RetrievedState = ((System.Runtime.InteropServices.GCHandle)StateAsIntPtr);
         return (string)RetrievedState.Target;
     }
 
-    internal unsafe static void bvj(IPostProcessingQueue.CJob* job, ATL.ak* @statusText, ATL.ak* @tooltipText, int* @iProgressPercent) {
+    internal unsafe static void CJob_GetProgressInfo(IPostProcessingQueue.CJob* job, ATL.ak* @statusText, ATL.ak* @tooltipText, int* @iProgressPercent) {
         CSimpleString_Empty((ATL.CSimpleStringW*)@statusText);
         CSimpleString_Empty((ATL.CSimpleStringW*)@tooltipText);
         (*@iProgressPercent) = (-1);
     }
 
-    internal unsafe static void bvp(std.thread* thread) {
+    internal unsafe static void DestroyThread(std.thread* thread) {
         // A nonzero thread id at offset 4 means the thread is still joinable. Destroying it in
         // that state ends the process, which matches std::thread rules.
         bool IsJoinable = (*(int*)((((nint)thread) + 4)) != 0);
@@ -145,35 +145,35 @@ internal partial class @Module1
         }
     }
 
-    internal unsafe static void bvu(IMovieSubtitlesSyncProgress* p) {
+    internal unsafe static void IMovieSubtitlesSyncProgress_Destruct(IMovieSubtitlesSyncProgress* p) {
     }
 
-    internal unsafe static void bvx(std.em* container) {
+    internal unsafe static void DestroyNameTree(std.em* container) {
         std.fq* @_Myt = (std.fq*)container;
         EraseNameTreeHead((std.NameTree*)@_Myt, (std.NameTreeAllocator*)container);
     }
 
-    internal unsafe static void bwl(std.en* container) {
+    internal unsafe static void DestroyItemMap(std.en* container) {
         std.fs* @_Myt = (std.fs*)container;
         EraseItemMapHead((std.ItemMap*)@_Myt, (std.ItemMapAllocator*)container);
     }
 
-    internal unsafe static void bwp(std.eq* container) {
+    internal unsafe static void DestroyItemTree(std.eq* container) {
         std.fx* @_Myt = (std.fx*)container;
         EraseItemTreeHead((std.ItemTreeValue*)@_Myt, (std.ItemTreeAllocator*)container);
     }
 
-    internal unsafe static void bws(std.es* container) {
+    internal unsafe static void DestroyFolderTree(std.es* container) {
         std.fu* @_Myt = (std.fu*)container;
         EraseFolderTreeHead((std.FolderTreeValue*)@_Myt, (std.FolderTreeAllocator*)container);
     }
 
-    internal unsafe static void bwu(std.et* container) {
+    internal unsafe static void DestroyNameTree(std.et* container) {
         std.fn* @_Myt = (std.fn*)container;
         EraseNameTreeHead((std.NameTree*)@_Myt, (std.NameTreeAllocator*)container);
     }
 
-    internal unsafe static std.er* bwy(std.ep* vector, std.er* value) {
+    internal unsafe static std.er* EmplaceEntry(std.ep* vector, std.er* value) {
         std.gq* @_Myt = (std.gq*)vector;
         std.er** @_Myptr = (std.er**)((((nint)@_Myt) + 4));
         // When the last pointer differs from the end of capacity there is still room, so the
@@ -186,30 +186,30 @@ internal partial class @Module1
         }
     }
 
-    internal unsafe static void bxa(PPQSubtitleJob.n.__l3.eu* p) {
+    internal unsafe static void DestroyLocalString(PPQSubtitleJob.n.__l3.eu* p) {
         FreeStringBuffer((ATL.WideStringBuffer*)p);
     }
 
-    internal unsafe static void bxd(std.ey* container) {
+    internal unsafe static void DestroyWideStringHashSet(std.ey* container) {
         DestroyWideStringHash((std.ew*)container);
     }
 
-    internal unsafe static void bxe(std.ez* container) {
+    internal unsafe static void DestroyWideStringList(std.ez* container) {
         TidyWideStringList((std.ez*)container);
     }
 
-    internal unsafe static ATL.ak* bxg(std.fb* vector, ATL.ak* value) {
+    internal unsafe static ATL.ak* EmplaceString(std.fb* vector, ATL.ak* value) {
         std.ho* @_Myt = (std.ho*)vector;
         ATL.ak** @_Myptr = (ATL.ak**)((((nint)@_Myt) + 4));
         if ((*(int*)@_Myptr != *(int*)((((nint)@_Myt) + 8)))) {
-            return bxh(vector, value);
+            return EmplaceStringInPlace(vector, value);
         } else {
             ATL.ak* @_Right = value;
             return EmplaceStringReallocate(vector, *(int*)@_Myptr, @_Right);
         }
     }
 
-    internal unsafe static ATL.ak* bxh(std.fb* vector, ATL.ak* value) {
+    internal unsafe static ATL.ak* EmplaceStringInPlace(std.fb* vector, ATL.ak* value) {
         ATL.ak** @_Myptr = (ATL.ak**)((((nint)((std.ho*)(vector))) + 4));
         ATL.ak* @_Right = value;
         int @_Where = *(int*)@_Myptr;
@@ -219,19 +219,19 @@ internal partial class @Module1
         return @_Ptr;
     }
 
-    internal unsafe static void bxi(std.fb* vector) {
+    internal unsafe static void DestroyStringVector(std.fb* vector) {
         TidyStringVector(vector);
     }
 
     [System.Security.SecuritySafeCritical()]
-    internal unsafe static System.Collections.Generic.List<PPQSubtitleJob.SubtitleFile> bxk(gcroot_SubtitleFiles* root) {
+    internal unsafe static System.Collections.Generic.List<PPQSubtitleJob.SubtitleFile> GetSubtitleFiles(gcroot_SubtitleFiles* root) {
         var StateAsIntPtr = new System.IntPtr(*(int*)root);
         System.Runtime.InteropServices.GCHandle RetrievedState = ((System.Runtime.InteropServices.GCHandle)StateAsIntPtr);
         return (System.Collections.Generic.List<PPQSubtitleJob.SubtitleFile>)RetrievedState.Target;
     }
 
     [System.Security.SecuritySafeCritical()]
-    internal unsafe static System.Collections.Generic.List<PPQSubtitleJob.SubtitleFile> bxl(gcroot_SubtitleFiles* root) {
+    internal unsafe static System.Collections.Generic.List<PPQSubtitleJob.SubtitleFile> ToSubtitleFiles(gcroot_SubtitleFiles* root) {
         var StateAsIntPtr = new System.IntPtr(*(int*)root);
         System.Runtime.InteropServices.GCHandle RetrievedState = ((System.Runtime.InteropServices.GCHandle)StateAsIntPtr);
         return (System.Collections.Generic.List<PPQSubtitleJob.SubtitleFile>)RetrievedState.Target;
@@ -239,7 +239,7 @@ internal partial class @Module1
 
     [System.Diagnostics.DebuggerStepThrough()]
     [System.Security.SecurityCritical()]
-    internal unsafe static gcroot_SubtitleFiles* bxm(gcroot_SubtitleFiles* root, System.Collections.Generic.List<PPQSubtitleJob.SubtitleFile> @t) {
+    internal unsafe static gcroot_SubtitleFiles* AssignSubtitleFiles(gcroot_SubtitleFiles* root, System.Collections.Generic.List<PPQSubtitleJob.SubtitleFile> @t) {
         var StateAsIntPtr = new System.IntPtr(*(int*)root);
         System.Runtime.InteropServices.GCHandle @RetrievedState = ((System.Runtime.InteropServices.GCHandle)StateAsIntPtr);
         @RetrievedState.Target = @t;
@@ -248,7 +248,7 @@ internal partial class @Module1
 
     [System.Diagnostics.DebuggerStepThrough()]
     [System.Security.SecurityCritical()]
-    internal unsafe static void bxn(gcroot_SubtitleFiles* root) {
+    internal unsafe static void FreeSubtitleFiles(gcroot_SubtitleFiles* root) {
         var StateAsIntPtr = new System.IntPtr(*(int*)root);
         System.Runtime.InteropServices.GCHandle @RetrievedState = ((System.Runtime.InteropServices.GCHandle)StateAsIntPtr);
         // Same pattern as the state root: free the handle, then zero the slot so it cannot be
@@ -259,7 +259,7 @@ internal partial class @Module1
 
     [System.Diagnostics.DebuggerStepThrough()]
     [System.Security.SecuritySafeCritical()]
-    internal unsafe static gcroot_SubtitleFiles* bxo(gcroot_SubtitleFiles* root) {
+    internal unsafe static gcroot_SubtitleFiles* InitSubtitleFiles(gcroot_SubtitleFiles* root) {
         // Allocates an empty handle for the subtitle list. The list itself is attached afterwards
         // by replacing the target.
         var NewHandle = System.Runtime.InteropServices.GCHandle.Alloc(null);
@@ -267,7 +267,7 @@ internal partial class @Module1
         return root;
     }
 
-    internal unsafe static void bxs(std.ep* vector) {
+    internal unsafe static void ClearEntryVector(std.ep* vector) {
         std.gq* @_Myt = (std.gq*)vector;
         std.er** @_First = (std.er**)@_Myt;
         std.er** @_Mylast = (std.er**)((((nint)@_Myt) + 4));
@@ -284,31 +284,31 @@ internal partial class @Module1
         (*@_Mylast) = (*@_First);
     }
 
-    internal unsafe static void bxt(std.ep* vector) {
+    internal unsafe static void DestroyEntryVector(std.ep* vector) {
         TidyEntryVector(vector);
     }
 
-    internal unsafe static std.ep* bxu(std.ep* vector) {
+    internal unsafe static std.ep* ResetEntryVector(std.ep* vector) {
         (*((int*)(vector))) = 0;
         (*((int*)((((nint)vector) + 4)))) = 0;
         (*((int*)((((nint)vector) + 8)))) = 0;
         return vector;
     }
 
-    internal unsafe static void bxv(std.an* registration) {
+    internal unsafe static void ReleaseSharedCount(std.an* registration) {
         // The registration is released only when a nonzero id is stored at offset 4.
         if ((*((int*)((((nint)registration) + 4))) != 0)) {
             ReleaseCountedBase(*((int*)((((nint)registration) + 4))));
         }
     }
 
-    internal unsafe static void bxw(std.ao* registration) {
+    internal unsafe static void ReleaseSharedCount(std.ao* registration) {
         if ((*((int*)((((nint)registration) + 4))) != 0)) {
             ReleaseCountedBase(*((int*)((((nint)registration) + 4))));
         }
     }
 
-    internal unsafe static void bxx(std.fj* guard) {
+    internal unsafe static void RunEntryVectorTidyGuard(std.fj* guard) {
         // The guard cleans up only while it still holds a pointer. When it has been zeroed, the
         // owner has taken over the storage.
         if ((*((int*)(guard)) != 0)) {
@@ -316,23 +316,23 @@ internal partial class @Module1
         }
     }
 
-    internal unsafe static std.du* byc(std.du* iterator, std.er* @_Parg, std._Container_base0* @_Pvector) {
+    internal unsafe static std.du* InitEntryIterator(std.du* iterator, std.er* @_Parg, std._Container_base0* @_Pvector) {
         (*((std.er**)(iterator))) = @_Parg;
         return iterator;
     }
 
-    internal unsafe static std.fr* byf(std.dz* container) {
+    internal unsafe static std.fr* GetNameTreeAllocator(std.dz* container) {
         std.fr* @_Pal = (std.fr*)container;
         return @_Pal;
     }
 
-    internal unsafe static std.ft* byh(std.ea* container) {
+    internal unsafe static std.ft* GetItemMapAllocator(std.ea* container) {
         std.ft* @_Pal = (std.ft*)container;
         return @_Pal;
     }
 
-    internal unsafe static void byl(std.ep* vector, uint _Newcapacity) {
-        std.er* @_Newvec = bys((std.fh*)vector, _Newcapacity);
+    internal unsafe static void AllocateEntryVector(std.ep* vector, uint _Newcapacity) {
+        std.er* @_Newvec = AllocateEntries((std.fh*)vector, _Newcapacity);
         std.gq* @_Myt = (std.gq*)vector;
         std.er** @_Myfirst = (std.er**)@_Myt;
         std.er** @_Mylast = (std.er**)((((nint)@_Myt) + 4));
@@ -342,7 +342,7 @@ internal partial class @Module1
         (*@_Myend) = (std.er*)((((nint)@_Newvec) + ((int)_Newcapacity * 8)));
     }
 
-    internal unsafe static void bym(std.ep* vector, std.er* @_First, std.er* @_Last) {
+    internal unsafe static void DestroyEntryElements(std.ep* vector, std.er* @_First, std.er* @_Last) {
         std.er* @_Ptr = @_First;
         while ((@_Ptr != @_Last)) {
             std.hl* @_Al = (std.hl*)@_Ptr;
@@ -351,12 +351,12 @@ internal partial class @Module1
         }
     }
 
-    internal unsafe static std.dx* byo(std.dx* iterator, std.ga* @_Pnode, std.gb* @_Plist) {
+    internal unsafe static std.dx* InitListIterator(std.dx* iterator, std.ga* @_Pnode, std.gb* @_Plist) {
         (*((std.ga**)(iterator))) = @_Pnode;
         return iterator;
     }
 
-    internal unsafe static void byq(std.fa* left, std.fa* @_Right) {
+    internal unsafe static void SwapNameTrees(std.fa* left, std.fa* @_Right) {
         std.fn* @_Left = (std.fn*)left;
         std.fn* @_Left_hold = (std.fn*)@_Right;
         std.gs* @_Temp = *((std.gs**)(@_Left));
@@ -369,7 +369,7 @@ internal partial class @Module1
         (*@_Right_size) = @_Temp_size;
     }
 
-    internal unsafe static void byr(std.fb* vector, ATL.ak* @_First, ATL.ak* @_Last) {
+    internal unsafe static void DestroyStringElements(std.fb* vector, ATL.ak* @_First, ATL.ak* @_Last) {
         ATL.ak* @_Ptr = @_First;
         while ((@_Ptr != @_Last)) {
             FreeStringBuffer((ATL.WideStringBuffer*)@_Ptr);
@@ -378,7 +378,7 @@ internal partial class @Module1
         }
     }
 
-    internal unsafe static std.er* bys(std.fh* allocator, uint _Count) {
+    internal unsafe static std.er* AllocateEntries(std.fh* allocator, uint _Count) {
         uint @_Max_possible_count = 536870911;
         // The limit keeps count times 8 within 32 bits. Above it, ThrowLengthError is called before any
         // multiply can overflow.
@@ -400,7 +400,7 @@ internal partial class @Module1
         return (std.er*)(@_Ptr);
     }
 
-    internal unsafe static std.dx* byv(std.gc* allocator, uint _Count) {
+    internal unsafe static std.dx* AllocateBucketArray(std.gc* allocator, uint _Count) {
         uint @_Max_possible_count = 1073741823;
         if ((_Count > @_Max_possible_count)) {
             ThrowLengthError();
@@ -418,7 +418,7 @@ internal partial class @Module1
         return (std.dx*)(@_Ptr);
     }
 
-    internal unsafe static void byx(std.dz* tree) {
+    internal unsafe static void ClearNameTree(std.dz* tree) {
         std.fq* @_Myt = (std.fq*)tree;
         std.gf* @_Head = *((std.gf**)(@_Myt));
         std.gf* @_Pnode = *((std.gf**)((((nint)@_Head) + 4)));
@@ -426,7 +426,7 @@ internal partial class @Module1
         // Byte 13 of a node marks the head sentinel. The loop walks right children and frees each
         // left subtree first, then resets the head to point at itself with a size of zero.
         while ((*((sbyte*)((((nint)@_Pnode) + 13))) == 0)) {
-            bzz(@_Myt, @_Al, *((std.gf**)((((nint)@_Pnode) + 8))));
+            EraseNameTreeSubtree(@_Myt, @_Al, *((std.gf**)((((nint)@_Pnode) + 8))));
             std.gf* @_Pnext = *((std.gf**)(@_Pnode));
             FreeNameTreeNode((std.NameTreeAllocator*)@_Al, (std.NameTreeNode*)@_Pnode);
             @_Pnode = @_Pnext;
@@ -438,13 +438,13 @@ internal partial class @Module1
         (*((int*)((((nint)@_Myt) + 4)))) = 0;
     }
 
-    internal unsafe static void byy(std.ea* tree) {
+    internal unsafe static void ClearItemMap(std.ea* tree) {
         std.fs* @_Myt = (std.fs*)tree;
         std.gg* @_Head = *((std.gg**)(@_Myt));
         std.gg* @_Pnode = *((std.gg**)((((nint)@_Head) + 4)));
         std.ft* @_Al = (std.ft*)tree;
         while ((*((sbyte*)((((nint)@_Pnode) + 13))) == 0)) {
-            caa(@_Myt, @_Al, *((std.gg**)((((nint)@_Pnode) + 8))));
+            EraseItemMapSubtree(@_Myt, @_Al, *((std.gg**)((((nint)@_Pnode) + 8))));
             std.gg* @_Pnext = *((std.gg**)(@_Pnode));
             FreeItemMapNode((std.ItemMapAllocator*)@_Al, (std.ItemMapNode*)@_Pnode);
             @_Pnode = @_Pnext;
@@ -456,7 +456,7 @@ internal partial class @Module1
         (*((int*)((((nint)@_Myt) + 4)))) = 0;
     }
 
-    internal unsafe static std.ga* byz(std.gd* allocator, uint _Count) {
+    internal unsafe static std.ga* AllocateListNodes(std.gd* allocator, uint _Count) {
         // A 32-byte element gives a limit of 134217727. For example, 4 elements take 128 bytes and
         // use plain new.
         uint @_Max_possible_count = 134217727;
@@ -476,13 +476,13 @@ internal partial class @Module1
         return (std.ga*)(@_Ptr);
     }
 
-    internal unsafe static std.chrono.ff* bzb(std.chrono.ff* duration, std.chrono.eo* @_Dur) {
+    internal unsafe static std.chrono.ff* SecondsToMilliseconds(std.chrono.ff* duration, std.chrono.eo* @_Dur) {
         (*((long*)(duration))) = (*((long*)(@_Dur)) * 1000L);
         return duration;
     }
 
-    internal unsafe static std.gs* bzs(std.fo* @_Al) {
-        std.gs* @_Hnode = can(@_Al, 1u);
+    internal unsafe static std.gs* CreateNameTreeHead(std.fo* @_Al) {
+        std.gs* @_Hnode = AllocateNameTreeNodes(@_Al, 1u);
         (*((std.gs**)(@_Hnode))) = @_Hnode;
         (*((std.gs**)((((nint)@_Hnode) + 4)))) = @_Hnode;
         (*((std.gs**)((((nint)@_Hnode) + 8)))) = @_Hnode;
@@ -491,8 +491,8 @@ internal partial class @Module1
         return @_Hnode;
     }
 
-    internal unsafe static std.gf* bzt(std.fr* @_Al) {
-        std.gf* @_Hnode = cau(@_Al, 1u);
+    internal unsafe static std.gf* CreateNameTreeHead(std.fr* @_Al) {
+        std.gf* @_Hnode = AllocateNameTreeNodes(@_Al, 1u);
         (*((std.gf**)(@_Hnode))) = @_Hnode;
         (*((std.gf**)((((nint)@_Hnode) + 4)))) = @_Hnode;
         (*((std.gf**)((((nint)@_Hnode) + 8)))) = @_Hnode;
@@ -501,8 +501,8 @@ internal partial class @Module1
         return @_Hnode;
     }
 
-    internal unsafe static std.gg* bzv(std.ft* @_Al) {
-        std.gg* @_Hnode = caw(@_Al, 1u);
+    internal unsafe static std.gg* CreateItemMapHead(std.ft* @_Al) {
+        std.gg* @_Hnode = AllocateItemMapNodes(@_Al, 1u);
         (*((std.gg**)(@_Hnode))) = @_Hnode;
         (*((std.gg**)((((nint)@_Hnode) + 4)))) = @_Hnode;
         (*((std.gg**)((((nint)@_Hnode) + 8)))) = @_Hnode;
@@ -511,8 +511,8 @@ internal partial class @Module1
         return @_Hnode;
     }
 
-    internal unsafe static std.gt* bzx(std.fv* @_Al) {
-        std.gt* @_Hnode = cay(@_Al, 1u);
+    internal unsafe static std.gt* CreateFolderTreeHead(std.fv* @_Al) {
+        std.gt* @_Hnode = AllocateFolderTreeNodes(@_Al, 1u);
         (*((std.gt**)(@_Hnode))) = @_Hnode;
         (*((std.gt**)((((nint)@_Hnode) + 4)))) = @_Hnode;
         (*((std.gt**)((((nint)@_Hnode) + 8)))) = @_Hnode;
@@ -521,8 +521,8 @@ internal partial class @Module1
         return @_Hnode;
     }
 
-    internal unsafe static std.gu* bzy(std.fy* @_Al) {
-        std.gu* @_Hnode = cbd(@_Al, 1u);
+    internal unsafe static std.gu* CreateItemTreeHead(std.fy* @_Al) {
+        std.gu* @_Hnode = AllocateItemTreeNodes(@_Al, 1u);
         (*((std.gu**)(@_Hnode))) = @_Hnode;
         (*((std.gu**)((((nint)@_Hnode) + 4)))) = @_Hnode;
         (*((std.gu**)((((nint)@_Hnode) + 8)))) = @_Hnode;
@@ -531,31 +531,31 @@ internal partial class @Module1
         return @_Hnode;
     }
 
-    internal unsafe static void bzz(std.fq* tree, std.fr* @_Al, std.gf* @_Rootnode) {
+    internal unsafe static void EraseNameTreeSubtree(std.fq* tree, std.fr* @_Al, std.gf* @_Rootnode) {
         // Recursion goes down one side of each node and the loop moves along the other, so the
         // stack depth grows only along one direction of the tree.
         while ((*((sbyte*)((((nint)@_Rootnode) + 13))) == 0)) {
-            bzz(tree, @_Al, *((std.gf**)((((nint)@_Rootnode) + 8))));
+            EraseNameTreeSubtree(tree, @_Al, *((std.gf**)((((nint)@_Rootnode) + 8))));
             std.gf* @_Pnext = *((std.gf**)(@_Rootnode));
             FreeNameTreeNode((std.NameTreeAllocator*)@_Al, (std.NameTreeNode*)@_Rootnode);
             @_Rootnode = @_Pnext;
         }
     }
 
-    internal unsafe static void caa(std.fs* tree, std.ft* @_Al, std.gg* @_Rootnode) {
+    internal unsafe static void EraseItemMapSubtree(std.fs* tree, std.ft* @_Al, std.gg* @_Rootnode) {
         while ((*((sbyte*)((((nint)@_Rootnode) + 13))) == 0)) {
-            caa(tree, @_Al, *((std.gg**)((((nint)@_Rootnode) + 8))));
+            EraseItemMapSubtree(tree, @_Al, *((std.gg**)((((nint)@_Rootnode) + 8))));
             std.gg* @_Pnext = *((std.gg**)(@_Rootnode));
             FreeItemMapNode((std.ItemMapAllocator*)@_Al, (std.ItemMapNode*)@_Rootnode);
             @_Rootnode = @_Pnext;
         }
     }
 
-    internal unsafe static void cab(std.gv* value) {
+    internal unsafe static void DestroyAllocator(std.gv* value) {
     }
 
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
-    internal unsafe static bool caj(std.ew* table) {
+    internal unsafe static bool NeedsRehash(std.ew* table) {
         uint @_Oldsize = *((uint*)((((nint)table) + 8)));
         uint @_Newsize = @_Oldsize + 1;
         float @_Max_load_factor = *((float*)(table));
@@ -567,7 +567,7 @@ internal partial class @Module1
         return @_Max_load_factor < (double)(float)@_Newsize / (double)(float)@_Bucket_count;
     }
 
-    internal unsafe static std.ga* cal(std.ew* table, uint @_Hashval, std.ga* @_Insert_before, std.ga* @_Newnode) {
+    internal unsafe static std.ga* InsertHashNode(std.ew* table, uint @_Hashval, std.ga* @_Insert_before, std.ga* @_Newnode) {
         // The node is linked into the doubly linked list and the count is raised before the bucket
         // bounds are touched, because the bucket checks compare against the neighbours found here.
         std.ga* @_Insert_after = *((std.ga**)((((nint)@_Insert_before) + 4)));
@@ -599,7 +599,7 @@ internal partial class @Module1
         return @_Newnode;
     }
 
-    internal unsafe static std.gs* can(std.fo* allocator, uint _Count) {
+    internal unsafe static std.gs* AllocateNameTreeNodes(std.fo* allocator, uint _Count) {
         // A 24-byte node gives a limit of 178956970. At 171 nodes the request reaches 4104 bytes
         // and switches to AllocateLargeBlock.
         uint @_Max_possible_count = 178956970;
@@ -619,12 +619,12 @@ internal partial class @Module1
         return (std.gs*)(@_Ptr);
     }
 
-    internal unsafe static std.hn* cap(std.ei* container) {
+    internal unsafe static std.hn* GetTreeAllocator(std.ei* container) {
         std.hn* @_Pal = (std.hn*)container;
         return @_Pal;
     }
 
-    internal unsafe static std.gf* cau(std.fr* allocator, uint _Count) {
+    internal unsafe static std.gf* AllocateNameTreeNodes(std.fr* allocator, uint _Count) {
         uint @_Max_possible_count = 178956970;
         if ((_Count > @_Max_possible_count)) {
             ThrowLengthError();
@@ -642,7 +642,7 @@ internal partial class @Module1
         return (std.gf*)(@_Ptr);
     }
 
-    internal unsafe static std.gg* caw(std.ft* allocator, uint _Count) {
+    internal unsafe static std.gg* AllocateItemMapNodes(std.ft* allocator, uint _Count) {
         uint @_Max_possible_count = 178956970;
         if ((_Count > @_Max_possible_count)) {
             ThrowLengthError();
@@ -660,7 +660,7 @@ internal partial class @Module1
         return (std.gg*)(@_Ptr);
     }
 
-    internal unsafe static std.gt* cay(std.fv* allocator, uint _Count) {
+    internal unsafe static std.gt* AllocateFolderTreeNodes(std.fv* allocator, uint _Count) {
         uint @_Max_possible_count = 178956970;
         if ((_Count > @_Max_possible_count)) {
             ThrowLengthError();
@@ -678,7 +678,7 @@ internal partial class @Module1
         return (std.gt*)(@_Ptr);
     }
 
-    internal unsafe static std.gu* cbd(std.fy* allocator, uint _Count) {
+    internal unsafe static std.gu* AllocateItemTreeNodes(std.fy* allocator, uint _Count) {
         uint @_Max_possible_count = 178956970;
         if ((_Count > @_Max_possible_count)) {
             ThrowLengthError();
@@ -696,7 +696,7 @@ internal partial class @Module1
         return (std.gu*)(@_Ptr);
     }
 
-    internal unsafe static ATL.ak* cbe(std.fp* allocator, uint _Count) {
+    internal unsafe static ATL.ak* AllocateStrings(std.fp* allocator, uint _Count) {
         uint @_Max_possible_count = 1073741823;
         if ((_Count > @_Max_possible_count)) {
             ThrowLengthError();
@@ -714,31 +714,31 @@ internal partial class @Module1
         return (ATL.ak*)(@_Ptr);
     }
 
-    internal unsafe static void cbf(std.hp* p) {
-        cab((std.gv*)p);
+    internal unsafe static void DestroyAllocator(std.hp* p) {
+        DestroyAllocator((std.gv*)p);
     }
 
-    internal unsafe static void cbg(std.hq* p) {
-        cab((std.gv*)p);
+    internal unsafe static void DestroyAllocator(std.hq* p) {
+        DestroyAllocator((std.gv*)p);
     }
 
-    internal unsafe static void cbh(std.hs* p) {
-        cab((std.gv*)p);
+    internal unsafe static void DestroyAllocator(std.hs* p) {
+        DestroyAllocator((std.gv*)p);
     }
 
-    internal unsafe static void cbi(std.ht* p) {
-        cab((std.gv*)p);
+    internal unsafe static void DestroyAllocator(std.ht* p) {
+        DestroyAllocator((std.gv*)p);
     }
 
-    internal unsafe static void cbj(std.hu* p) {
-        cab((std.gv*)p);
+    internal unsafe static void DestroyAllocator(std.hu* p) {
+        DestroyAllocator((std.gv*)p);
     }
 
-    internal unsafe static void cbk(std.hv* p) {
-        cab((std.gv*)p);
+    internal unsafe static void DestroyAllocator(std.hv* p) {
+        DestroyAllocator((std.gv*)p);
     }
 
-    internal unsafe static std.er* cce(std.ep* vector, std.er* value) {
+    internal unsafe static std.er* PushBackEntry(std.ep* vector, std.er* value) {
         std.gq* @_Myt = (std.gq*)vector;
         std.er** @_Myptr = (std.er**)((((nint)@_Myt) + 4));
         if ((*(int*)@_Myptr != *(int*)((((nint)@_Myt) + 8)))) {
@@ -749,51 +749,51 @@ internal partial class @Module1
         }
     }
 
-    internal unsafe static void cci(std.ew._Clear_guard* guard) {
+    internal unsafe static void RunHashClearGuard(std.ew._Clear_guard* guard) {
         // The guard clears the table only when it is still armed with a nonzero value.
         if ((*((int*)(guard)) != 0)) {
             ClearWideStringHash(*((std.ew**)(guard)));
         }
     }
 
-    internal unsafe static std.chrono.ff* ccp(std.chrono.ff* duration, std.chrono.el* @_Dur) {
+    internal unsafe static std.chrono.ff* MinutesToMilliseconds(std.chrono.ff* duration, std.chrono.el* @_Dur) {
         (*((long*)(duration))) = (*((int*)(@_Dur)) * 60000L);
         return duration;
     }
 
-    internal unsafe static void ccv(std.fn* tree, std.fo* @_Al, std.gs* @_Rootnode) {
+    internal unsafe static void EraseNameTreeSubtree(std.fn* tree, std.fo* @_Al, std.gs* @_Rootnode) {
         while ((*((sbyte*)((((nint)@_Rootnode) + 13))) == 0)) {
-            ccv(tree, @_Al, *((std.gs**)((((nint)@_Rootnode) + 8))));
+            EraseNameTreeSubtree(tree, @_Al, *((std.gs**)((((nint)@_Rootnode) + 8))));
             std.gs* @_Pnext = *((std.gs**)(@_Rootnode));
             FreeNameTreeNode((std.NameTreeAllocator*)@_Al, (std.NameTreeNode*)@_Rootnode);
             @_Rootnode = @_Pnext;
         }
     }
 
-    internal unsafe static void cdd(std.fu* tree, std.fv* @_Al, std.gt* @_Rootnode) {
+    internal unsafe static void EraseFolderTreeSubtree(std.fu* tree, std.fv* @_Al, std.gt* @_Rootnode) {
         while ((*((sbyte*)((((nint)@_Rootnode) + 13))) == 0)) {
-            cdd(tree, @_Al, *((std.gt**)((((nint)@_Rootnode) + 8))));
+            EraseFolderTreeSubtree(tree, @_Al, *((std.gt**)((((nint)@_Rootnode) + 8))));
             std.gt* @_Pnext = *((std.gt**)(@_Rootnode));
             FreeFolderNode((std.FolderTreeAllocator*)@_Al, (std.FolderTreeNode*)@_Rootnode);
             @_Rootnode = @_Pnext;
         }
     }
 
-    internal unsafe static void cdh(std.fx* tree, std.fy* @_Al, std.gu* @_Rootnode) {
+    internal unsafe static void EraseItemTreeSubtree(std.fx* tree, std.fy* @_Al, std.gu* @_Rootnode) {
         while ((*((sbyte*)((((nint)@_Rootnode) + 13))) == 0)) {
-            cdh(tree, @_Al, *((std.gu**)((((nint)@_Rootnode) + 8))));
+            EraseItemTreeSubtree(tree, @_Al, *((std.gu**)((((nint)@_Rootnode) + 8))));
             std.gu* @_Pnext = *((std.gu**)(@_Rootnode));
             FreeItemNode((std.ItemTreeAllocator*)@_Al, (std.ItemTreeNode*)@_Rootnode);
             @_Rootnode = @_Pnext;
         }
     }
 
-    internal unsafe static void cdt(std.er* element) {
+    internal unsafe static void DestroyEntry(std.er* element) {
         std.hl* @_Destroyer = (std.hl*)element;
         EraseNameTreeHead((std.NameTree*)element, (std.NameTreeAllocator*)element);
     }
 
-    internal unsafe static void cdu(std.ir* range) {
+    internal unsafe static void DestroyStringRange(std.ir* range) {
         ATL.ak* @_First = *((ATL.ak**)(range));
         ATL.ak* @_Last = *((ATL.ak**)((((nint)range) + 4)));
         ATL.ak* @_Ptr = @_First;
@@ -803,7 +803,7 @@ internal partial class @Module1
         }
     }
 
-    internal unsafe static void cdv(std.it* holder) {
+    internal unsafe static void DestroyHeldEntry(std.it* holder) {
         // The allocator at offset 4 is used only when it is set, and then destroys the held
         // element.
         if ((*((int*)((((nint)holder) + 4))) != 0)) {
@@ -811,7 +811,7 @@ internal partial class @Module1
         }
     }
 
-    internal unsafe static void cdw(std.iu* range) {
+    internal unsafe static void DestroyEntryRange(std.iu* range) {
         std.er* @_First = *((std.er**)(range));
         std.er* @_Last = *((std.er**)((((nint)range) + 4)));
         std.er* @_Ptr = @_First;
@@ -822,14 +822,14 @@ internal partial class @Module1
         }
     }
 
-    internal unsafe static void cdx(std.iv* holder) {
+    internal unsafe static void DeleteHeldBlock(std.iv* holder) {
         if ((*((int*)(holder)) != 0)) {
             // The held 16-byte block is deleted only when the pointer is nonzero.
             delete(*((void**)(holder)), 16u);
         }
     }
 
-    internal unsafe static uint cdy(std.ix* hasher, std.ex* @_Keyval) {
+    internal unsafe static uint HashWideString(std.ix* hasher, std.ex* @_Keyval) {
         uint @_Size = *((uint*)((((nint)@_Keyval) + 16)));
         char* @_Keyptr = (char*)@_Keyval;
         // A capacity of 8 or more means the characters live on the heap through the stored
@@ -842,7 +842,7 @@ internal partial class @Module1
         return HashWideChars(@_Keyptr, @_Size);
     }
 
-    internal unsafe static std.gl* cdz(std.hn* allocator, uint _Count) {
+    internal unsafe static std.gl* AllocateTreeNodes(std.hn* allocator, uint _Count) {
         uint @_Max_possible_count = 178956970;
         if ((_Count > @_Max_possible_count)) {
             ThrowLengthError();
@@ -860,12 +860,12 @@ internal partial class @Module1
         return (std.gl*)(@_Ptr);
     }
 
-    internal unsafe static void cep(std.fq* tree, std.fr* @_Al, std.gf* @_Rootnode) {
+    internal unsafe static void EraseNameTreeBranch(std.fq* tree, std.fr* @_Al, std.gf* @_Rootnode) {
         // The same erase pattern is used here: free one side recursively, then continue along the
         // next link until the sentinel is reached.
         std.gf* @_Todo = @_Rootnode;
         while ((*((sbyte*)((((nint)@_Todo) + 13))) == 0)) {
-            cep(tree, @_Al, *((std.gf**)((((nint)@_Todo) + 8))));
+            EraseNameTreeBranch(tree, @_Al, *((std.gf**)((((nint)@_Todo) + 8))));
             std.gf* @_Pnext = *((std.gf**)(@_Todo));
             FreeNameTreeNode((std.NameTreeAllocator*)@_Al, (std.NameTreeNode*)@_Todo);
             @_Todo = @_Pnext;
