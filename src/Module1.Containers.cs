@@ -6,7 +6,7 @@ using ATL;
 // insert and tidy, the trees' head erase, the wide string list and hash table tidy,
 // and the subtitle entries' median-of-three.
 //
-// A subtitle entry (std.er, std.SubtitleEntry, std.NameMap) is an 8-byte std::map: head node at
+// A subtitle entry (std.SubtitleEntry, std.NameMap) is an 8-byte std::map: head node at
 // offset 0 and element count at offset 4. Its 24-byte tree nodes hold the links at 0, 4 and 8,
 // the color at 12 and the head flag at 13, then a pair of CStringW: the name at 16 and the value
 // at 20.
@@ -66,22 +66,22 @@ internal unsafe partial class Module1
     /// The element is built at the last pointer, which then moves on by one; returns the new
     /// element. The caller has checked that the capacity has room.
     /// </summary>
-    internal static std.er* EmplaceEntryInPlace(std.ep* vector, std.er* value)
+    internal static std.SubtitleEntry* EmplaceEntryInPlace(std.SubtitleEntryVector* vector, std.SubtitleEntry* value)
     {
-        std.er* slot = *(std.er**)((byte*)vector + 4);
+        std.SubtitleEntry* slot = *(std.SubtitleEntry**)((byte*)vector + 4);
         MoveConstructNameMap(slot, value);
-        *(std.er**)((byte*)vector + 4) = (std.er*)((byte*)slot + 8);
+        *(std.SubtitleEntry**)((byte*)vector + 4) = (std.SubtitleEntry*)((byte*)slot + 8);
         return slot;
     }
 
-    internal static std.er* EmplaceEntryReallocate(std.ep* vector, int _Whereptr, std.er* value)
+    internal static std.SubtitleEntry* EmplaceEntryReallocate(std.SubtitleEntryVector* vector, int _Whereptr, std.SubtitleEntry* value)
     {
-        return (std.er*)EmplaceReallocate(vector, (byte*)_Whereptr, value, 8u, 536870911u, &MoveConstructNameMap);
+        return (std.SubtitleEntry*)EmplaceReallocate(vector, (byte*)_Whereptr, value, 8u, 536870911u, &MoveConstructNameMap);
     }
 
-    internal static ATL.ak* EmplaceStringReallocate(std.fb* vector, int _Whereptr, ATL.ak* value)
+    internal static ATL.CStringW* EmplaceStringReallocate(std.StringVector* vector, int _Whereptr, ATL.CStringW* value)
     {
-        return (ATL.ak*)EmplaceReallocate(vector, (byte*)_Whereptr, value, 4u, 1073741823u, &ConstructStringCopy);
+        return (ATL.CStringW*)EmplaceReallocate(vector, (byte*)_Whereptr, value, 4u, 1073741823u, &ConstructStringCopy);
     }
 
     /// <summary>
@@ -122,24 +122,24 @@ internal unsafe partial class Module1
     }
 
     /// <summary>Destroys every entry, frees the block and leaves the vector empty.</summary>
-    internal static void TidyEntryVector(std.ep* vector)
+    internal static void TidyEntryVector(std.SubtitleEntryVector* vector)
     {
-        std.er* first = *(std.er**)vector;
+        std.SubtitleEntry* first = *(std.SubtitleEntry**)vector;
         if (first != null)
         {
-            DestroyEntryElements(vector, first, *(std.er**)((byte*)vector + 4));
-            FreeAllocatorBlock(first, (uint)((byte*)*(std.er**)((byte*)vector + 8) - (byte*)first));
+            DestroyEntryElements(vector, first, *(std.SubtitleEntry**)((byte*)vector + 4));
+            FreeAllocatorBlock(first, (uint)((byte*)*(std.SubtitleEntry**)((byte*)vector + 8) - (byte*)first));
             ResetEntryVector(vector);
         }
     }
 
-    internal static void TidyStringVector(std.fb* vector)
+    internal static void TidyStringVector(std.StringVector* vector)
     {
-        ATL.ak* first = *(ATL.ak**)vector;
+        ATL.CStringW* first = *(ATL.CStringW**)vector;
         if (first != null)
         {
-            DestroyStringElements(vector, first, *(ATL.ak**)((byte*)vector + 4));
-            FreeAllocatorBlock(first, (uint)((byte*)*(ATL.ak**)((byte*)vector + 8) - (byte*)first));
+            DestroyStringElements(vector, first, *(ATL.CStringW**)((byte*)vector + 4));
+            FreeAllocatorBlock(first, (uint)((byte*)*(ATL.CStringW**)((byte*)vector + 8) - (byte*)first));
             *(int*)vector = 0;
             *(int*)((byte*)vector + 4) = 0;
             *(int*)((byte*)vector + 8) = 0;
@@ -166,24 +166,24 @@ internal unsafe partial class Module1
     /// Frees every 32-byte node of a wide string list (head at offset 0, count at offset 4) and
     /// leaves the head linked to itself with a count of zero.
     /// </summary>
-    internal static void ClearWideStringList(std.ez* list)
+    internal static void ClearWideStringList(std.WideStringList* list)
     {
-        std.ga* head = *(std.ga**)list;
-        std.ga* node = *(std.ga**)head;
+        std.WideStringListNode* head = *(std.WideStringListNode**)list;
+        std.WideStringListNode* node = *(std.WideStringListNode**)head;
         while (node != head)
         {
-            std.ga* next = *(std.ga**)node;
+            std.WideStringListNode* next = *(std.WideStringListNode**)node;
             TidyWideString((std.WideString*)((byte*)node + 8));
             @delete(node, 32u);
             node = next;
         }
-        *(std.ga**)head = head;
-        *(std.ga**)((byte*)head + 4) = head;
+        *(std.WideStringListNode**)head = head;
+        *(std.WideStringListNode**)((byte*)head + 4) = head;
         *(int*)((byte*)list + 4) = 0;
     }
 
     /// <summary>The list's destructor: every node and then the head are freed.</summary>
-    internal static void TidyWideStringList(std.ez* list)
+    internal static void TidyWideStringList(std.WideStringList* list)
     {
         ClearWideStringList(list);
         @delete(*(void**)list, 32u);
@@ -193,24 +193,24 @@ internal unsafe partial class Module1
     /// unordered_set&lt;wstring&gt;::clear (layout as cal reads it: list at offset 4, bucket
     /// vector at 12 to 20): the nodes are freed and every bucket slot points at the head again.
     /// </summary>
-    internal static void ClearWideStringHash(std.ew* table)
+    internal static void ClearWideStringHash(std.WideStringHash* table)
     {
         if (*(int*)((byte*)table + 8) == 0)
         {
             return;
         }
-        ClearWideStringList((std.ez*)((byte*)table + 4));
-        std.ga* head = *(std.ga**)((byte*)table + 4);
-        for (std.ga** slot = *(std.ga***)((byte*)table + 12); slot != *(std.ga***)((byte*)table + 16); slot++)
+        ClearWideStringList((std.WideStringList*)((byte*)table + 4));
+        std.WideStringListNode* head = *(std.WideStringListNode**)((byte*)table + 4);
+        for (std.WideStringListNode** slot = *(std.WideStringListNode***)((byte*)table + 12); slot != *(std.WideStringListNode***)((byte*)table + 16); slot++)
         {
             *slot = head;
         }
     }
 
     /// <summary>The table's destructor: the list with its head, then the bucket vector.</summary>
-    internal static void DestroyWideStringHash(std.ew* table)
+    internal static void DestroyWideStringHash(std.WideStringHash* table)
     {
-        TidyWideStringList((std.ez*)((byte*)table + 4));
+        TidyWideStringList((std.WideStringList*)((byte*)table + 4));
         byte* buckets = *(byte**)((byte*)table + 12);
         if (buckets != null)
         {

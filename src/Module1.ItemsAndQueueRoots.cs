@@ -116,7 +116,7 @@ internal partial class Module1 {
             return false;
         }
     }
-    internal static unsafe void DestroyContainer(std.sw* a) {
+    internal static unsafe void DestroyContainer(std.container* a) {
         Container_Tidy((std.container*)a);
     }
     [System.Security.SecuritySafeCritical]
@@ -281,7 +281,7 @@ internal partial class Module1 {
             }
         }
     }
-    internal static unsafe void ReleaseSharedCount(boost.tf* a) {
+    internal static unsafe void ReleaseSharedCount(boost.shared_ptr* a) {
         boost.detail.shared_count* b = (boost.detail.shared_count*)((nint)a + 4);
         // ReleaseCountedBase is called only when the shared count pointer is non-zero, so an empty slot is
         // skipped.
@@ -529,17 +529,17 @@ internal partial class Module1 {
         *(int*)a = b.ToInt32();
         return a;
     }
-    internal static unsafe void* GetUntypedDeleter(boost.detail.to* a) {
+    internal static unsafe void* GetUntypedDeleter(boost.detail.AutoMovieTagWorkerCountedImpl* a) {
         // These deleter lookups always return null, so no deleter can be found through them.
         return null;
     }
-    internal static unsafe void* GetDeleter(boost.detail.to* a, type_info* A_0) {
+    internal static unsafe void* GetDeleter(boost.detail.AutoMovieTagWorkerCountedImpl* a, type_info* A_0) {
         return null;
     }
-    internal static unsafe void* GetLocalDeleter(boost.detail.to* a, type_info* A_0) {
+    internal static unsafe void* GetLocalDeleter(boost.detail.AutoMovieTagWorkerCountedImpl* a, type_info* A_0) {
         return null;
     }
-    internal static unsafe void Dispose(boost.detail.to* a) {
+    internal static unsafe void Dispose(boost.detail.AutoMovieTagWorkerCountedImpl* a) {
         // The worker pointer is stored at offset 12 of the control block.
         DeleteAutoMovieTagWorker(*(CPPAutoMovieTagWorker**)((nint)a + 12));
     }
@@ -552,13 +552,13 @@ internal partial class Module1 {
         }
     }
     internal static unsafe void ReleaseNodes(std.ty* a) {
-        std.ue* b = (std.ue*)a;
+        std.PathTree* b = (std.PathTree*)a;
         // The same pointer is passed as both arguments, cast to two types. The two ReleaseNodes
         // overloads do the same thing.
         TidyPathTree((std.PathTree*)b, (std.PathTreeAllocator*)a);
     }
     internal static unsafe void ReleaseNodes(std.ua* a) {
-        std.ue* b = (std.ue*)a;
+        std.PathTree* b = (std.PathTree*)a;
         TidyPathTree((std.PathTree*)b, (std.PathTreeAllocator*)a);
     }
 }

@@ -130,7 +130,7 @@ internal partial class Module1
         return (string)RetrievedState.Target;
     }
 
-    internal unsafe static void CJob_GetProgressInfo(IPostProcessingQueue.CJob* job, ATL.ak* @statusText, ATL.ak* @tooltipText, int* @iProgressPercent) {
+    internal unsafe static void CJob_GetProgressInfo(IPostProcessingQueue.CJob* job, ATL.CStringW* @statusText, ATL.CStringW* @tooltipText, int* @iProgressPercent) {
         CSimpleString_Empty((ATL.CSimpleStringW*)@statusText);
         CSimpleString_Empty((ATL.CSimpleStringW*)@tooltipText);
         (*@iProgressPercent) = (-1);
@@ -173,15 +173,15 @@ internal partial class Module1
         EraseNameTreeHead((std.NameTree*)@_Myt, (std.NameTreeAllocator*)container);
     }
 
-    internal unsafe static std.er* EmplaceEntry(std.ep* vector, std.er* value) {
-        std.gq* @_Myt = (std.gq*)vector;
-        std.er** @_Myptr = (std.er**)((((nint)@_Myt) + 4));
+    internal unsafe static std.SubtitleEntry* EmplaceEntry(std.SubtitleEntryVector* vector, std.SubtitleEntry* value) {
+        std.SubtitleEntryVector* @_Myt = (std.SubtitleEntryVector*)vector;
+        std.SubtitleEntry** @_Myptr = (std.SubtitleEntry**)((((nint)@_Myt) + 4));
         // When the last pointer differs from the end of capacity there is still room, so the
         // element is built in place. Otherwise the call goes to the path that reallocates.
         if ((*(int*)@_Myptr != *(int*)((((nint)@_Myt) + 8)))) {
             return EmplaceEntryInPlace(vector, value);
         } else {
-            std.er* @_Right = value;
+            std.SubtitleEntry* @_Right = value;
             return EmplaceEntryReallocate(vector, *(int*)@_Myptr, @_Right);
         }
     }
@@ -190,36 +190,36 @@ internal partial class Module1
         FreeStringBuffer((ATL.WideStringBuffer*)p);
     }
 
-    internal unsafe static void DestroyWideStringHashSet(std.ey* container) {
-        DestroyWideStringHash((std.ew*)container);
+    internal unsafe static void DestroyWideStringHashSet(std.WideStringHashSet* container) {
+        DestroyWideStringHash((std.WideStringHash*)container);
     }
 
-    internal unsafe static void DestroyWideStringList(std.ez* container) {
-        TidyWideStringList((std.ez*)container);
+    internal unsafe static void DestroyWideStringList(std.WideStringList* container) {
+        TidyWideStringList((std.WideStringList*)container);
     }
 
-    internal unsafe static ATL.ak* EmplaceString(std.fb* vector, ATL.ak* value) {
-        std.ho* @_Myt = (std.ho*)vector;
-        ATL.ak** @_Myptr = (ATL.ak**)((((nint)@_Myt) + 4));
+    internal unsafe static ATL.CStringW* EmplaceString(std.StringVector* vector, ATL.CStringW* value) {
+        std.StringVector* @_Myt = (std.StringVector*)vector;
+        ATL.CStringW** @_Myptr = (ATL.CStringW**)((((nint)@_Myt) + 4));
         if ((*(int*)@_Myptr != *(int*)((((nint)@_Myt) + 8)))) {
             return EmplaceStringInPlace(vector, value);
         } else {
-            ATL.ak* @_Right = value;
+            ATL.CStringW* @_Right = value;
             return EmplaceStringReallocate(vector, *(int*)@_Myptr, @_Right);
         }
     }
 
-    internal unsafe static ATL.ak* EmplaceStringInPlace(std.fb* vector, ATL.ak* value) {
-        ATL.ak** @_Myptr = (ATL.ak**)((((nint)((std.ho*)(vector))) + 4));
-        ATL.ak* @_Right = value;
+    internal unsafe static ATL.CStringW* EmplaceStringInPlace(std.StringVector* vector, ATL.CStringW* value) {
+        ATL.CStringW** @_Myptr = (ATL.CStringW**)((((nint)((std.StringVector*)(vector))) + 4));
+        ATL.CStringW* @_Right = value;
         int @_Where = *(int*)@_Myptr;
         ConstructStringCopy((void*)@_Where, @_Right);
-        ATL.ak* @_Ptr = *@_Myptr;
+        ATL.CStringW* @_Ptr = *@_Myptr;
         *((int*)(@_Myptr)) = *(((int*)(@_Myptr))) + 4;
         return @_Ptr;
     }
 
-    internal unsafe static void DestroyStringVector(std.fb* vector) {
+    internal unsafe static void DestroyStringVector(std.StringVector* vector) {
         TidyStringVector(vector);
     }
 
@@ -267,28 +267,28 @@ internal partial class Module1
         return root;
     }
 
-    internal unsafe static void ClearEntryVector(std.ep* vector) {
-        std.gq* @_Myt = (std.gq*)vector;
-        std.er** @_First = (std.er**)@_Myt;
-        std.er** @_Mylast = (std.er**)((((nint)@_Myt) + 4));
-        std.er* @_Last = *@_Mylast;
-        std.er* @_Ptr = *@_First;
+    internal unsafe static void ClearEntryVector(std.SubtitleEntryVector* vector) {
+        std.SubtitleEntryVector* @_Myt = (std.SubtitleEntryVector*)vector;
+        std.SubtitleEntry** @_First = (std.SubtitleEntry**)@_Myt;
+        std.SubtitleEntry** @_Mylast = (std.SubtitleEntry**)((((nint)@_Myt) + 4));
+        std.SubtitleEntry* @_Last = *@_Mylast;
+        std.SubtitleEntry* @_Ptr = *@_First;
         // Each 8-byte element is destroyed, and then last is set back to first. Capacity is kept,
         // so a cleared vector can be refilled without reallocating.
         while ((@_Ptr != @_Last)) {
-            std.hl* @_Al = (std.hl*)@_Ptr;
+            std.SubtitleEntryAllocator* @_Al = (std.SubtitleEntryAllocator*)@_Ptr;
             EraseNameTreeHead((std.NameTree*)@_Ptr, (std.NameTreeAllocator*)@_Ptr);
-            @_Ptr = (std.er*)((((nint)@_Ptr) + 8));
+            @_Ptr = (std.SubtitleEntry*)((((nint)@_Ptr) + 8));
         }
 
         (*@_Mylast) = (*@_First);
     }
 
-    internal unsafe static void DestroyEntryVector(std.ep* vector) {
+    internal unsafe static void DestroyEntryVector(std.SubtitleEntryVector* vector) {
         TidyEntryVector(vector);
     }
 
-    internal unsafe static std.ep* ResetEntryVector(std.ep* vector) {
+    internal unsafe static std.SubtitleEntryVector* ResetEntryVector(std.SubtitleEntryVector* vector) {
         (*((int*)(vector))) = 0;
         (*((int*)((((nint)vector) + 4)))) = 0;
         (*((int*)((((nint)vector) + 8)))) = 0;
@@ -308,16 +308,16 @@ internal partial class Module1
         }
     }
 
-    internal unsafe static void RunEntryVectorTidyGuard(std.fj* guard) {
+    internal unsafe static void RunEntryVectorTidyGuard(std.SubtitleEntryVectorTidyGuard* guard) {
         // The guard cleans up only while it still holds a pointer. When it has been zeroed, the
         // owner has taken over the storage.
         if ((*((int*)(guard)) != 0)) {
-            TidyEntryVector(*((std.ep**)(guard)));
+            TidyEntryVector(*((std.SubtitleEntryVector**)(guard)));
         }
     }
 
-    internal unsafe static std.du* InitEntryIterator(std.du* iterator, std.er* @_Parg, std._Container_base0* @_Pvector) {
-        (*((std.er**)(iterator))) = @_Parg;
+    internal unsafe static std.SubtitleEntryIterator* InitEntryIterator(std.SubtitleEntryIterator* iterator, std.SubtitleEntry* @_Parg, std._Container_base0* @_Pvector) {
+        (*((std.SubtitleEntry**)(iterator))) = @_Parg;
         return iterator;
     }
 
@@ -331,28 +331,28 @@ internal partial class Module1
         return @_Pal;
     }
 
-    internal unsafe static void AllocateEntryVector(std.ep* vector, uint _Newcapacity) {
-        std.er* @_Newvec = AllocateEntries((std.fh*)vector, _Newcapacity);
-        std.gq* @_Myt = (std.gq*)vector;
-        std.er** @_Myfirst = (std.er**)@_Myt;
-        std.er** @_Mylast = (std.er**)((((nint)@_Myt) + 4));
+    internal unsafe static void AllocateEntryVector(std.SubtitleEntryVector* vector, uint _Newcapacity) {
+        std.SubtitleEntry* @_Newvec = AllocateEntries((std.SubtitleEntryAllocator*)vector, _Newcapacity);
+        std.SubtitleEntryVector* @_Myt = (std.SubtitleEntryVector*)vector;
+        std.SubtitleEntry** @_Myfirst = (std.SubtitleEntry**)@_Myt;
+        std.SubtitleEntry** @_Mylast = (std.SubtitleEntry**)((((nint)@_Myt) + 4));
         (*@_Myfirst) = @_Newvec;
         (*@_Mylast) = @_Newvec;
-        std.er** @_Myend = (std.er**)((((nint)@_Myt) + 8));
-        (*@_Myend) = (std.er*)((((nint)@_Newvec) + ((int)_Newcapacity * 8)));
+        std.SubtitleEntry** @_Myend = (std.SubtitleEntry**)((((nint)@_Myt) + 8));
+        (*@_Myend) = (std.SubtitleEntry*)((((nint)@_Newvec) + ((int)_Newcapacity * 8)));
     }
 
-    internal unsafe static void DestroyEntryElements(std.ep* vector, std.er* @_First, std.er* @_Last) {
-        std.er* @_Ptr = @_First;
+    internal unsafe static void DestroyEntryElements(std.SubtitleEntryVector* vector, std.SubtitleEntry* @_First, std.SubtitleEntry* @_Last) {
+        std.SubtitleEntry* @_Ptr = @_First;
         while ((@_Ptr != @_Last)) {
-            std.hl* @_Al = (std.hl*)@_Ptr;
+            std.SubtitleEntryAllocator* @_Al = (std.SubtitleEntryAllocator*)@_Ptr;
             EraseNameTreeHead((std.NameTree*)@_Ptr, (std.NameTreeAllocator*)@_Ptr);
-            @_Ptr = (std.er*)((((nint)@_Ptr) + 8));
+            @_Ptr = (std.SubtitleEntry*)((((nint)@_Ptr) + 8));
         }
     }
 
-    internal unsafe static std.dx* InitListIterator(std.dx* iterator, std.ga* @_Pnode, std.gb* @_Plist) {
-        (*((std.ga**)(iterator))) = @_Pnode;
+    internal unsafe static std.WideStringListIterator* InitListIterator(std.WideStringListIterator* iterator, std.WideStringListNode* @_Pnode, std.WideStringList* @_Plist) {
+        (*((std.WideStringListNode**)(iterator))) = @_Pnode;
         return iterator;
     }
 
@@ -369,16 +369,16 @@ internal partial class Module1
         (*@_Right_size) = @_Temp_size;
     }
 
-    internal unsafe static void DestroyStringElements(std.fb* vector, ATL.ak* @_First, ATL.ak* @_Last) {
-        ATL.ak* @_Ptr = @_First;
+    internal unsafe static void DestroyStringElements(std.StringVector* vector, ATL.CStringW* @_First, ATL.CStringW* @_Last) {
+        ATL.CStringW* @_Ptr = @_First;
         while ((@_Ptr != @_Last)) {
             FreeStringBuffer((ATL.WideStringBuffer*)@_Ptr);
             // ATL strings are 4 bytes each, and each one in the half-open range is released.
-            @_Ptr = (ATL.ak*)((((nint)@_Ptr) + 4));
+            @_Ptr = (ATL.CStringW*)((((nint)@_Ptr) + 4));
         }
     }
 
-    internal unsafe static std.er* AllocateEntries(std.fh* allocator, uint _Count) {
+    internal unsafe static std.SubtitleEntry* AllocateEntries(std.SubtitleEntryAllocator* allocator, uint _Count) {
         uint @_Max_possible_count = 536870911;
         // The limit keeps count times 8 within 32 bits. Above it, ThrowLengthError is called before any
         // multiply can overflow.
@@ -397,10 +397,10 @@ internal partial class Module1
         } else {
             @_Ptr = null;
         }
-        return (std.er*)(@_Ptr);
+        return (std.SubtitleEntry*)(@_Ptr);
     }
 
-    internal unsafe static std.dx* AllocateBucketArray(std.gc* allocator, uint _Count) {
+    internal unsafe static std.WideStringListIterator* AllocateBucketArray(std.BucketArrayAllocator* allocator, uint _Count) {
         uint @_Max_possible_count = 1073741823;
         if ((_Count > @_Max_possible_count)) {
             ThrowLengthError();
@@ -415,7 +415,7 @@ internal partial class Module1
         } else {
             @_Ptr = null;
         }
-        return (std.dx*)(@_Ptr);
+        return (std.WideStringListIterator*)(@_Ptr);
     }
 
     internal unsafe static void ClearNameTree(std.dz* tree) {
@@ -456,7 +456,7 @@ internal partial class Module1
         (*((int*)((((nint)@_Myt) + 4)))) = 0;
     }
 
-    internal unsafe static std.ga* AllocateListNodes(std.gd* allocator, uint _Count) {
+    internal unsafe static std.WideStringListNode* AllocateListNodes(std.WideStringListNodeAllocator* allocator, uint _Count) {
         // A 32-byte element gives a limit of 134217727. For example, 4 elements take 128 bytes and
         // use plain new.
         uint @_Max_possible_count = 134217727;
@@ -473,10 +473,10 @@ internal partial class Module1
         } else {
             @_Ptr = null;
         }
-        return (std.ga*)(@_Ptr);
+        return (std.WideStringListNode*)(@_Ptr);
     }
 
-    internal unsafe static std.chrono.ff* SecondsToMilliseconds(std.chrono.ff* duration, std.chrono.eo* @_Dur) {
+    internal unsafe static std.chrono.milliseconds* SecondsToMilliseconds(std.chrono.milliseconds* duration, std.chrono.seconds* @_Dur) {
         (*((long*)(duration))) = (*((long*)(@_Dur)) * 1000L);
         return duration;
     }
@@ -555,7 +555,7 @@ internal partial class Module1
     }
 
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
-    internal unsafe static bool NeedsRehash(std.ew* table) {
+    internal unsafe static bool NeedsRehash(std.WideStringHash* table) {
         uint @_Oldsize = *((uint*)((((nint)table) + 8)));
         uint @_Newsize = @_Oldsize + 1;
         float @_Max_load_factor = *((float*)(table));
@@ -567,24 +567,24 @@ internal partial class Module1
         return @_Max_load_factor < (double)(float)@_Newsize / (double)(float)@_Bucket_count;
     }
 
-    internal unsafe static std.ga* InsertHashNode(std.ew* table, uint @_Hashval, std.ga* @_Insert_before, std.ga* @_Newnode) {
+    internal unsafe static std.WideStringListNode* InsertHashNode(std.WideStringHash* table, uint @_Hashval, std.WideStringListNode* @_Insert_before, std.WideStringListNode* @_Newnode) {
         // The node is linked into the doubly linked list and the count is raised before the bucket
         // bounds are touched, because the bucket checks compare against the neighbours found here.
-        std.ga* @_Insert_after = *((std.ga**)((((nint)@_Insert_before) + 4)));
+        std.WideStringListNode* @_Insert_after = *((std.WideStringListNode**)((((nint)@_Insert_before) + 4)));
         (*((int*)((((nint)table) + 8)))) = (*((int*)((((nint)table) + 8))) + 1);
-        (*((std.ga**)(@_Newnode))) = @_Insert_before;
-        (*((std.ga**)((((nint)@_Newnode) + 4)))) = @_Insert_after;
-        (*((std.ga**)(@_Insert_after))) = @_Newnode;
-        (*((std.ga**)((((nint)@_Insert_before) + 4)))) = @_Newnode;
-        std.ga* @_Head = *((std.ga**)((((nint)table) + 4)));
-        std.dx* @_Vec = *((std.dx**)((((nint)table) + 12)));
+        (*((std.WideStringListNode**)(@_Newnode))) = @_Insert_before;
+        (*((std.WideStringListNode**)((((nint)@_Newnode) + 4)))) = @_Insert_after;
+        (*((std.WideStringListNode**)(@_Insert_after))) = @_Newnode;
+        (*((std.WideStringListNode**)((((nint)@_Insert_before) + 4)))) = @_Newnode;
+        std.WideStringListNode* @_Head = *((std.WideStringListNode**)((((nint)table) + 4)));
+        std.WideStringListIterator* @_Vec = *((std.WideStringListIterator**)((((nint)table) + 12)));
         // The hash is masked, not taken modulo, so the mask at offset 24 must be one less than a
         // power-of-two bucket count for every bucket to be reachable.
         uint @_Bucket = @_Hashval & *((uint*)((((nint)table) + 24)));
         // Each bucket takes two adjacent slots in the bucket vector, a low and a high node
         // pointer. Bucket 3 uses slots 6 and 7, at byte offsets 24 and 28.
-        std.ga** @_Bucket_lo = (std.ga**)((((nint)@_Vec) + (int)((@_Bucket << 1) * 4u)));
-        std.ga** @_Bucket_hi = (std.ga**)((((nint)@_Vec) + (int)(((@_Bucket << 1) + 1u) * 4u)));
+        std.WideStringListNode** @_Bucket_lo = (std.WideStringListNode**)((((nint)@_Vec) + (int)((@_Bucket << 1) * 4u)));
+        std.WideStringListNode** @_Bucket_hi = (std.WideStringListNode**)((((nint)@_Vec) + (int)(((@_Bucket << 1) + 1u) * 4u)));
         // An empty bucket still points at the list head, so the new node becomes both of its ends.
         // Otherwise an end is moved only when the node was linked in directly beside it.
         if ((*@_Bucket_lo == @_Head)) {
@@ -696,7 +696,7 @@ internal partial class Module1
         return (std.gu*)(@_Ptr);
     }
 
-    internal unsafe static ATL.ak* AllocateStrings(std.fp* allocator, uint _Count) {
+    internal unsafe static ATL.CStringW* AllocateStrings(std.allocator_CStringW* allocator, uint _Count) {
         uint @_Max_possible_count = 1073741823;
         if ((_Count > @_Max_possible_count)) {
             ThrowLengthError();
@@ -711,7 +711,7 @@ internal partial class Module1
         } else {
             @_Ptr = null;
         }
-        return (ATL.ak*)(@_Ptr);
+        return (ATL.CStringW*)(@_Ptr);
     }
 
     internal unsafe static void DestroyAllocator(std.hp* p) {
@@ -738,25 +738,25 @@ internal partial class Module1
         DestroyAllocator((std.gv*)p);
     }
 
-    internal unsafe static std.er* PushBackEntry(std.ep* vector, std.er* value) {
-        std.gq* @_Myt = (std.gq*)vector;
-        std.er** @_Myptr = (std.er**)((((nint)@_Myt) + 4));
+    internal unsafe static std.SubtitleEntry* PushBackEntry(std.SubtitleEntryVector* vector, std.SubtitleEntry* value) {
+        std.SubtitleEntryVector* @_Myt = (std.SubtitleEntryVector*)vector;
+        std.SubtitleEntry** @_Myptr = (std.SubtitleEntry**)((((nint)@_Myt) + 4));
         if ((*(int*)@_Myptr != *(int*)((((nint)@_Myt) + 8)))) {
             return EmplaceEntryInPlace(vector, value);
         } else {
-            std.er* @_Right = value;
+            std.SubtitleEntry* @_Right = value;
             return EmplaceEntryReallocate(vector, *(int*)@_Myptr, @_Right);
         }
     }
 
-    internal unsafe static void RunHashClearGuard(std.ew._Clear_guard* guard) {
+    internal unsafe static void RunHashClearGuard(std.WideStringHash._Clear_guard* guard) {
         // The guard clears the table only when it is still armed with a nonzero value.
         if ((*((int*)(guard)) != 0)) {
-            ClearWideStringHash(*((std.ew**)(guard)));
+            ClearWideStringHash(*((std.WideStringHash**)(guard)));
         }
     }
 
-    internal unsafe static std.chrono.ff* MinutesToMilliseconds(std.chrono.ff* duration, std.chrono.el* @_Dur) {
+    internal unsafe static std.chrono.milliseconds* MinutesToMilliseconds(std.chrono.milliseconds* duration, std.chrono.minutes* @_Dur) {
         (*((long*)(duration))) = (*((int*)(@_Dur)) * 60000L);
         return duration;
     }
@@ -788,22 +788,22 @@ internal partial class Module1
         }
     }
 
-    internal unsafe static void DestroyEntry(std.er* element) {
-        std.hl* @_Destroyer = (std.hl*)element;
+    internal unsafe static void DestroyEntry(std.SubtitleEntry* element) {
+        std.SubtitleEntryAllocator* @_Destroyer = (std.SubtitleEntryAllocator*)element;
         EraseNameTreeHead((std.NameTree*)element, (std.NameTreeAllocator*)element);
     }
 
-    internal unsafe static void DestroyStringRange(std.ir* range) {
-        ATL.ak* @_First = *((ATL.ak**)(range));
-        ATL.ak* @_Last = *((ATL.ak**)((((nint)range) + 4)));
-        ATL.ak* @_Ptr = @_First;
+    internal unsafe static void DestroyStringRange(std.StringRange* range) {
+        ATL.CStringW* @_First = *((ATL.CStringW**)(range));
+        ATL.CStringW* @_Last = *((ATL.CStringW**)((((nint)range) + 4)));
+        ATL.CStringW* @_Ptr = @_First;
         while ((@_Ptr != @_Last)) {
             FreeStringBuffer((ATL.WideStringBuffer*)@_Ptr);
-            @_Ptr = (ATL.ak*)((((nint)@_Ptr) + 4));
+            @_Ptr = (ATL.CStringW*)((((nint)@_Ptr) + 4));
         }
     }
 
-    internal unsafe static void DestroyHeldEntry(std.it* holder) {
+    internal unsafe static void DestroyHeldEntry(std.SubtitleEntryHolder* holder) {
         // The allocator at offset 4 is used only when it is set, and then destroys the held
         // element.
         if ((*((int*)((((nint)holder) + 4))) != 0)) {
@@ -811,14 +811,14 @@ internal partial class Module1
         }
     }
 
-    internal unsafe static void DestroyEntryRange(std.iu* range) {
-        std.er* @_First = *((std.er**)(range));
-        std.er* @_Last = *((std.er**)((((nint)range) + 4)));
-        std.er* @_Ptr = @_First;
+    internal unsafe static void DestroyEntryRange(std.SubtitleEntryRange* range) {
+        std.SubtitleEntry* @_First = *((std.SubtitleEntry**)(range));
+        std.SubtitleEntry* @_Last = *((std.SubtitleEntry**)((((nint)range) + 4)));
+        std.SubtitleEntry* @_Ptr = @_First;
         while ((@_Ptr != @_Last)) {
-            std.hl* @_Destroyer = (std.hl*)@_Ptr;
+            std.SubtitleEntryAllocator* @_Destroyer = (std.SubtitleEntryAllocator*)@_Ptr;
             EraseNameTreeHead((std.NameTree*)@_Ptr, (std.NameTreeAllocator*)@_Ptr);
-            @_Ptr = (std.er*)((((nint)@_Ptr) + 8));
+            @_Ptr = (std.SubtitleEntry*)((((nint)@_Ptr) + 8));
         }
     }
 
@@ -829,7 +829,7 @@ internal partial class Module1
         }
     }
 
-    internal unsafe static uint HashWideString(std.ix* hasher, std.ex* @_Keyval) {
+    internal unsafe static uint HashWideString(std.WideStringHasher* hasher, std.WideString* @_Keyval) {
         uint @_Size = *((uint*)((((nint)@_Keyval) + 16)));
         char* @_Keyptr = (char*)@_Keyval;
         // A capacity of 8 or more means the characters live on the heap through the stored

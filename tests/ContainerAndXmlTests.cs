@@ -78,8 +78,8 @@ public unsafe class ContainerAndXmlTests
         for (int i = 0; i < 5; i++)
         {
             MakeEntry(value, "e" + i);
-            std.er* added = Module1.EmplaceEntry((std.ep*)vector, (std.er*)value);
-            Assert.True(added == (std.er*)(*(byte**)vector + i * 8));
+            std.SubtitleEntry* added = Module1.EmplaceEntry((std.SubtitleEntryVector*)vector, (std.SubtitleEntry*)value);
+            Assert.True(added == (std.SubtitleEntry*)(*(byte**)vector + i * 8));
             Assert.Equal(0, *(int*)(value + 4));
             FreeEntry(value);
         }
@@ -90,7 +90,7 @@ public unsafe class ContainerAndXmlTests
         {
             Assert.Equal("e" + i, NameOf(first + i * 8));
         }
-        Module1.DestroyEntryVector((std.ep*)vector);
+        Module1.DestroyEntryVector((std.SubtitleEntryVector*)vector);
         Assert.Equal(0, *(int*)vector);
     }
 
@@ -102,7 +102,7 @@ public unsafe class ContainerAndXmlTests
         for (int i = 0; i < 5; i++)
         {
             source = Str("s" + i);
-            ATL.ak* added = Module1.EmplaceString((std.fb*)vector, (ATL.ak*)&source);
+            ATL.CStringW* added = Module1.EmplaceString((std.StringVector*)vector, (ATL.CStringW*)&source);
             Assert.NotEqual((int)source, *(int*)added);
             Module1.FreeMemory(source);
         }
@@ -112,7 +112,7 @@ public unsafe class ContainerAndXmlTests
         {
             Assert.Equal("s" + i, Text(first + i * 4));
         }
-        Module1.DestroyStringVector((std.fb*)vector);
+        Module1.DestroyStringVector((std.StringVector*)vector);
         Assert.Equal(0, *(int*)vector);
     }
 
@@ -295,8 +295,8 @@ public unsafe class ContainerAndXmlTests
         *(int*)(onHeap + 20) = 8;
         // FNV-1a over the bytes 0x61, 0x00.
         uint expected = unchecked(((2166136261u ^ 0x61) * 16777619u) * 16777619u);
-        Assert.Equal(expected, Module1.HashWideString(null, (std.ex*)inline));
-        Assert.Equal(expected, Module1.HashWideString(null, (std.ex*)onHeap));
+        Assert.Equal(expected, Module1.HashWideString(null, (std.WideString*)inline));
+        Assert.Equal(expected, Module1.HashWideString(null, (std.WideString*)onHeap));
         Assert.True(Module1.WideStringEquals((std.WideString*)inline, (std.WideString*)onHeap));
         *(int*)(inline + 16) = 0;
         Assert.False(Module1.WideStringEquals((std.WideString*)inline, (std.WideString*)onHeap));
@@ -322,18 +322,18 @@ public unsafe class ContainerAndXmlTests
         byte* n1 = Zeroed(32);
         byte* n2 = Zeroed(32);
         byte* n3 = Zeroed(32);
-        Module1.InsertHashNode((std.ew*)table, 11, (std.ga*)head, (std.ga*)n1);
+        Module1.InsertHashNode((std.WideStringHash*)table, 11, (std.WideStringListNode*)head, (std.WideStringListNode*)n1);
         Assert.True(buckets[6] == n1 && buckets[7] == n1);
-        Module1.InsertHashNode((std.ew*)table, 3, (std.ga*)n1, (std.ga*)n2);
+        Module1.InsertHashNode((std.WideStringHash*)table, 3, (std.WideStringListNode*)n1, (std.WideStringListNode*)n2);
         Assert.True(buckets[6] == n2 && buckets[7] == n1);
-        Module1.InsertHashNode((std.ew*)table, 3, (std.ga*)head, (std.ga*)n3);
+        Module1.InsertHashNode((std.WideStringHash*)table, 3, (std.WideStringListNode*)head, (std.WideStringListNode*)n3);
         Assert.True(buckets[6] == n2 && buckets[7] == n3);
         Assert.True(*(byte**)n2 == n1 && *(byte**)n1 == n3 && *(byte**)n3 == head && *(byte**)(head + 4) == n3);
         Assert.Equal(3, *(int*)(table + 8));
 
         *(int*)(table + 8) = 7;
-        Assert.False(Module1.NeedsRehash((std.ew*)table));
+        Assert.False(Module1.NeedsRehash((std.WideStringHash*)table));
         *(int*)(table + 8) = 8;
-        Assert.True(Module1.NeedsRehash((std.ew*)table));
+        Assert.True(Module1.NeedsRehash((std.WideStringHash*)table));
     }
 }

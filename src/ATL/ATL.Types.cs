@@ -20,8 +20,4 @@ namespace ATL
     [StructLayout(LayoutKind.Sequential, Size = 260)]
     internal struct WideStringBuffer
     {}
-    [NativeCppClass]
-    [StructLayout(LayoutKind.Sequential, Size = 4)]
-    internal struct ak
-    {}
 }

@@ -16,10 +16,6 @@ namespace boost
     [StructLayout(LayoutKind.Sequential, Size = 8)]
     internal struct shared_ptr
     {}
-    [NativeCppClass]
-    [StructLayout(LayoutKind.Sequential, Size = 8)]
-    internal struct tf
-    {}
     namespace detail
     {
         [NativeCppClass]
@@ -40,7 +36,7 @@ namespace boost
         {}
         [NativeCppClass]
         [StructLayout(LayoutKind.Sequential, Size = 4)]
-        internal struct to
+        internal struct AutoMovieTagWorkerCountedImpl
         {}
     }
 }

@@ -290,11 +290,11 @@ namespace std
     {}
     [NativeCppClass]
     [StructLayout(LayoutKind.Sequential, Size = 4)]
-    internal struct du
+    internal struct SubtitleEntryIterator
     {}
     [NativeCppClass]
     [StructLayout(LayoutKind.Sequential, Size = 4)]
-    internal struct dx
+    internal struct WideStringListIterator
     {}
     [NativeCppClass]
     [StructLayout(LayoutKind.Sequential, Size = 4)]
@@ -318,15 +318,11 @@ namespace std
     {}
     [NativeCppClass]
     [StructLayout(LayoutKind.Sequential, Size = 12)]
-    internal struct ep
+    internal struct SubtitleEntryVector
     {}
     [NativeCppClass]
     [StructLayout(LayoutKind.Sequential, Size = 4)]
     internal struct eq
-    {}
-    [NativeCppClass]
-    [StructLayout(LayoutKind.Sequential, Size = 8)]
-    internal struct er
     {}
     [NativeCppClass]
     [StructLayout(LayoutKind.Sequential, Size = 4)]
@@ -337,16 +333,12 @@ namespace std
     internal struct et
     {}
     [NativeCppClass]
-    [StructLayout(LayoutKind.Sequential, Size = 24)]
-    internal struct ex
+    [StructLayout(LayoutKind.Sequential, Size = 4)]
+    internal struct WideStringHashSet
     {}
     [NativeCppClass]
     [StructLayout(LayoutKind.Sequential, Size = 4)]
-    internal struct ey
-    {}
-    [NativeCppClass]
-    [StructLayout(LayoutKind.Sequential, Size = 4)]
-    internal struct ez
+    internal struct WideStringList
     {}
     [NativeCppClass]
     [StructLayout(LayoutKind.Sequential, Size = 4)]
@@ -354,15 +346,11 @@ namespace std
     {}
     [NativeCppClass]
     [StructLayout(LayoutKind.Sequential, Size = 12)]
-    internal struct fb
-    {}
-    [NativeCppClass]
-    [StructLayout(LayoutKind.Sequential, Size = 12)]
-    internal struct fh
+    internal struct SubtitleEntryAllocator
     {}
     [NativeCppClass]
     [StructLayout(LayoutKind.Sequential, Size = 4)]
-    internal struct fj
+    internal struct SubtitleEntryVectorTidyGuard
     {}
     [NativeCppClass]
     [StructLayout(LayoutKind.Sequential, Size = 4)]
@@ -371,10 +359,6 @@ namespace std
     [NativeCppClass]
     [StructLayout(LayoutKind.Sequential, Size = 4)]
     internal struct fo
-    {}
-    [NativeCppClass]
-    [StructLayout(LayoutKind.Sequential, Size = 4)]
-    internal struct fp
     {}
     [NativeCppClass]
     [StructLayout(LayoutKind.Sequential, Size = 4)]
@@ -410,19 +394,15 @@ namespace std
     {}
     [NativeCppClass]
     [StructLayout(LayoutKind.Sequential, Size = 32)]
-    internal struct ga
+    internal struct WideStringListNode
     {}
     [NativeCppClass]
     [StructLayout(LayoutKind.Sequential, Size = 4)]
-    internal struct gb
+    internal struct BucketArrayAllocator
     {}
     [NativeCppClass]
     [StructLayout(LayoutKind.Sequential, Size = 4)]
-    internal struct gc
-    {}
-    [NativeCppClass]
-    [StructLayout(LayoutKind.Sequential, Size = 4)]
-    internal struct gd
+    internal struct WideStringListNodeAllocator
     {}
     [NativeCppClass]
     [StructLayout(LayoutKind.Sequential, Size = 24)]
@@ -435,10 +415,6 @@ namespace std
     [NativeCppClass]
     [StructLayout(LayoutKind.Sequential, Size = 24)]
     internal struct gl
-    {}
-    [NativeCppClass]
-    [StructLayout(LayoutKind.Sequential, Size = 12)]
-    internal struct gq
     {}
     [NativeCppClass]
     [StructLayout(LayoutKind.Sequential, Size = 24)]
@@ -458,15 +434,7 @@ namespace std
     {}
     [NativeCppClass]
     [StructLayout(LayoutKind.Sequential, Size = 4)]
-    internal struct hl
-    {}
-    [NativeCppClass]
-    [StructLayout(LayoutKind.Sequential, Size = 4)]
     internal struct hn
-    {}
-    [NativeCppClass]
-    [StructLayout(LayoutKind.Sequential, Size = 12)]
-    internal struct ho
     {}
     [NativeCppClass]
     [StructLayout(LayoutKind.Sequential, Size = 4)]
@@ -494,15 +462,15 @@ namespace std
     {}
     [NativeCppClass]
     [StructLayout(LayoutKind.Sequential, Size = 4)]
-    internal struct ir
+    internal struct StringRange
     {}
     [NativeCppClass]
     [StructLayout(LayoutKind.Sequential, Size = 4)]
-    internal struct it
+    internal struct SubtitleEntryHolder
     {}
     [NativeCppClass]
     [StructLayout(LayoutKind.Sequential, Size = 4)]
-    internal struct iu
+    internal struct SubtitleEntryRange
     {}
     [NativeCppClass]
     [StructLayout(LayoutKind.Sequential, Size = 4)]
@@ -510,11 +478,7 @@ namespace std
     {}
     [NativeCppClass]
     [StructLayout(LayoutKind.Sequential, Size = 4)]
-    internal struct ix
-    {}
-    [NativeCppClass]
-    [StructLayout(LayoutKind.Sequential, Size = 4)]
-    internal struct sw
+    internal struct WideStringHasher
     {}
     [NativeCppClass]
     [StructLayout(LayoutKind.Sequential, Size = 4)]
@@ -531,10 +495,6 @@ namespace std
     [NativeCppClass]
     [StructLayout(LayoutKind.Sequential, Size = 4)]
     internal struct ua
-    {}
-    [NativeCppClass]
-    [StructLayout(LayoutKind.Sequential, Size = 4)]
-    internal struct ue
     {}
     [NativeCppClass]
     [StructLayout(LayoutKind.Sequential, Size = 24)]
@@ -556,7 +516,7 @@ namespace std
     }
     [NativeCppClass]
     [StructLayout(LayoutKind.Sequential, Size = 32)]
-    internal struct ew
+    internal struct WideStringHash
     {
         [NativeCppClass]
         [StructLayout(LayoutKind.Sequential, Size = 4)]
@@ -567,15 +527,15 @@ namespace std
     {
         [NativeCppClass]
         [StructLayout(LayoutKind.Sequential, Size = 4)]
-        internal struct el
+        internal struct minutes
         {}
         [NativeCppClass]
         [StructLayout(LayoutKind.Sequential, Size = 4)]
-        internal struct eo
+        internal struct seconds
         {}
         [NativeCppClass]
         [StructLayout(LayoutKind.Sequential, Size = 4)]
-        internal struct ff
+        internal struct milliseconds
         {}
     }
 }
