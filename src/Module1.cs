@@ -153,18 +153,18 @@ internal partial class Module1
         EraseNameTreeHead((std.NameTree*)@_Myt, (std.NameTreeAllocator*)container);
     }
 
-    internal unsafe static void DestroyItemMap(std.en* container) {
-        std.fs* @_Myt = (std.fs*)container;
+    internal unsafe static void DestroyItemMap(std.ItemMap* container) {
+        std.ItemMap* @_Myt = (std.ItemMap*)container;
         EraseItemMapHead((std.ItemMap*)@_Myt, (std.ItemMapAllocator*)container);
     }
 
-    internal unsafe static void DestroyItemTree(std.eq* container) {
-        std.fx* @_Myt = (std.fx*)container;
+    internal unsafe static void DestroyItemTree(std.ItemTree* container) {
+        std.ItemTreeValue* @_Myt = (std.ItemTreeValue*)container;
         EraseItemTreeHead((std.ItemTreeValue*)@_Myt, (std.ItemTreeAllocator*)container);
     }
 
-    internal unsafe static void DestroyFolderTree(std.es* container) {
-        std.fu* @_Myt = (std.fu*)container;
+    internal unsafe static void DestroyFolderTree(std.FolderTree* container) {
+        std.FolderTreeValue* @_Myt = (std.FolderTreeValue*)container;
         EraseFolderTreeHead((std.FolderTreeValue*)@_Myt, (std.FolderTreeAllocator*)container);
     }
 
@@ -326,8 +326,8 @@ internal partial class Module1
         return @_Pal;
     }
 
-    internal unsafe static std.ft* GetItemMapAllocator(std.ea* container) {
-        std.ft* @_Pal = (std.ft*)container;
+    internal unsafe static std.ItemMapAllocator* GetItemMapAllocator(std.ItemMap* container) {
+        std.ItemMapAllocator* @_Pal = (std.ItemMapAllocator*)container;
         return @_Pal;
     }
 
@@ -438,21 +438,21 @@ internal partial class Module1
         (*((int*)((((nint)@_Myt) + 4)))) = 0;
     }
 
-    internal unsafe static void ClearItemMap(std.ea* tree) {
-        std.fs* @_Myt = (std.fs*)tree;
-        std.gg* @_Head = *((std.gg**)(@_Myt));
-        std.gg* @_Pnode = *((std.gg**)((((nint)@_Head) + 4)));
-        std.ft* @_Al = (std.ft*)tree;
+    internal unsafe static void ClearItemMap(std.ItemMap* tree) {
+        std.ItemMap* @_Myt = (std.ItemMap*)tree;
+        std.ItemMapNode* @_Head = *((std.ItemMapNode**)(@_Myt));
+        std.ItemMapNode* @_Pnode = *((std.ItemMapNode**)((((nint)@_Head) + 4)));
+        std.ItemMapAllocator* @_Al = (std.ItemMapAllocator*)tree;
         while ((*((sbyte*)((((nint)@_Pnode) + 13))) == 0)) {
-            EraseItemMapSubtree(@_Myt, @_Al, *((std.gg**)((((nint)@_Pnode) + 8))));
-            std.gg* @_Pnext = *((std.gg**)(@_Pnode));
+            EraseItemMapBranch(@_Myt, @_Al, *((std.ItemMapNode**)((((nint)@_Pnode) + 8))));
+            std.ItemMapNode* @_Pnext = *((std.ItemMapNode**)(@_Pnode));
             FreeItemMapNode((std.ItemMapAllocator*)@_Al, (std.ItemMapNode*)@_Pnode);
             @_Pnode = @_Pnext;
         }
 
-        (*((std.gg**)((((nint)@_Head) + 4)))) = @_Head;
-        (*((std.gg**)(@_Head))) = @_Head;
-        (*((std.gg**)((((nint)@_Head) + 8)))) = @_Head;
+        (*((std.ItemMapNode**)((((nint)@_Head) + 4)))) = @_Head;
+        (*((std.ItemMapNode**)(@_Head))) = @_Head;
+        (*((std.ItemMapNode**)((((nint)@_Head) + 8)))) = @_Head;
         (*((int*)((((nint)@_Myt) + 4)))) = 0;
     }
 
@@ -501,31 +501,31 @@ internal partial class Module1
         return @_Hnode;
     }
 
-    internal unsafe static std.gg* CreateItemMapHead(std.ft* @_Al) {
-        std.gg* @_Hnode = AllocateItemMapNodes(@_Al, 1u);
-        (*((std.gg**)(@_Hnode))) = @_Hnode;
-        (*((std.gg**)((((nint)@_Hnode) + 4)))) = @_Hnode;
-        (*((std.gg**)((((nint)@_Hnode) + 8)))) = @_Hnode;
+    internal unsafe static std.ItemMapNode* CreateItemMapHead(std.ItemMapAllocator* @_Al) {
+        std.ItemMapNode* @_Hnode = AllocateItemMapNodes(@_Al, 1u);
+        (*((std.ItemMapNode**)(@_Hnode))) = @_Hnode;
+        (*((std.ItemMapNode**)((((nint)@_Hnode) + 4)))) = @_Hnode;
+        (*((std.ItemMapNode**)((((nint)@_Hnode) + 8)))) = @_Hnode;
         (*((sbyte*)((((nint)@_Hnode) + 12)))) = 1;
         (*((sbyte*)((((nint)@_Hnode) + 13)))) = 1;
         return @_Hnode;
     }
 
-    internal unsafe static std.gt* CreateFolderTreeHead(std.fv* @_Al) {
-        std.gt* @_Hnode = AllocateFolderTreeNodes(@_Al, 1u);
-        (*((std.gt**)(@_Hnode))) = @_Hnode;
-        (*((std.gt**)((((nint)@_Hnode) + 4)))) = @_Hnode;
-        (*((std.gt**)((((nint)@_Hnode) + 8)))) = @_Hnode;
+    internal unsafe static std.FolderTreeNode* CreateFolderTreeHead(std.FolderTreeAllocator* @_Al) {
+        std.FolderTreeNode* @_Hnode = AllocateFolderTreeNodes(@_Al, 1u);
+        (*((std.FolderTreeNode**)(@_Hnode))) = @_Hnode;
+        (*((std.FolderTreeNode**)((((nint)@_Hnode) + 4)))) = @_Hnode;
+        (*((std.FolderTreeNode**)((((nint)@_Hnode) + 8)))) = @_Hnode;
         (*((sbyte*)((((nint)@_Hnode) + 12)))) = 1;
         (*((sbyte*)((((nint)@_Hnode) + 13)))) = 1;
         return @_Hnode;
     }
 
-    internal unsafe static std.gu* CreateItemTreeHead(std.fy* @_Al) {
-        std.gu* @_Hnode = AllocateItemTreeNodes(@_Al, 1u);
-        (*((std.gu**)(@_Hnode))) = @_Hnode;
-        (*((std.gu**)((((nint)@_Hnode) + 4)))) = @_Hnode;
-        (*((std.gu**)((((nint)@_Hnode) + 8)))) = @_Hnode;
+    internal unsafe static std.ItemTreeNode* CreateItemTreeHead(std.ItemTreeAllocator* @_Al) {
+        std.ItemTreeNode* @_Hnode = AllocateItemTreeNodes(@_Al, 1u);
+        (*((std.ItemTreeNode**)(@_Hnode))) = @_Hnode;
+        (*((std.ItemTreeNode**)((((nint)@_Hnode) + 4)))) = @_Hnode;
+        (*((std.ItemTreeNode**)((((nint)@_Hnode) + 8)))) = @_Hnode;
         (*((sbyte*)((((nint)@_Hnode) + 12)))) = 1;
         (*((sbyte*)((((nint)@_Hnode) + 13)))) = 1;
         return @_Hnode;
@@ -542,10 +542,10 @@ internal partial class Module1
         }
     }
 
-    internal unsafe static void EraseItemMapSubtree(std.fs* tree, std.ft* @_Al, std.gg* @_Rootnode) {
+    internal unsafe static void EraseItemMapBranch(std.ItemMap* tree, std.ItemMapAllocator* @_Al, std.ItemMapNode* @_Rootnode) {
         while ((*((sbyte*)((((nint)@_Rootnode) + 13))) == 0)) {
-            EraseItemMapSubtree(tree, @_Al, *((std.gg**)((((nint)@_Rootnode) + 8))));
-            std.gg* @_Pnext = *((std.gg**)(@_Rootnode));
+            EraseItemMapBranch(tree, @_Al, *((std.ItemMapNode**)((((nint)@_Rootnode) + 8))));
+            std.ItemMapNode* @_Pnext = *((std.ItemMapNode**)(@_Rootnode));
             FreeItemMapNode((std.ItemMapAllocator*)@_Al, (std.ItemMapNode*)@_Rootnode);
             @_Rootnode = @_Pnext;
         }
@@ -642,7 +642,7 @@ internal partial class Module1
         return (std.gf*)(@_Ptr);
     }
 
-    internal unsafe static std.gg* AllocateItemMapNodes(std.ft* allocator, uint _Count) {
+    internal unsafe static std.ItemMapNode* AllocateItemMapNodes(std.ItemMapAllocator* allocator, uint _Count) {
         uint @_Max_possible_count = 178956970;
         if ((_Count > @_Max_possible_count)) {
             ThrowLengthError();
@@ -657,10 +657,10 @@ internal partial class Module1
         } else {
             @_Ptr = null;
         }
-        return (std.gg*)(@_Ptr);
+        return (std.ItemMapNode*)(@_Ptr);
     }
 
-    internal unsafe static std.gt* AllocateFolderTreeNodes(std.fv* allocator, uint _Count) {
+    internal unsafe static std.FolderTreeNode* AllocateFolderTreeNodes(std.FolderTreeAllocator* allocator, uint _Count) {
         uint @_Max_possible_count = 178956970;
         if ((_Count > @_Max_possible_count)) {
             ThrowLengthError();
@@ -675,10 +675,10 @@ internal partial class Module1
         } else {
             @_Ptr = null;
         }
-        return (std.gt*)(@_Ptr);
+        return (std.FolderTreeNode*)(@_Ptr);
     }
 
-    internal unsafe static std.gu* AllocateItemTreeNodes(std.fy* allocator, uint _Count) {
+    internal unsafe static std.ItemTreeNode* AllocateItemTreeNodes(std.ItemTreeAllocator* allocator, uint _Count) {
         uint @_Max_possible_count = 178956970;
         if ((_Count > @_Max_possible_count)) {
             ThrowLengthError();
@@ -693,7 +693,7 @@ internal partial class Module1
         } else {
             @_Ptr = null;
         }
-        return (std.gu*)(@_Ptr);
+        return (std.ItemTreeNode*)(@_Ptr);
     }
 
     internal unsafe static ATL.CStringW* AllocateStrings(std.allocator_CStringW* allocator, uint _Count) {
@@ -770,19 +770,19 @@ internal partial class Module1
         }
     }
 
-    internal unsafe static void EraseFolderTreeSubtree(std.fu* tree, std.fv* @_Al, std.gt* @_Rootnode) {
+    internal unsafe static void EraseFolderTreeSubtree(std.FolderTreeValue* tree, std.FolderTreeAllocator* @_Al, std.FolderTreeNode* @_Rootnode) {
         while ((*((sbyte*)((((nint)@_Rootnode) + 13))) == 0)) {
-            EraseFolderTreeSubtree(tree, @_Al, *((std.gt**)((((nint)@_Rootnode) + 8))));
-            std.gt* @_Pnext = *((std.gt**)(@_Rootnode));
+            EraseFolderTreeSubtree(tree, @_Al, *((std.FolderTreeNode**)((((nint)@_Rootnode) + 8))));
+            std.FolderTreeNode* @_Pnext = *((std.FolderTreeNode**)(@_Rootnode));
             FreeFolderNode((std.FolderTreeAllocator*)@_Al, (std.FolderTreeNode*)@_Rootnode);
             @_Rootnode = @_Pnext;
         }
     }
 
-    internal unsafe static void EraseItemTreeSubtree(std.fx* tree, std.fy* @_Al, std.gu* @_Rootnode) {
+    internal unsafe static void EraseItemTreeSubtree(std.ItemTreeValue* tree, std.ItemTreeAllocator* @_Al, std.ItemTreeNode* @_Rootnode) {
         while ((*((sbyte*)((((nint)@_Rootnode) + 13))) == 0)) {
-            EraseItemTreeSubtree(tree, @_Al, *((std.gu**)((((nint)@_Rootnode) + 8))));
-            std.gu* @_Pnext = *((std.gu**)(@_Rootnode));
+            EraseItemTreeSubtree(tree, @_Al, *((std.ItemTreeNode**)((((nint)@_Rootnode) + 8))));
+            std.ItemTreeNode* @_Pnext = *((std.ItemTreeNode**)(@_Rootnode));
             FreeItemNode((std.ItemTreeAllocator*)@_Al, (std.ItemTreeNode*)@_Rootnode);
             @_Rootnode = @_Pnext;
         }

@@ -302,10 +302,6 @@ namespace std
     {}
     [NativeCppClass]
     [StructLayout(LayoutKind.Sequential, Size = 4)]
-    internal struct ea
-    {}
-    [NativeCppClass]
-    [StructLayout(LayoutKind.Sequential, Size = 4)]
     internal struct ei
     {}
     [NativeCppClass]
@@ -313,20 +309,8 @@ namespace std
     internal struct em
     {}
     [NativeCppClass]
-    [StructLayout(LayoutKind.Sequential, Size = 4)]
-    internal struct en
-    {}
-    [NativeCppClass]
     [StructLayout(LayoutKind.Sequential, Size = 12)]
     internal struct SubtitleEntryVector
-    {}
-    [NativeCppClass]
-    [StructLayout(LayoutKind.Sequential, Size = 4)]
-    internal struct eq
-    {}
-    [NativeCppClass]
-    [StructLayout(LayoutKind.Sequential, Size = 4)]
-    internal struct es
     {}
     [NativeCppClass]
     [StructLayout(LayoutKind.Sequential, Size = 4)]
@@ -369,30 +353,6 @@ namespace std
     internal struct fr
     {}
     [NativeCppClass]
-    [StructLayout(LayoutKind.Sequential, Size = 4)]
-    internal struct fs
-    {}
-    [NativeCppClass]
-    [StructLayout(LayoutKind.Sequential, Size = 4)]
-    internal struct ft
-    {}
-    [NativeCppClass]
-    [StructLayout(LayoutKind.Sequential, Size = 4)]
-    internal struct fu
-    {}
-    [NativeCppClass]
-    [StructLayout(LayoutKind.Sequential, Size = 4)]
-    internal struct fv
-    {}
-    [NativeCppClass]
-    [StructLayout(LayoutKind.Sequential, Size = 4)]
-    internal struct fx
-    {}
-    [NativeCppClass]
-    [StructLayout(LayoutKind.Sequential, Size = 4)]
-    internal struct fy
-    {}
-    [NativeCppClass]
     [StructLayout(LayoutKind.Sequential, Size = 32)]
     internal struct WideStringListNode
     {}
@@ -410,23 +370,11 @@ namespace std
     {}
     [NativeCppClass]
     [StructLayout(LayoutKind.Sequential, Size = 24)]
-    internal struct gg
-    {}
-    [NativeCppClass]
-    [StructLayout(LayoutKind.Sequential, Size = 24)]
     internal struct gl
     {}
     [NativeCppClass]
     [StructLayout(LayoutKind.Sequential, Size = 24)]
     internal struct gs
-    {}
-    [NativeCppClass]
-    [StructLayout(LayoutKind.Sequential, Size = 24)]
-    internal struct gt
-    {}
-    [NativeCppClass]
-    [StructLayout(LayoutKind.Sequential, Size = 24)]
-    internal struct gu
     {}
     [NativeCppClass]
     [StructLayout(LayoutKind.Sequential, Size = 4)]
