@@ -117,7 +117,7 @@ internal partial class Module1 {
         }
     }
     internal static unsafe void DestroyContainer(std.container* a) {
-        Container_Tidy((std.container*)a);
+        Container_Tidy(a);
     }
     [System.Security.SecuritySafeCritical]
     internal static unsafe PostProcessing.PPQJobProgressInfo GetProgressInfo(gcroot_ProgressInfo* a) {
@@ -555,10 +555,10 @@ internal partial class Module1 {
         std.PathTree* b = (std.PathTree*)a;
         // The same pointer is passed as both arguments, cast to two types. The two ReleaseNodes
         // overloads do the same thing.
-        TidyPathTree((std.PathTree*)b, (std.PathTreeAllocator*)a);
+        TidyPathTree(b, (std.PathTreeAllocator*)a);
     }
     internal static unsafe void ReleaseNodes(std.ua* a) {
         std.PathTree* b = (std.PathTree*)a;
-        TidyPathTree((std.PathTree*)b, (std.PathTreeAllocator*)a);
+        TidyPathTree(b, (std.PathTreeAllocator*)a);
     }
 }

@@ -154,18 +154,18 @@ internal partial class Module1
     }
 
     internal unsafe static void DestroyItemMap(std.ItemMap* container) {
-        std.ItemMap* @_Myt = (std.ItemMap*)container;
-        EraseItemMapHead((std.ItemMap*)@_Myt, (std.ItemMapAllocator*)container);
+        std.ItemMap* @_Myt = container;
+        EraseItemMapHead(@_Myt, (std.ItemMapAllocator*)container);
     }
 
     internal unsafe static void DestroyItemTree(std.ItemTree* container) {
         std.ItemTreeValue* @_Myt = (std.ItemTreeValue*)container;
-        EraseItemTreeHead((std.ItemTreeValue*)@_Myt, (std.ItemTreeAllocator*)container);
+        EraseItemTreeHead(@_Myt, (std.ItemTreeAllocator*)container);
     }
 
     internal unsafe static void DestroyFolderTree(std.FolderTree* container) {
         std.FolderTreeValue* @_Myt = (std.FolderTreeValue*)container;
-        EraseFolderTreeHead((std.FolderTreeValue*)@_Myt, (std.FolderTreeAllocator*)container);
+        EraseFolderTreeHead(@_Myt, (std.FolderTreeAllocator*)container);
     }
 
     internal unsafe static void DestroyNameTree(std.et* container) {
@@ -174,7 +174,7 @@ internal partial class Module1
     }
 
     internal unsafe static std.SubtitleEntry* EmplaceEntry(std.SubtitleEntryVector* vector, std.SubtitleEntry* value) {
-        std.SubtitleEntryVector* @_Myt = (std.SubtitleEntryVector*)vector;
+        std.SubtitleEntryVector* @_Myt = vector;
         std.SubtitleEntry** @_Myptr = (std.SubtitleEntry**)((((nint)@_Myt) + 4));
         // When the last pointer differs from the end of capacity there is still room, so the
         // element is built in place. Otherwise the call goes to the path that reallocates.
@@ -195,11 +195,11 @@ internal partial class Module1
     }
 
     internal unsafe static void DestroyWideStringList(std.WideStringList* container) {
-        TidyWideStringList((std.WideStringList*)container);
+        TidyWideStringList(container);
     }
 
     internal unsafe static ATL.CStringW* EmplaceString(std.StringVector* vector, ATL.CStringW* value) {
-        std.StringVector* @_Myt = (std.StringVector*)vector;
+        std.StringVector* @_Myt = vector;
         ATL.CStringW** @_Myptr = (ATL.CStringW**)((((nint)@_Myt) + 4));
         if ((*(int*)@_Myptr != *(int*)((((nint)@_Myt) + 8)))) {
             return EmplaceStringInPlace(vector, value);
@@ -210,7 +210,7 @@ internal partial class Module1
     }
 
     internal unsafe static ATL.CStringW* EmplaceStringInPlace(std.StringVector* vector, ATL.CStringW* value) {
-        ATL.CStringW** @_Myptr = (ATL.CStringW**)((((nint)((std.StringVector*)(vector))) + 4));
+        ATL.CStringW** @_Myptr = (ATL.CStringW**)((((nint)(vector)) + 4));
         ATL.CStringW* @_Right = value;
         int @_Where = *(int*)@_Myptr;
         ConstructStringCopy((void*)@_Where, @_Right);
@@ -268,7 +268,7 @@ internal partial class Module1
     }
 
     internal unsafe static void ClearEntryVector(std.SubtitleEntryVector* vector) {
-        std.SubtitleEntryVector* @_Myt = (std.SubtitleEntryVector*)vector;
+        std.SubtitleEntryVector* @_Myt = vector;
         std.SubtitleEntry** @_First = (std.SubtitleEntry**)@_Myt;
         std.SubtitleEntry** @_Mylast = (std.SubtitleEntry**)((((nint)@_Myt) + 4));
         std.SubtitleEntry* @_Last = *@_Mylast;
@@ -333,7 +333,7 @@ internal partial class Module1
 
     internal unsafe static void AllocateEntryVector(std.SubtitleEntryVector* vector, uint _Newcapacity) {
         std.SubtitleEntry* @_Newvec = AllocateEntries((std.SubtitleEntryAllocator*)vector, _Newcapacity);
-        std.SubtitleEntryVector* @_Myt = (std.SubtitleEntryVector*)vector;
+        std.SubtitleEntryVector* @_Myt = vector;
         std.SubtitleEntry** @_Myfirst = (std.SubtitleEntry**)@_Myt;
         std.SubtitleEntry** @_Mylast = (std.SubtitleEntry**)((((nint)@_Myt) + 4));
         (*@_Myfirst) = @_Newvec;
@@ -439,14 +439,14 @@ internal partial class Module1
     }
 
     internal unsafe static void ClearItemMap(std.ItemMap* tree) {
-        std.ItemMap* @_Myt = (std.ItemMap*)tree;
+        std.ItemMap* @_Myt = tree;
         std.ItemMapNode* @_Head = *((std.ItemMapNode**)(@_Myt));
         std.ItemMapNode* @_Pnode = *((std.ItemMapNode**)((((nint)@_Head) + 4)));
         std.ItemMapAllocator* @_Al = (std.ItemMapAllocator*)tree;
         while ((*((sbyte*)((((nint)@_Pnode) + 13))) == 0)) {
             EraseItemMapBranch(@_Myt, @_Al, *((std.ItemMapNode**)((((nint)@_Pnode) + 8))));
             std.ItemMapNode* @_Pnext = *((std.ItemMapNode**)(@_Pnode));
-            FreeItemMapNode((std.ItemMapAllocator*)@_Al, (std.ItemMapNode*)@_Pnode);
+            FreeItemMapNode(@_Al, @_Pnode);
             @_Pnode = @_Pnext;
         }
 
@@ -546,7 +546,7 @@ internal partial class Module1
         while ((*((sbyte*)((((nint)@_Rootnode) + 13))) == 0)) {
             EraseItemMapBranch(tree, @_Al, *((std.ItemMapNode**)((((nint)@_Rootnode) + 8))));
             std.ItemMapNode* @_Pnext = *((std.ItemMapNode**)(@_Rootnode));
-            FreeItemMapNode((std.ItemMapAllocator*)@_Al, (std.ItemMapNode*)@_Rootnode);
+            FreeItemMapNode(@_Al, @_Rootnode);
             @_Rootnode = @_Pnext;
         }
     }
@@ -739,7 +739,7 @@ internal partial class Module1
     }
 
     internal unsafe static std.SubtitleEntry* PushBackEntry(std.SubtitleEntryVector* vector, std.SubtitleEntry* value) {
-        std.SubtitleEntryVector* @_Myt = (std.SubtitleEntryVector*)vector;
+        std.SubtitleEntryVector* @_Myt = vector;
         std.SubtitleEntry** @_Myptr = (std.SubtitleEntry**)((((nint)@_Myt) + 4));
         if ((*(int*)@_Myptr != *(int*)((((nint)@_Myt) + 8)))) {
             return EmplaceEntryInPlace(vector, value);
@@ -774,7 +774,7 @@ internal partial class Module1
         while ((*((sbyte*)((((nint)@_Rootnode) + 13))) == 0)) {
             EraseFolderTreeSubtree(tree, @_Al, *((std.FolderTreeNode**)((((nint)@_Rootnode) + 8))));
             std.FolderTreeNode* @_Pnext = *((std.FolderTreeNode**)(@_Rootnode));
-            FreeFolderNode((std.FolderTreeAllocator*)@_Al, (std.FolderTreeNode*)@_Rootnode);
+            FreeFolderNode(@_Al, @_Rootnode);
             @_Rootnode = @_Pnext;
         }
     }
@@ -783,7 +783,7 @@ internal partial class Module1
         while ((*((sbyte*)((((nint)@_Rootnode) + 13))) == 0)) {
             EraseItemTreeSubtree(tree, @_Al, *((std.ItemTreeNode**)((((nint)@_Rootnode) + 8))));
             std.ItemTreeNode* @_Pnext = *((std.ItemTreeNode**)(@_Rootnode));
-            FreeItemNode((std.ItemTreeAllocator*)@_Al, (std.ItemTreeNode*)@_Rootnode);
+            FreeItemNode(@_Al, @_Rootnode);
             @_Rootnode = @_Pnext;
         }
     }
