@@ -64,11 +64,11 @@ internal abstract partial class CProcessingItemsManager
         // The job state is stored at offset 104 of the native item. It is read again after each
         // call that can change it.
         num = *(int*)((nint)item + 104);
-        switch (num)
+        switch ((IPostProcessingQueue.CJob.eStates)num)
         {
-            case 0:
-            case 2:
-            case 3:
+            case IPostProcessingQueue.CJob.eStates.Waiting:
+            case IPostProcessingQueue.CJob.eStates.Paused:
+            case IPostProcessingQueue.CJob.eStates.Stopped:
                 Module1.UpdateItemState(item);
                 eStates = (IPostProcessingQueue.CJob.eStates)(*(int*)((nint)item + 104));
                 // A slot is used only if the update moved the item to Running. The > 0 checks keep
@@ -78,13 +78,13 @@ internal abstract partial class CProcessingItemsManager
                     m_uiFreeSlots = m_uiFreeSlots - 1;
                 }
                 break;
-            case 1:
+            case IPostProcessingQueue.CJob.eStates.Queued:
                 if (m_uiFreeSlots > 0 && Module1.TryStartItem(item))
                 {
                     m_uiFreeSlots = m_uiFreeSlots - 1;
                 }
                 break;
-            case 4:
+            case IPostProcessingQueue.CJob.eStates.Running:
                 ProcessRunningItem(item);
                 break;
         }

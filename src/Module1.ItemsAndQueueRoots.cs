@@ -10,34 +10,34 @@ internal partial class Module1 {
     }
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     internal static unsafe bool IsDownloadItem(CPostProcessingItem* a) {
-        // An item matches when its source is 4 or 256.
-        return (IPostProcessingQueue.eItemSource)4 == GetItemSource(a) || (IPostProcessingQueue.eItemSource)256 == GetItemSource(a);
+        // An item matches when its source is Download or Wishlist.
+        return IPostProcessingQueue.eItemSource.Download == GetItemSource(a) || IPostProcessingQueue.eItemSource.Wishlist == GetItemSource(a);
     }
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     internal static unsafe bool IsRipItem(CPostProcessingItem* a) {
-        // Value 128 is also accepted by IsRecordedItem, so one item can be both a rip and a
+        // RecordedRip is also accepted by IsRecordedItem, so one item can be both a rip and a
         // recorded item.
-        return (IPostProcessingQueue.eItemSource)8 == GetItemSource(a) || (IPostProcessingQueue.eItemSource)128 == GetItemSource(a);
+        return IPostProcessingQueue.eItemSource.Rip == GetItemSource(a) || IPostProcessingQueue.eItemSource.RecordedRip == GetItemSource(a);
     }
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     internal static unsafe bool IsRecordedItem(CPostProcessingItem* a) {
-        return (IPostProcessingQueue.eItemSource)2 == GetItemSource(a) || (IPostProcessingQueue.eItemSource)128 == GetItemSource(a);
+        return IPostProcessingQueue.eItemSource.StreamRecording == GetItemSource(a) || IPostProcessingQueue.eItemSource.RecordedRip == GetItemSource(a);
     }
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     internal static unsafe bool IsRadioItem(CPostProcessingItem* a) {
-        // Value 2 is shared with IsRecordedItem.
-        return (IPostProcessingQueue.eItemSource)2 == GetItemSource(a) || (IPostProcessingQueue.eItemSource)1 == GetItemSource(a);
+        // StreamRecording is shared with IsRecordedItem.
+        return IPostProcessingQueue.eItemSource.StreamRecording == GetItemSource(a) || IPostProcessingQueue.eItemSource.Radio == GetItemSource(a);
     }
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     internal static unsafe bool IsRecordingItem(CPostProcessingItem* a) {
-        // Any source not listed here, including 1, 4 and 256, is not a recording.
+        // Any source not listed here, including Radio, Download and Wishlist, is not a recording.
         switch (GetItemSource(a)) {
-        case (IPostProcessingQueue.eItemSource)2:
-        case (IPostProcessingQueue.eItemSource)8:
-        case (IPostProcessingQueue.eItemSource)128:
-        case (IPostProcessingQueue.eItemSource)512:
-        case (IPostProcessingQueue.eItemSource)1024:
-        case (IPostProcessingQueue.eItemSource)8192:
+        case IPostProcessingQueue.eItemSource.StreamRecording:
+        case IPostProcessingQueue.eItemSource.Rip:
+        case IPostProcessingQueue.eItemSource.RecordedRip:
+        case IPostProcessingQueue.eItemSource.Autoripper:
+        case IPostProcessingQueue.eItemSource.Capture:
+        case IPostProcessingQueue.eItemSource.VideoRecording:
             return true;
         default:
             return false;
@@ -53,10 +53,10 @@ internal partial class Module1 {
     internal static unsafe void UpdateJingleFlag(CPostProcessingItem* a) {
         GetItemData((gcroot_ItemData*)((nint)a + 8)).isJingle = false;
         // The flag is cleared first, so an item that no longer qualifies loses a flag set earlier.
-        // Only source value 2 can be a jingle. A length of zero or less means unknown and never
+        // Only a StreamRecording can be a jingle. A length of zero or less means unknown and never
         // counts. Integer division truncates before the compare against MinSongLength, which is in
         // seconds: 29999 ms gives 29, so it is a jingle when MinSongLength is 30.
-        if (GetItemSource(a) == (IPostProcessingQueue.eItemSource)2 && GetItemData((gcroot_ItemData*)((nint)a + 8)).songLengthInMilliseconds > 0 && GetItemData((gcroot_ItemData*)((nint)a + 8)).songLengthInMilliseconds / 1000 < ManagedConfig.PostProcessingConfig.Instance.MinSongLength) {
+        if (GetItemSource(a) == IPostProcessingQueue.eItemSource.StreamRecording && GetItemData((gcroot_ItemData*)((nint)a + 8)).songLengthInMilliseconds > 0 && GetItemData((gcroot_ItemData*)((nint)a + 8)).songLengthInMilliseconds / 1000 < ManagedConfig.PostProcessingConfig.Instance.MinSongLength) {
             GetItemData((gcroot_ItemData*)((nint)a + 8)).isJingle = true;
         }
     }
@@ -82,9 +82,9 @@ internal partial class Module1 {
     }
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     internal static unsafe bool ShouldCheckDuplicates(CPostProcessingItem* a) {
-        // The byte at offset 386 must be non-zero. Sources 128 and 2 are excluded here even though
-        // IsRecordingItem accepts them.
-        return *(byte*)((nint)a + 386) != 0 && IsRecordingItem(a) && GetItemSource(a) != (IPostProcessingQueue.eItemSource)128 && GetItemSource(a) != (IPostProcessingQueue.eItemSource)2;
+        // The byte at offset 386 must be non-zero. RecordedRip and StreamRecording are excluded
+        // here even though IsRecordingItem accepts them.
+        return *(byte*)((nint)a + 386) != 0 && IsRecordingItem(a) && GetItemSource(a) != IPostProcessingQueue.eItemSource.RecordedRip && GetItemSource(a) != IPostProcessingQueue.eItemSource.StreamRecording;
     }
     internal static unsafe int GetSongLengthInMilliseconds(CPostProcessingItem* a) {
         int b;
@@ -105,12 +105,12 @@ internal partial class Module1 {
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     internal static unsafe bool IsCompleteRecording(CPostProcessingItem* a) {
         switch (GetItemSource(a)) {
-        case (IPostProcessingQueue.eItemSource)2:
-        case (IPostProcessingQueue.eItemSource)128:
+        case IPostProcessingQueue.eItemSource.StreamRecording:
+        case IPostProcessingQueue.eItemSource.RecordedRip:
             return true;
-        case (IPostProcessingQueue.eItemSource)8:
-            // A source-8 item counts as complete only when it is neither a continuous rip nor a
-            // ripped file from history. Sources 2 and 128 always count as complete.
+        case IPostProcessingQueue.eItemSource.Rip:
+            // A Rip item counts as complete only when it is neither a continuous rip nor a
+            // ripped file from history. StreamRecording and RecordedRip always count as complete.
             return !GetItemData((gcroot_ItemData*)((nint)a + 8)).rippedFileData.isContinuousRip && !GetItemData((gcroot_ItemData*)((nint)a + 8)).isRippedFileFromHistory;
         default:
             return false;
@@ -337,7 +337,7 @@ internal partial class Module1 {
     internal static unsafe void AddItem(CPostProcessingQueue* a, CPostProcessingItem* pPPItem) {
         // The job type is reset to 0 before the item is handed to the items manager. The manager
         // therefore never sees a type left over from an earlier run.
-        SetJobType((CTormeraItemState*)((nint)pPPItem + 36), (TormeraItems.PpqJobType)0);
+        SetJobType((CTormeraItemState*)((nint)pPPItem + 36), TormeraItems.PpqJobType.None);
         GetItemsManager((gcroot_ItemsManager*)((nint)a + 28)).AddPPItem(pPPItem);
     }
     [System.Security.SecuritySafeCritical]
