@@ -11,7 +11,7 @@ internal partial class Module1
         return (TormeraItems.ManagedTormeraItemState)RetrievedState.Target;
     }
 
-    internal unsafe static void delete(void* pointer, void* place, f.__clr_placement_new_t tag) {
+    internal unsafe static void delete(void* pointer, void* place, PlacementScope.__clr_placement_new_t tag) {
     }
 
     internal unsafe static void CUniqueTormeraId_Destruct(CUniqueTormeraId* id) {
@@ -186,7 +186,7 @@ internal partial class Module1
         }
     }
 
-    internal unsafe static void DestroyLocalString(PPQSubtitleJob.n.__l3.eu* p) {
+    internal unsafe static void DestroyLocalString(PPQSubtitleJob.LocalString* p) {
         FreeStringBuffer((ATL.WideStringBuffer*)p);
     }
 

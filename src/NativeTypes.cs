@@ -424,16 +424,10 @@ namespace Files
 
 namespace PPQSubtitleJob
 {
-    namespace n
-    {
-        namespace __l3
-        {
-            [NativeCppClass]
-            [StructLayout(LayoutKind.Sequential, Size = 4)]
-            internal struct eu
-            {}
-        }
-    }
+    [NativeCppClass]
+    [StructLayout(LayoutKind.Sequential, Size = 4)]
+    internal struct LocalString
+    {}
 
     namespace Interop
     {
@@ -445,7 +439,7 @@ namespace PPQSubtitleJob
 }
 [NativeCppClass]
 [StructLayout(LayoutKind.Sequential, Size = 4)]
-internal struct f
+internal struct PlacementScope
 {
     [NativeCppClass]
     [StructLayout(LayoutKind.Sequential, Size = 4)]
