@@ -9,29 +9,29 @@ internal partial class Module1 {
         SetState(a, (IPostProcessingQueue.CJob.eStates)1, (CPostProcessingItem.EStateChangeCause)0);
     }
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
-    internal static unsafe bool IsDownloadItem(CPostProcessingItem* a) {
+    internal static unsafe bool IsDownloadItem(CPostProcessingItem* item) {
         // An item matches when its source is Download or Wishlist.
-        return IPostProcessingQueue.eItemSource.Download == GetItemSource(a) || IPostProcessingQueue.eItemSource.Wishlist == GetItemSource(a);
+        return IPostProcessingQueue.eItemSource.Download == GetItemSource(item) || IPostProcessingQueue.eItemSource.Wishlist == GetItemSource(item);
     }
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
-    internal static unsafe bool IsRipItem(CPostProcessingItem* a) {
+    internal static unsafe bool IsRipItem(CPostProcessingItem* item) {
         // RecordedRip is also accepted by IsRecordedItem, so one item can be both a rip and a
         // recorded item.
-        return IPostProcessingQueue.eItemSource.Rip == GetItemSource(a) || IPostProcessingQueue.eItemSource.RecordedRip == GetItemSource(a);
+        return IPostProcessingQueue.eItemSource.Rip == GetItemSource(item) || IPostProcessingQueue.eItemSource.RecordedRip == GetItemSource(item);
     }
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
-    internal static unsafe bool IsRecordedItem(CPostProcessingItem* a) {
-        return IPostProcessingQueue.eItemSource.StreamRecording == GetItemSource(a) || IPostProcessingQueue.eItemSource.RecordedRip == GetItemSource(a);
+    internal static unsafe bool IsRecordedItem(CPostProcessingItem* item) {
+        return IPostProcessingQueue.eItemSource.StreamRecording == GetItemSource(item) || IPostProcessingQueue.eItemSource.RecordedRip == GetItemSource(item);
     }
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
-    internal static unsafe bool IsRadioItem(CPostProcessingItem* a) {
+    internal static unsafe bool IsRadioItem(CPostProcessingItem* item) {
         // StreamRecording is shared with IsRecordedItem.
-        return IPostProcessingQueue.eItemSource.StreamRecording == GetItemSource(a) || IPostProcessingQueue.eItemSource.Radio == GetItemSource(a);
+        return IPostProcessingQueue.eItemSource.StreamRecording == GetItemSource(item) || IPostProcessingQueue.eItemSource.Radio == GetItemSource(item);
     }
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
-    internal static unsafe bool IsRecordingItem(CPostProcessingItem* a) {
+    internal static unsafe bool IsRecordingItem(CPostProcessingItem* item) {
         // Any source not listed here, including Radio, Download and Wishlist, is not a recording.
-        switch (GetItemSource(a)) {
+        switch (GetItemSource(item)) {
         case IPostProcessingQueue.eItemSource.StreamRecording:
         case IPostProcessingQueue.eItemSource.Rip:
         case IPostProcessingQueue.eItemSource.RecordedRip:
@@ -44,74 +44,73 @@ internal partial class Module1 {
         }
     }
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
-    internal static unsafe bool IsRunningOrDone(CPostProcessingItem* a) {
+    internal static unsafe bool IsRunningOrDone(CPostProcessingItem* item) {
         // The state is read at offset 36, the same place AddItem writes the job type. Values 1 and
         // 4 are the ones SetStateRunning and SetStateDone write.
-        IPostProcessingQueue.CJob.eStates state = GetJobState((CTormeraItemState*)((nint)a + 36));
+        IPostProcessingQueue.CJob.eStates state = GetJobState((CTormeraItemState*)((nint)item + 36));
         return (IPostProcessingQueue.CJob.eStates)1 == state || (IPostProcessingQueue.CJob.eStates)4 == state;
     }
-    internal static unsafe void UpdateJingleFlag(CPostProcessingItem* a) {
-        GetItemData((gcroot_ItemData*)((nint)a + 8)).isJingle = false;
+    internal static unsafe void UpdateJingleFlag(CPostProcessingItem* item) {
+        GetItemData((gcroot_ItemData*)((nint)item + 8)).isJingle = false;
         // The flag is cleared first, so an item that no longer qualifies loses a flag set earlier.
         // Only a StreamRecording can be a jingle. A length of zero or less means unknown and never
         // counts. Integer division truncates before the compare against MinSongLength, which is in
         // seconds: 29999 ms gives 29, so it is a jingle when MinSongLength is 30.
-        if (GetItemSource(a) == IPostProcessingQueue.eItemSource.StreamRecording && GetItemData((gcroot_ItemData*)((nint)a + 8)).songLengthInMilliseconds > 0 && GetItemData((gcroot_ItemData*)((nint)a + 8)).songLengthInMilliseconds / 1000 < ManagedConfig.PostProcessingConfig.Instance.MinSongLength) {
-            GetItemData((gcroot_ItemData*)((nint)a + 8)).isJingle = true;
+        if (GetItemSource(item) == IPostProcessingQueue.eItemSource.StreamRecording && GetItemData((gcroot_ItemData*)((nint)item + 8)).songLengthInMilliseconds > 0 && GetItemData((gcroot_ItemData*)((nint)item + 8)).songLengthInMilliseconds / 1000 < ManagedConfig.PostProcessingConfig.Instance.MinSongLength) {
+            GetItemData((gcroot_ItemData*)((nint)item + 8)).isJingle = true;
         }
     }
-    internal static unsafe CUniqueTormeraId* GetUniqueId(CPostProcessingItem* a) {
+    internal static unsafe CUniqueTormeraId* GetUniqueId(CPostProcessingItem* item) {
         // This returns a pointer into the item at offset 28, not a copy. It is valid only as long
         // as the item lives.
-        CUniqueTormeraId* b = (CUniqueTormeraId*)((nint)a + 28);
-        return b;
+        return (CUniqueTormeraId*)((nint)item + 28);
     }
-    internal static unsafe void AddDuplicateFileToDelete(CPostProcessingItem* a, int dbId) {
+    internal static unsafe void AddDuplicateFileToDelete(CPostProcessingItem* item, int dbId) {
         // The list is created on first use, so a null list means no duplicates were ever added.
-        if (null == GetItemData((gcroot_ItemData*)((nint)a + 8)).duplicateFilesToBeDeleted) {
-            GetItemData((gcroot_ItemData*)((nint)a + 8)).duplicateFilesToBeDeleted = new System.Collections.Generic.List<int>();
+        if (null == GetItemData((gcroot_ItemData*)((nint)item + 8)).duplicateFilesToBeDeleted) {
+            GetItemData((gcroot_ItemData*)((nint)item + 8)).duplicateFilesToBeDeleted = new System.Collections.Generic.List<int>();
         }
         // This linear scan keeps each database id in the list at most once. Adding an id that is
         // already there does nothing.
-        foreach (int id in GetItemData((gcroot_ItemData*)((nint)a + 8)).duplicateFilesToBeDeleted) {
+        foreach (int id in GetItemData((gcroot_ItemData*)((nint)item + 8)).duplicateFilesToBeDeleted) {
             if (id == dbId) {
                 return;
             }
         }
-        GetItemData((gcroot_ItemData*)((nint)a + 8)).duplicateFilesToBeDeleted.Add(dbId);
+        GetItemData((gcroot_ItemData*)((nint)item + 8)).duplicateFilesToBeDeleted.Add(dbId);
     }
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
-    internal static unsafe bool ShouldCheckDuplicates(CPostProcessingItem* a) {
+    internal static unsafe bool ShouldCheckDuplicates(CPostProcessingItem* item) {
         // The byte at offset 386 must be non-zero. RecordedRip and StreamRecording are excluded
         // here even though IsRecordingItem accepts them.
-        return *(byte*)((nint)a + 386) != 0 && IsRecordingItem(a) && GetItemSource(a) != IPostProcessingQueue.eItemSource.RecordedRip && GetItemSource(a) != IPostProcessingQueue.eItemSource.StreamRecording;
+        return *(byte*)((nint)item + 386) != 0 && IsRecordingItem(item) && GetItemSource(item) != IPostProcessingQueue.eItemSource.RecordedRip && GetItemSource(item) != IPostProcessingQueue.eItemSource.StreamRecording;
     }
-    internal static unsafe int GetSongLengthInMilliseconds(CPostProcessingItem* a) {
-        int b;
+    internal static unsafe int GetSongLengthInMilliseconds(CPostProcessingItem* item) {
+        int seconds;
         // The length is fetched only while the cached value is zero or negative. Once it is
         // positive it is returned without asking again.
-        if (GetItemData((gcroot_ItemData*)((nint)a + 8)).songLengthInMilliseconds <= 0) {
-            b = GetFileLengthInSeconds(getOutputFilePath(a));
+        if (GetItemData((gcroot_ItemData*)((nint)item + 8)).songLengthInMilliseconds <= 0) {
+            seconds = GetFileLengthInSeconds(getOutputFilePath(item));
             // The fetched value is in seconds and is stored as milliseconds, so 215 becomes
             // 215000. If it returns zero or less, nothing is stored and the old non-positive value
             // is returned. A later call then tries again.
-            if (b > 0) {
-                GetItemData((gcroot_ItemData*)((nint)a + 8)).songLengthInMilliseconds = b * 1000;
+            if (seconds > 0) {
+                GetItemData((gcroot_ItemData*)((nint)item + 8)).songLengthInMilliseconds = seconds * 1000;
             }
         }
-        int p = GetItemData((gcroot_ItemData*)((nint)a + 8)).songLengthInMilliseconds;
+        int p = GetItemData((gcroot_ItemData*)((nint)item + 8)).songLengthInMilliseconds;
         return p;
     }
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
-    internal static unsafe bool IsCompleteRecording(CPostProcessingItem* a) {
-        switch (GetItemSource(a)) {
+    internal static unsafe bool IsCompleteRecording(CPostProcessingItem* item) {
+        switch (GetItemSource(item)) {
         case IPostProcessingQueue.eItemSource.StreamRecording:
         case IPostProcessingQueue.eItemSource.RecordedRip:
             return true;
         case IPostProcessingQueue.eItemSource.Rip:
             // A Rip item counts as complete only when it is neither a continuous rip nor a
             // ripped file from history. StreamRecording and RecordedRip always count as complete.
-            return !GetItemData((gcroot_ItemData*)((nint)a + 8)).rippedFileData.isContinuousRip && !GetItemData((gcroot_ItemData*)((nint)a + 8)).isRippedFileFromHistory;
+            return !GetItemData((gcroot_ItemData*)((nint)item + 8)).rippedFileData.isContinuousRip && !GetItemData((gcroot_ItemData*)((nint)item + 8)).isRippedFileFromHistory;
         default:
             return false;
         }
@@ -290,21 +289,21 @@ internal partial class Module1 {
         }
     }
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
-    internal static unsafe bool ShutDown(CPostProcessingQueue* a) {
+    internal static unsafe bool ShutDown(CPostProcessingQueue* queue) {
         bool b;
         CProcessingItemsManager p = null;
-        if (TryStopQueue(a)) {
+        if (TryStopQueue(queue)) {
             // This runs only when TryStopQueue returns true. It returns true even if no items manager was
             // set.
-            if (ToItemsManager((gcroot_ItemsManager*)((nint)a + 28)) != null) {
-                GetItemsManager((gcroot_ItemsManager*)((nint)a + 28)).DestroyProcessingItemsManager();
+            if (ToItemsManager((gcroot_ItemsManager*)((nint)queue + 28)) != null) {
+                GetItemsManager((gcroot_ItemsManager*)((nint)queue + 28)).DestroyProcessingItemsManager();
                 nint r;
                 gcroot_ItemsManager* t;
                 // The slot at offset 32 gets a null target. That null is then read back and
                 // written into the slot at offset 28. Both slots end up holding null, and their
                 // handles stay allocated, so the matching Free calls are still needed.
-                gcroot_ItemsManager* x = AssignItemsManager((gcroot_ItemsManager*)((nint)a + 32), null);
-                t = (gcroot_ItemsManager*)((nint)a + 28);
+                gcroot_ItemsManager* x = AssignItemsManager((gcroot_ItemsManager*)((nint)queue + 32), null);
+                t = (gcroot_ItemsManager*)((nint)queue + 28);
                 p = ToItemsManager(x);
                 r = new System.IntPtr(*(int*)t);
                 System.Runtime.InteropServices.GCHandle ar = (System.Runtime.InteropServices.GCHandle)r;
@@ -316,29 +315,29 @@ internal partial class Module1 {
         }
         return b;
     }
-    internal static unsafe void AddGuiItem(CPostProcessingQueue* a, TormeraComponents.PPQGuiItem item, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool addFirstInList) {
+    internal static unsafe void AddGuiItem(CPostProcessingQueue* queue, TormeraComponents.PPQGuiItem item, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool addFirstInList) {
         // The lock is taken on the list object itself. ClearGuiItems locks the same object, so any
         // other code that touches this list should lock it too.
-        System.Threading.Monitor.Enter((object)ToGuiItems((gcroot_GuiItems*)((nint)a + 24)));
+        System.Threading.Monitor.Enter((object)ToGuiItems((gcroot_GuiItems*)((nint)queue + 24)));
         if (addFirstInList) {
             // Inserting at index 0 shifts every existing item, so front insertion costs time in
             // proportion to the list length.
-            GetGuiItems((gcroot_GuiItems*)((nint)a + 24)).Insert(0, item);
+            GetGuiItems((gcroot_GuiItems*)((nint)queue + 24)).Insert(0, item);
         } else {
-            GetGuiItems((gcroot_GuiItems*)((nint)a + 24)).Add(item);
+            GetGuiItems((gcroot_GuiItems*)((nint)queue + 24)).Add(item);
         }
-        System.Threading.Monitor.Exit((object)ToGuiItems((gcroot_GuiItems*)((nint)a + 24)));
+        System.Threading.Monitor.Exit((object)ToGuiItems((gcroot_GuiItems*)((nint)queue + 24)));
     }
-    internal static unsafe void ClearGuiItems(CPostProcessingQueue* a) {
-        System.Threading.Monitor.Enter((object)ToGuiItems((gcroot_GuiItems*)((nint)a + 24)));
-        GetGuiItems((gcroot_GuiItems*)((nint)a + 24)).Clear();
-        System.Threading.Monitor.Exit((object)ToGuiItems((gcroot_GuiItems*)((nint)a + 24)));
+    internal static unsafe void ClearGuiItems(CPostProcessingQueue* queue) {
+        System.Threading.Monitor.Enter((object)ToGuiItems((gcroot_GuiItems*)((nint)queue + 24)));
+        GetGuiItems((gcroot_GuiItems*)((nint)queue + 24)).Clear();
+        System.Threading.Monitor.Exit((object)ToGuiItems((gcroot_GuiItems*)((nint)queue + 24)));
     }
-    internal static unsafe void AddItem(CPostProcessingQueue* a, CPostProcessingItem* pPPItem) {
+    internal static unsafe void AddItem(CPostProcessingQueue* queue, CPostProcessingItem* pPPItem) {
         // The job type is reset to 0 before the item is handed to the items manager. The manager
         // therefore never sees a type left over from an earlier run.
         SetJobType((CTormeraItemState*)((nint)pPPItem + 36), TormeraItems.PpqJobType.None);
-        GetItemsManager((gcroot_ItemsManager*)((nint)a + 28)).AddPPItem(pPPItem);
+        GetItemsManager((gcroot_ItemsManager*)((nint)queue + 28)).AddPPItem(pPPItem);
     }
     [System.Security.SecuritySafeCritical]
     internal static unsafe TormeraComponents.PPQGuiItem GetGuiItem(gcroot_GuiItem* a) {
